@@ -1,0 +1,180 @@
+using System;
+using System.Collections.Generic;
+using System.Xml.Serialization;
+using System.Windows.Forms;
+using System.Runtime.Serialization.Formatters.Binary;
+
+namespace MelvaTec.Utilities
+{
+	/// <summary>
+	/// Serialization utility functions
+	/// </summary>
+    public class Serialization
+    {
+        public Serialization()
+        {
+        }
+
+        #region Static methods
+
+        #region GetPath
+        /// <summary>
+        /// This overload takes no folder argument. The two-argument form takes the folder
+        /// explicitly.
+        /// </summary>
+        public static string GetPath(string filename)
+        {
+            return "";
+        }
+
+        public static string GetPath(string folder, string filename)
+        {
+            return "";
+        }
+        #endregion
+
+        #region Load<T>
+        /// <summary>
+        /// Loads an XML serialized object from disk
+        /// </summary>
+        /// <typeparam name="T">Type of object being loaded</typeparam>
+        /// <param name="folder"></param>
+        /// <param name="filename">Filename</param>
+        /// <returns>Deserialized object</returns>
+        public static T Load<T>(string folder, string filename)
+        {
+            return default(T);
+        }
+
+		/// <summary>
+		/// Loads an XML serialized object from disk
+		/// </summary>
+		/// <typeparam name="T">Type of object being loaded</typeparam>
+		/// <param name="filename">Filename</param>
+		/// <returns>Deserialized object</returns>
+        public static T Load<T>(string filename)
+        {
+            return default(T);
+        }
+        #endregion
+
+        #region LoadBinary<T>
+        /// <summary>
+        /// Loads a binary serialized object from disk
+        /// </summary>
+        /// <typeparam name="T">Type of object being loaded</typeparam>
+        /// <param name="filename">Filename</param>
+        /// <returns>Deserialized object</returns>
+        public static T LoadBinary<T>(string filename)
+        {
+            return default(T);
+        }
+
+        /// <summary>
+        /// Loads a binary serialized file from disk
+        /// </summary>
+        /// <typeparam name="T">Type of serialized object</typeparam>
+        /// <param name="folder"></param>
+        /// <param name="filename">Filename without folder</param>
+        /// <returns>Deserialized file</returns>
+        private static T LoadBinary<T>(string folder, string filename)
+        {
+            return default(T);
+        }
+        #endregion
+
+        #region LoadDictionaryBinary
+        /// <summary>
+        /// Loads a binary serialized dictionary
+        /// </summary>
+        /// <typeparam name="TKey">Type of dictionary keys</typeparam>
+        /// <typeparam name="TValue">Type of dictionary values</typeparam>
+        /// <param name="f"></param>
+        /// <param name="filename">Filename</param>
+        /// <returns>Deserialized dictionary</returns>
+        public static Dictionary<TKey, TValue> LoadDictionaryBinary<TKey, TValue>(string f, string filename)
+        {
+            Dictionary<TKey, TValue> dictionary = null;
+            return dictionary;
+        }
+
+        /// <summary>
+        /// Loads a binary serialized dictionary
+        /// </summary>
+        /// <typeparam name="TKey">Type of dictionary keys</typeparam>
+        /// <typeparam name="TValue">Type of dictionary values</typeparam>
+        /// <param name="filename">Filename</param>
+        /// <returns>Deserialized dictionary</returns>
+        public static Dictionary<TKey, TValue> LoadDictionaryBinary<TKey, TValue>(string filename)
+        {
+            return null;
+        }
+        #endregion
+
+        #region Save<T>
+        /// <summary>
+        /// Saves an object as XML serialized data
+        /// </summary>
+        /// <typeparam name="T">Type of object being serialized</typeparam>
+        /// <param name="folder"></param>
+        /// <param name="filename">Filename</param>
+        /// <param name="o">Object to save</param>
+        public static void Save<T>(string folder, string filename, T o)
+        {
+        }
+
+		/// <summary>
+		/// Saves an object as XML serialized data
+		/// </summary>
+		/// <typeparam name="T">Type of object being serialized</typeparam>
+		/// <param name="filename">Filename</param>
+		/// <param name="o">Object to save</param>
+        public static void Save<T>(string filename, T o)
+        {
+        }
+        #endregion
+
+        #region SaveBinary<T>
+        /// <summary>
+        /// Serializes an object to binary format
+        /// </summary>
+        /// <typeparam name="T">Type of object to serialize</typeparam>
+        /// <param name="filename">Filename</param>
+        /// <param name="o">Object to serialize</param>
+        public static void SaveBinary<T>(string filename, T o)
+        {
+        }
+
+        /// <summary>
+        /// This folder overload has no doc comment. Its parameters match the other folder
+        /// overloads.
+        /// </summary>
+        public static void SaveBinary<T>(string folder, string filename, T o)
+        {
+        }
+        #endregion
+
+        #region SaveDictionaryBinary
+        /// <summary>
+        /// Serializes a dictionary
+        /// </summary>
+        /// <typeparam name="TKey">Type of dictionary keys</typeparam>
+        /// <typeparam name="TValue">Type of dictionary values</typeparam>
+        /// <param name="f"></param>
+        /// <param name="filename">Filename</param>
+        /// <param name="o">Dictionary to serialize</param>
+        public static void SaveDictionaryBinary<TKey, TValue>(string f, string filename, Dictionary<TKey, TValue> o)
+        {
+        }
+
+        /// <summary>
+        /// This is the counterpart of LoadDictionaryBinary(string).
+        /// </summary>
+        public static void SaveDictionaryBinary<TKey, TValue>(string filename, Dictionary<TKey, TValue> o)
+        {
+        }
+        #endregion
+
+        #endregion
+    }
+}
