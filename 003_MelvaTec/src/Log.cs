@@ -27,7 +27,7 @@ namespace MelvaTec {
 		private const int logFileCount = 4;
 		
 		static Log() {
-			string binDir = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "TalteRel");
+			string binDir = Utility.DataFolder;
 			Utility.CheckFolderSecurity(binDir);
 
 			// With no entry assembly, as under a test runner, logs go to NUnit_N.log.
@@ -38,7 +38,7 @@ namespace MelvaTec {
 		}
 		
 		public static void SetBasePath(string baseFileName) {
-			string binDir = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "TalteRel");
+			string binDir = Utility.DataFolder;
 			basePath = Path.Combine(binDir, baseFileName);
 		}
 
@@ -425,6 +425,7 @@ namespace MelvaTec {
 		}
 
 		public static void AddError(Exception e, string message) {
+			new ErrorItem(e, message).Save();
 		}
 
 		public static int GetErrorCount() {
@@ -445,7 +446,7 @@ namespace MelvaTec {
 		/// exists.
 		/// </summary>
 		public static string GetLatestLog(string baseName) {
-			string binDir = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "TalteRel");
+			string binDir = Utility.DataFolder;
 			
 			int fileNum = 0;
 			DateTime latest = DateTime.MinValue;
@@ -502,8 +503,37 @@ namespace MelvaTec {
 			return new StreamWriter(logPath, true);
 		}
 
+		/// <summary>
+		/// Set when the user chose to stop logging in LogFailedDialog.
+		/// </summary>
+		private static bool loggingStopped;
+
+		/// <summary>
+		/// Only a process that shows windows asks the user, through LogFailedDialog, for another
+		/// folder; the service and its card helpers drop the entry.
+		/// Returns true only when the log has moved, so the caller's retry cannot loop on the same
+		/// failure.
+		/// </summary>
 		private static bool ProcessFailedLog() {
-			return false;
+			if (loggingStopped || Application.OpenForms.Count == 0)
+				return false;
+
+			string current = logFile ?? basePath;
+			using (LogFailedDialog dialog = new LogFailedDialog()) {
+				dialog.Folder = Path.GetDirectoryName(current);
+				if (dialog.ShowDialog() != DialogResult.OK) {
+					loggingStopped = true;
+					return false;
+				}
+				if (dialog.Folder == Path.GetDirectoryName(current))
+					return false;
+
+				if (logFile != null)
+					logFile = Path.Combine(dialog.Folder, Path.GetFileName(logFile));
+				else
+					basePath = Path.Combine(dialog.Folder, Path.GetFileName(basePath));
+				return true;
+			}
 		}
 	}
 }
