@@ -19,7 +19,7 @@ namespace NorveRa
 
         /// <summary>
         /// The video renderer is added to the graph first, then the overlay mixer is added and its
-        /// first output is rendered into the renderer. The returned mixer output pin is the one the
+        /// first output is rendered into the renderer. The returned mixer input pin is the one the
         /// base class connects to video pin 0.
         /// </summary>
         protected override IPin AddVideoRenderer()
@@ -43,8 +43,8 @@ namespace NorveRa
             IPin overlayPin = DsFindPin.ByDirection((IBaseFilter)videoRenderer, PinDirection.Input, 0);
             FilterGraphTools.ConnectFilters((IGraphBuilder)Graph.GraphBuilder, mixerOutput, overlayPin, false);
 
-            // Return the first output pin of the mixer
-            return DsFindPin.ByDirection((IBaseFilter)overlayMixer, PinDirection.Output, 0);
+            // Return the first input pin of the mixer
+            return DsFindPin.ByDirection((IBaseFilter)overlayMixer, PinDirection.Input, 0);
         }
 
         /// <summary>

@@ -25,6 +25,7 @@ namespace MelvaTec {
 			new object[] { "Channels", 2, typeof(AddChannelIndexes) },
 			new object[] { "Recordings", 1, typeof(RecordingMigrations1) },
 			new object[] { "Recordings", 2, typeof(RecordingMigrations2) },
+			new object[] { "Statistics", 1, typeof(StatisticsMigration1) },
 		};
 
 		public static string FileName {

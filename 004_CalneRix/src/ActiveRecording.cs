@@ -115,7 +115,14 @@ namespace CalneRix
 		private bool InternalStart()
 		{
 			// Raises the whole process to the RealTime priority class before tuning starts.
-			Process.GetCurrentProcess().PriorityClass = ProcessPriorityClass.RealTime;
+			try
+			{
+				Process.GetCurrentProcess().PriorityClass = ProcessPriorityClass.RealTime;
+			}
+			catch (System.ComponentModel.Win32Exception)
+			{
+				// Under Mono only a privileged user may raise it; the recording runs at normal priority.
+			}
 			Log.WriteLine("Trying to record {0}", GetActualTarget());
 			Log.WriteLine("Channel: {0} ({1})", plannedRecording.ExtensionProperties["Channel"], TuningInfo);
 
@@ -158,6 +165,13 @@ namespace CalneRix
 			}
 
 			sinkAttachment = null;
+			return false;
+		}
+		/// <summary>
+		/// A recording keeps its card.
+		/// </summary>
+		public override bool RequestRelease()
+		{
 			return false;
 		}
 		public void UserStop()

@@ -30,6 +30,7 @@ namespace CalneRix
 		public CardManager(Manager manager, List<TVCard> cards)
 		{
 			this.manager = manager;
+			this.cards = cards;
 			foreach (TVCard card in this.Cards)
 				Log.WriteLine("Managing: {0} (Enabled: {1}) {2}", card.Name, card.Enabled, card.DevicePath);
 

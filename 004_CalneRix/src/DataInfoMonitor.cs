@@ -43,7 +43,7 @@ namespace CalneRix
       lock (typeof(DataInfoMonitor))
       {
         monitors.Remove(monitor);
-        if (monitor.dataInfo != null)
+        if (monitor.dataInfo != null && Marshal.IsComObject(monitor.dataInfo))
         {
           // Removal also releases the COM reference, so dataInfo must not be used by this monitor
           // afterwards.

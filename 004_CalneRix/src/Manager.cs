@@ -270,7 +270,7 @@ namespace CalneRix
         public void RefreshTimer()
         {
             PlannedRecording nextRecording = null;
-            foreach (PlannedRecording recording in recordings)
+            foreach (PlannedRecording recording in new List<PlannedRecording>(recordings))
             {
                 recording.RefreshStatus();
                 if (!IsRunning(recording))
@@ -629,7 +629,7 @@ namespace CalneRix
             // plans.
             this.stopping = true;
 
-            foreach (ActiveRecordingProxy activeRecording in this.runningRecordings)
+            foreach (ActiveRecordingProxy activeRecording in new List<ActiveRecordingProxy>(this.runningRecordings))
             {
                 try
                 {

@@ -3,5 +3,8 @@ using System.Windows.Forms;
 
 namespace DevComponents.DotNetBar {
 	public class ButtonX : Button {
+		public eButtonColor ColorTable { get; set; }
+
+		public eDotNetBarStyle Style { get; set; }
 	}
 }

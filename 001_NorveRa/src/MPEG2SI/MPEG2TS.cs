@@ -58,6 +58,7 @@ namespace NorveRa.MPEG2SI
     }
     public enum StreamType : int
     {
+        None = -1,
         MPEG1Video = 0x01,
         MPEG2Video = 0x02,
         MPEG1Audio = 0x03,
