@@ -49,6 +49,9 @@ namespace MelvaTec {
 			this.mnuRegister = new DevComponents.DotNetBar.ButtonItem();
 			this.mnuDebug = new DevComponents.DotNetBar.ButtonItem();
 			this.mnuGetModuleVersion = new DevComponents.DotNetBar.TextBoxItem();
+			this.cmdShowGrid = new DevComponents.DotNetBar.ButtonItem();
+			this.ribbonBarGuideData = new DevComponents.DotNetBar.RibbonBar();
+			this.cmdUpdateData = new DevComponents.DotNetBar.ButtonItem();
 			this.mnuAbout = new DevComponents.DotNetBar.ButtonItem();
 			this.mnuRecentContainer = new DevComponents.DotNetBar.ItemContainer();
 			this.labelItem8 = new DevComponents.DotNetBar.LabelItem();
@@ -85,6 +88,7 @@ namespace MelvaTec {
 			// 
 			// notifyIcon
 			// 
+			this.notifyIcon.Icon = MelvaTec.Properties.Resources.ProgramIcon;
 			this.notifyIcon.Text = "MelvaTec";
 			this.notifyIcon.Visible = true;
 			this.notifyIcon.MouseDoubleClick += new System.Windows.Forms.MouseEventHandler(this.notifyIcon_MouseDoubleClick);
@@ -192,9 +196,27 @@ namespace MelvaTec {
 			this.ribbonBarJumpTo.Text = "Jump To";
 			this.ribbonBarJumpTo.LaunchDialog += new System.EventHandler(this.ribbonBarJumpTo_LaunchDialog);
 			// 
+			// cmdUpdateData
+			// 
+			this.cmdUpdateData.Name = "cmdUpdateData";
+			this.cmdUpdateData.Text = "Update Data";
+			// 
+			// ribbonBarGuideData
+			// 
+			this.ribbonBarGuideData.AutoOverflowEnabled = true;
+			this.ribbonBarGuideData.Dock = System.Windows.Forms.DockStyle.Left;
+			this.ribbonBarGuideData.Items.AddRange(new DevComponents.DotNetBar.BaseItem[] {
+				this.cmdUpdateData});
+			this.ribbonBarGuideData.Name = "ribbonBarGuideData";
+			this.ribbonBarGuideData.Size = new System.Drawing.Size(120, 91);
+			this.ribbonBarGuideData.Style = DevComponents.DotNetBar.eDotNetBarStyle.Office2007;
+			this.ribbonBarGuideData.TabIndex = 1;
+			this.ribbonBarGuideData.Text = "Guide Data";
+			// 
 			// guideRibbonPanel
 			// 
 			this.guideRibbonPanel.ColorSchemeStyle = DevComponents.DotNetBar.eDotNetBarStyle.Office2007;
+			this.guideRibbonPanel.Controls.Add(this.ribbonBarGuideData);
 			this.guideRibbonPanel.Controls.Add(this.ribbonBarJumpTo);
 			this.guideRibbonPanel.Dock = System.Windows.Forms.DockStyle.Fill;
 			this.guideRibbonPanel.Name = "guideRibbonPanel";
@@ -221,12 +243,18 @@ namespace MelvaTec {
 			this.mnuGetModuleVersion.Name = "mnuGetModuleVersion";
 			this.mnuGetModuleVersion.Click += new System.EventHandler(this.mnuGetModuleVersion_Click);
 			// 
+			// cmdShowGrid
+			// 
+			this.cmdShowGrid.Name = "cmdShowGrid";
+			this.cmdShowGrid.Text = "Show Grid";
+			// 
 			// mnuDebug
 			// 
 			this.mnuDebug.ButtonStyle = DevComponents.DotNetBar.eButtonStyle.ImageAndText;
 			this.mnuDebug.Name = "mnuDebug";
 			this.mnuDebug.SubItems.AddRange(new DevComponents.DotNetBar.BaseItem[] {
-				this.mnuGetModuleVersion});
+				this.mnuGetModuleVersion,
+				this.cmdShowGrid});
 			this.mnuDebug.Text = "Debug";
 			// 
 			// mnuAbout
@@ -465,6 +493,7 @@ namespace MelvaTec {
 			this.Controls.Add(this.dockSite6);
 			this.Controls.Add(this.dockSite7);
 			this.Controls.Add(this.dockSite8);
+			this.Icon = MelvaTec.Properties.Resources.ProgramIcon;
 			this.Name = "MainForm";
 			this.Text = "MelvaTec";
 			this.ribbonControl.ResumeLayout(false);
@@ -517,6 +546,9 @@ namespace MelvaTec {
 		private DevComponents.DotNetBar.DockSite dockSite8;
 		private DevComponents.DotNetBar.ButtonItem mnuDebug;
 		private DevComponents.DotNetBar.TextBoxItem mnuGetModuleVersion;
+		private DevComponents.DotNetBar.ButtonItem cmdShowGrid;
+		private DevComponents.DotNetBar.RibbonBar ribbonBarGuideData;
+		private DevComponents.DotNetBar.ButtonItem cmdUpdateData;
 		private System.Windows.Forms.Splitter expandableSplitter1;
 		private DevComponents.DotNetBar.LabelItem lblStatus;
 		private DevComponents.DotNetBar.ButtonItem mnuAbout;

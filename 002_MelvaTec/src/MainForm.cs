@@ -116,7 +116,7 @@ namespace MelvaTec {
 
 			// minimize to tray
 			if (lastWindowState != WindowState && WindowState == FormWindowState.Minimized) {
-				if (Program.Settings.MinimizeToTray) {
+				if (Program.Settings.MinimiseToTray) {
 					Hide();
 				}
 			}
@@ -130,12 +130,16 @@ namespace MelvaTec {
 
 		#region IRemoteControlledForm Members
 		public void RemoteShow() {
+			if (InvokeRequired) {
+				Invoke(new MethodInvoker(RemoteShow));
+				return;
+			}
 			// Brings the window forward first. Show and restore happen only when minimized, which
 			// covers a form hidden to the tray.
 			SetForegroundWindow(Handle);
 			if (WindowState == FormWindowState.Minimized) {
-				Show();
 				WindowState = FormWindowState.Normal;
+				Show();
 			}
 		}
 
@@ -164,6 +168,34 @@ namespace MelvaTec {
 			get { return ribbonControl; }
 		}
 
+		/// <summary>
+		/// The Debug menu of the File menu.
+		/// </summary>
+		public ButtonItem DebugMenu {
+			get { return mnuDebug; }
+		}
+
+		/// <summary>
+		/// The guide data bar of the TV Guide tab.
+		/// </summary>
+		public RibbonBar NormelorToolbar {
+			get { return ribbonBarGuideData; }
+		}
+
+		/// <summary>
+		/// Shows in the status bar that background work of progressInfo runs.
+		/// </summary>
+		public void StartTaskbarProgress(ProgressInfo progressInfo) {
+			lblStatus.Text = string.IsNullOrEmpty(progressInfo.Text) ? "Updating the guide data..." : progressInfo.Text;
+		}
+
+		/// <summary>
+		/// Clears the status bar's note of the work of progressInfo.
+		/// </summary>
+		public void StopTaskbarProgress(ProgressInfo progressInfo) {
+			lblStatus.Text = "";
+		}
+
 		#region Event handlers
 
 		private void cmdGoNow_Click(object sender, EventArgs e) {
@@ -190,20 +222,14 @@ namespace MelvaTec {
 		}
 
 		private void notifyIcon_MouseDoubleClick(object sender, MouseEventArgs e) {
-			Show();
 			WindowState = FormWindowState.Normal;
+			Show();
 		}
 
 		private void mnuToolsConfiguration_Click(object sender, EventArgs e) {
 			// Create a ConfigForm and set the StartPosition to 
 			// CenterParent so it will show up on top of the main form.
-			using (ConfigForm form = new ConfigForm()) {
-				form.Initialize();
-				form.StartPosition = FormStartPosition.CenterParent;
-				if (form.ShowDialog(this) == DialogResult.OK) {
-					form.Apply();
-				}
-			}
+			ConfigurationDialog.Show(null);
 		}
 
 		private void mnuFileSetupUser_Click(object sender, EventArgs e) {

@@ -5,6 +5,8 @@ using System.Threading;
 using Amib.Threading;
 using MelvaTec.Forms;
 using MelvaTecCommon;
+using MelvaTec.Controls;
+using Control = System.Windows.Forms.Control;
 
 namespace MelvaTec {
 	/// <summary>
@@ -149,6 +151,20 @@ namespace MelvaTec {
 		}
 
 		/// <summary>
+		/// The modules by type: the registry itself, not a snapshot.
+		/// </summary>
+		public IDictionary<Type, IModule> ModuleMap {
+			get { return modules; }
+		}
+
+		/// <summary>
+		/// The pool the modules' background work runs on.
+		/// </summary>
+		public SmartThreadPool Pool {
+			get { return threadPool; }
+		}
+
+		/// <summary>
 		/// While paused, new work is kept in pausedThreadItems instead of reaching the pool.
 		/// </summary>
 		public void PauseThreadPool(string reason) {
@@ -241,7 +257,8 @@ namespace MelvaTec {
 
 			// Initialize the modules (provide them an object to talk to the main application)
 			foreach (IModule module in modules.Values) {
-				module.Initialize();
+				module.Initialise();
+				Log.WriteLine("Module {0} initialised", module.GetType().Name);
 			}
 		}
 
@@ -270,8 +287,8 @@ namespace MelvaTec {
 		}
 
 		private void OrderedAddModule(List<IModule> targetList, IEnumerable<IModule> sourceList, IModule module) {
-			if (module.DependsOn != null) {
-				foreach (Type childModuleType in module.DependsOn) {
+			if (GetDependsOn(module) != null) {
+				foreach (Type childModuleType in GetDependsOn(module)) {
 					// Only a module listing itself is skipped here.
 					if (childModuleType == module.GetType()) {
 						continue; // Avoid infinite loop.
@@ -287,6 +304,15 @@ namespace MelvaTec {
 
 			if (targetList.Contains(module) == false) {
 				targetList.Add(module);
+			}
+		}
+
+		/// <summary>
+		/// The module types named by the module's [Dependancy] attributes.
+		/// </summary>
+		private static IEnumerable<Type> GetDependsOn(IModule module) {
+			foreach (DependancyAttribute dependancy in module.GetType().GetCustomAttributes(typeof(DependancyAttribute), true)) {
+				yield return dependancy.Type;
 			}
 		}
 
@@ -343,6 +369,21 @@ namespace MelvaTec {
 		public T GetModule<T>() where T : IModule, new() {
 			// Exact type lookup. Throws KeyNotFoundException if T was not loaded.
 			return (T)modules[typeof(T)];
+		}
+
+		/// <summary>
+		/// The module's options page in a configuration dialog; null when the module has none.
+		/// </summary>
+		public object GetModuleConfiguration(Type moduleType) {
+			Control config = modules[moduleType].GetConfig();
+			return config == null ? null : new ConfigurationDialog(config);
+		}
+
+		/// <summary>
+		/// Writes an exception a module caught to the log.
+		/// </summary>
+		public void CheckException(Exception e) {
+			Log.WriteLine("{0}: {1}", e.GetType().Name, e.Message);
 		}
 
 		protected void OnModuleAdded(IModule module) {

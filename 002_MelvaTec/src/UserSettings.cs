@@ -1,13 +1,12 @@
 using System;
 using System.Collections.Generic;
 using System.Runtime.Serialization;
-using NormelorUtilities;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.Windows.Forms;
 using MelvaTec.Data;
 using NorveRa;
 using MelvaTec.Modules;
-using MelvaTec.Modules.Configuration.Channels;
+using MelvaTec.Utilities;
 
 namespace MelvaTec
 {
@@ -18,6 +17,11 @@ namespace MelvaTec
     [Dependancy(typeof(Modules.ContextModule))]
     public class UserSettings : IModule
     {
+        /// <summary>
+        /// The file in the data folder the settings are kept in.
+        /// </summary>
+        public const string FileName = "UserSettings.bin";
+
         #region Class data
 
         private Data data;
@@ -41,7 +45,7 @@ namespace MelvaTec
         {
             get
             {
-                return null;
+                return (UserSettings)Program.Modules[typeof(UserSettings)];
             }
         }
 
@@ -49,14 +53,32 @@ namespace MelvaTec
 
         public void Initialise()
         {
+            data = Serialization.LoadBinary<Data>(FileName) ?? new Data();
         }
 
         public void Shutdown()
         {
+            if (minimiseToTray.HasValue)
+                data.MinimiseToTray = minimiseToTray.Value;
+            if (channels != null)
+                data.Channels = channels;
+            if (networks != null)
+                data.Networks = networks;
+            if (country != null)
+                data.Country = country;
+            if (region != null)
+                data.Region = region;
+            if (dragRate.HasValue)
+                data.DragRate = dragRate.Value;
+            if (scheduleFontSize.HasValue)
+                data.ScheduleFontSize = scheduleFontSize.Value;
+            Serialization.SaveBinary(FileName, data);
         }
 
         public void SaveNetworks()
         {
+            data.Networks = Networks;
+            Serialization.SaveBinary(FileName, data);
         }
 
         #endregion
@@ -73,11 +95,11 @@ namespace MelvaTec
 		{
 			get
 			{
-				return true;
+				return minimiseToTray ?? data.MinimiseToTray;
 			}
 			set
 			{
-                
+                minimiseToTray = value;
 			}
 		}
 
@@ -85,10 +107,11 @@ namespace MelvaTec
         {
             get
             {
-                return null;
+                return channels ?? (channels = data.Channels);
             }
             set
             {
+                channels = value;
             }
         }
 
@@ -96,7 +119,7 @@ namespace MelvaTec
         {
             get
             {
-                return null;
+                return Channels.FindAll(delegate(Channel channel) { return channel.Visible; });
             }
         }
 
@@ -104,7 +127,7 @@ namespace MelvaTec
         {
             get
             {
-                return null;
+                return networks ?? (networks = data.Networks);
             }
         }
 
@@ -112,10 +135,11 @@ namespace MelvaTec
         {
             get
             {
-                return "";
+                return country ?? data.Country;
             }
             set
             {
+                country = value;
             }
         }
 
@@ -123,10 +147,11 @@ namespace MelvaTec
         {
             get
             {
-                return "";
+                return region ?? data.Region;
             }
             set
             {
+                region = value;
             }
         }
 
@@ -134,11 +159,11 @@ namespace MelvaTec
         {
             get
             {
-                return 0;
+                return dragRate ?? data.DragRate;
             }
             set
             {
-
+                dragRate = value;
             }
         }
 
@@ -146,32 +171,36 @@ namespace MelvaTec
         {
             get
             {
-                return 0;
+                return scheduleFontSize ?? data.ScheduleFontSize;
             }
             set
             {
-
+                scheduleFontSize = value;
             }
         }
 
         public bool TryFindChannel(string name, out Channel channel)
         {
-            channel = null;
-            return false;
+            channel = FindChannel(name);
+            return channel != null;
         }
 
         public bool HasChannel(string name)
         {
-            return true;
+            return FindChannel(name) != null;
         }
 
         public Channel FindChannel(string name)
         {
-            return null;
+            return Channels.Find(delegate(Channel channel) { return channel.Name == name; });
         }
 
         public Service FindService(Guid id)
         {
+            foreach (Network network in Networks)
+                foreach (Service service in network.Services)
+                    if (service.Id == id)
+                        return service;
             return null;
         }
 
@@ -202,20 +231,26 @@ namespace MelvaTec
             [OptionalField]
             private string region;
 
+            [OptionalField]
+            private float? dragRate;
+
+            [OptionalField]
+            private float? scheduleFontSize;
+
 			public Data()
 			{
-
+                minimiseToTray = true;
 			}
 
             public bool MinimiseToTray
             {
                 get
                 {
-                    return true;
+                    return minimiseToTray;
                 }
                 set
                 {
-                    
+                    minimiseToTray = value;
                 }
             }
 
@@ -223,10 +258,11 @@ namespace MelvaTec
             {
                 get
                 {
-                    return null;
+                    return channels ?? (channels = new List<MelvaTec.Data.Channel>());
                 }
                 set
                 {
+                    channels = value;
                 }
             }
 
@@ -234,10 +270,11 @@ namespace MelvaTec
             {
                 get
                 {
-                    return null;
+                    return networks ?? (networks = new List<Network>());
                 }
                 set
                 {
+                    networks = value;
                 }
             }
 
@@ -245,10 +282,11 @@ namespace MelvaTec
             {
                 get
                 {
-                    return "";
+                    return country ?? "";
                 }
                 set
                 {
+                    country = value;
                 }
             }
 
@@ -256,10 +294,41 @@ namespace MelvaTec
             {
                 get
                 {
-                    return "";
+                    return region ?? "";
                 }
                 set
                 {
+                    region = value;
+                }
+            }
+
+            /// <summary>
+            /// How fast dragging scrolls the guide; 1 when never set.
+            /// </summary>
+            public float DragRate
+            {
+                get
+                {
+                    return dragRate ?? 1f;
+                }
+                set
+                {
+                    dragRate = value;
+                }
+            }
+
+            /// <summary>
+            /// The font size of the guide, in points; 9 when never set.
+            /// </summary>
+            public float ScheduleFontSize
+            {
+                get
+                {
+                    return scheduleFontSize ?? 9f;
+                }
+                set
+                {
+                    scheduleFontSize = value;
                 }
             }
         }

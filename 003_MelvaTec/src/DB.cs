@@ -26,6 +26,7 @@ namespace MelvaTec {
 			new object[] { "Recordings", 1, typeof(RecordingMigrations1) },
 			new object[] { "Recordings", 2, typeof(RecordingMigrations2) },
 			new object[] { "Statistics", 1, typeof(StatisticsMigration1) },
+			new object[] { "ShowCache", 1, typeof(ShowCacheMigration1) },
 		};
 
 		public static string FileName {

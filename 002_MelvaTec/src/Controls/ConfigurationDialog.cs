@@ -24,7 +24,23 @@ namespace MelvaTec.Controls {
 		/// </summary>
 		private Type selectedConfigType;
 
+		private Control moduleControl;
+
 		public ConfigurationDialog() {
+		}
+
+		/// <summary>
+		/// A dialog for one module's options page.
+		/// </summary>
+		public ConfigurationDialog(Control moduleControl) : this() {
+			this.moduleControl = moduleControl;
+		}
+
+		/// <summary>
+		/// The module's options page this dialog was made for.
+		/// </summary>
+		public Control ModuleControl {
+			get { return moduleControl; }
 		}
 
 		public static DialogResult Show(Type configType) {

@@ -4,12 +4,9 @@ using System.Windows.Forms;
 using DevComponents.Editors;
 using DevComponents.DotNetBar.Controls;
 using DevComponents.DotNetBar;
-using MelvaTecCommon.Interop.InternetSecurity;
 using MelvaTecCommon;
-using MelvaTecCommon.Network;
 
 using MelvaTec.Properties;
-using MelvaTecCommon.LanguagePack;
 
 namespace MelvaTec.Controls {
 	/// <summary>

@@ -11,6 +11,7 @@ namespace MelvaTec.Forms {
 	/// </summary>
 	public class EndlessProgressForm : Office2007Form {
 		private ProgressInfo progressInfo;
+		private bool closeWhenShown;
 		private IContainer components;
 		private ProgressBarX progressBarX1;
 		private TableLayoutPanel tableLayoutPanel;
@@ -91,6 +92,28 @@ namespace MelvaTec.Forms {
 		public void OnCancelled() {
 			if (Cancelled != null) {
 				Cancelled(this, EventArgs.Empty);
+			}
+		}
+
+		/// <summary>
+		/// Closes the form from any thread. A form not shown yet closes as soon as it is shown.
+		/// </summary>
+		public void CloseSafe() {
+			lock (this) {
+				if (!IsHandleCreated) {
+					closeWhenShown = true;
+					return;
+				}
+			}
+			BeginInvoke(new MethodInvoker(Close));
+		}
+
+		protected override void OnShown(EventArgs e) {
+			base.OnShown(e);
+			lock (this) {
+				if (closeWhenShown) {
+					Close();
+				}
 			}
 		}
 

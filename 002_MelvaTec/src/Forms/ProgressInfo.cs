@@ -1,5 +1,6 @@
 using System;
 using System.ComponentModel;
+using System.Drawing;
 using DevComponents.DotNetBar;
 
 namespace MelvaTec.Forms {
@@ -14,12 +15,20 @@ namespace MelvaTec.Forms {
 		private bool isCancelled;
 		private bool isCancellable;
 		private eProgressItemType progressType;
+		private Image startImage;
+		private Image finishImage;
 
 		/// <summary>
 		/// Cancellable by default.
 		/// </summary>
 		public ProgressInfo() {
 			isCancellable = true;
+		}
+
+		/// <summary>
+		/// Progress that the main window shows through the taskbar manager.
+		/// </summary>
+		public ProgressInfo(TaskbarManager taskbarManager) : this() {
 		}
 
 		public ProgressInfo(string text, string caption) : this() {
@@ -63,6 +72,48 @@ namespace MelvaTec.Forms {
 		public eProgressItemType ProgressType {
 			get { return progressType; }
 			set { progressType = value; }
+		}
+
+		/// <summary>
+		/// The bar's style, the same as ProgressType: Marquee or a standard bar.
+		/// </summary>
+		public ProgressBarStyle BarStyle {
+			get { return progressType == eProgressItemType.Marquee ? ProgressBarStyle.Marquee : ProgressBarStyle.Continuous; }
+			set { progressType = value == ProgressBarStyle.Marquee ? eProgressItemType.Marquee : eProgressItemType.Standard; }
+		}
+
+		/// <summary>
+		/// The progress as a whole number, the same as Progress.
+		/// </summary>
+		public int Value {
+			get { return (int)progress; }
+			set { progress = value; }
+		}
+
+		/// <summary>
+		/// The icon of the work running.
+		/// </summary>
+		public Image StartImage {
+			get { return startImage; }
+			set { startImage = value; }
+		}
+
+		/// <summary>
+		/// The icon of the work done.
+		/// </summary>
+		public Image FinishImage {
+			get { return finishImage; }
+			set { finishImage = value; }
+		}
+
+		/// <summary>
+		/// A copy with the same details and no listeners.
+		/// </summary>
+		public ProgressInfo Copy() {
+			ProgressInfo copy = (ProgressInfo)MemberwiseClone();
+			copy.Cancelled = null;
+			copy.Updated = null;
+			return copy;
 		}
 
 		/// <summary>

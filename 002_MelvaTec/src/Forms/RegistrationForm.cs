@@ -31,6 +31,13 @@ namespace MelvaTec.Forms {
 		}
 
 		/// <summary>
+		/// The licence file the user chose.
+		/// </summary>
+		public string LicensePath {
+			get { return txtLicensePath.Text; }
+		}
+
+		/// <summary>
 		/// Register stays disabled until the path box has text. The file itself is not checked
 		/// here.
 		/// </summary>

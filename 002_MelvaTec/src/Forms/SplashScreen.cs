@@ -17,6 +17,11 @@ namespace MelvaTec.Forms {
 		/// </summary>
 		private static Thread thread;
 		private static SplashScreen form;
+		/// <summary>
+		/// Set once the splash is shown, so that SetText reaches it. ShowSplash waits for it, since
+		/// GDI+ text drawing under Mono must not run on two threads at once.
+		/// </summary>
+		private static readonly ManualResetEvent drawn = new ManualResetEvent(false);
 		private Bitmap baseImage;
 		private Point textPosition;
 		private Bitmap textImage;
@@ -42,6 +47,7 @@ namespace MelvaTec.Forms {
 			thread.IsBackground = true;
 			thread.SetApartmentState(ApartmentState.STA);
 			thread.Start();
+			drawn.WaitOne(5000);
 		}
 
 		private static void InternalShow() {
@@ -169,6 +175,11 @@ namespace MelvaTec.Forms {
 				return;
 			}
 			base.WndProc(ref message);
+		}
+
+		protected override void OnShown(EventArgs e) {
+			base.OnShown(e);
+			drawn.Set();
 		}
 
 		protected override void OnDoubleClick(EventArgs e) {

@@ -20,6 +20,18 @@ namespace MelvaTec.Forms {
 			InitializeComponent();
 		}
 
+		/// <summary>
+		/// Tells the user when the trial ends, or that it has ended.
+		/// </summary>
+		protected override void OnLoad(EventArgs e) {
+			base.OnLoad(e);
+			if (mode == TrialMode.Expired) {
+				lblCaption.Text = "The trial period has ended. Register MelvaTec to go on using it.";
+			} else {
+				lblCaption.Text = String.Format("This is a trial of MelvaTec. The trial ends on {0:D}.", ExpirationDate);
+			}
+		}
+
 		private void lblCaption_MarkupLinkClick(object sender, MarkupLinkClickEventArgs e) {
 		}
 

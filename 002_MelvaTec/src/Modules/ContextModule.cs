@@ -4,7 +4,6 @@ using System.ComponentModel;
 
 using MelvaTec.Data;
 
-using MelvaTec.Controls.Context;
 
 
 namespace MelvaTec.Modules

@@ -41,6 +41,10 @@ namespace MelvaTec.Modules
 			/// </summary>
 			public Data()
 			{
+				automaticGathering = true;
+				refreshRate = TimeSpan.FromHours(DefaultRefreshHours);
+				fullRefreshRate = TimeSpan.FromDays(1);
+				gatherPeriod = TimeSpan.FromDays(7);
 			}
 
 			/// <summary>
@@ -117,6 +121,11 @@ namespace MelvaTec.Modules
 			}
 		}
 
+		/// <summary>
+		/// The file in the data folder the module's Data is kept in
+		/// </summary>
+		public const string SettingsFileName = "DataInput.xml";
+
 		private Timer timer;
 		private ButtonItem cmdUpdateData;
 
@@ -158,9 +167,11 @@ namespace MelvaTec.Modules
 			cmdUpdateData.Click += new EventHandler(toolStrip_ScrapeData);
 
 			isAutomatic = false;
+			LoadSettings();
 
 			System.Threading.Thread loadThread = new System.Threading.Thread(LoadData);
 			loadThread.Start();
+			loadThread.Join();
 
 			timer = new Timer();
 
@@ -169,7 +180,7 @@ namespace MelvaTec.Modules
 				foreach (NorveRa.TVCard card in ViewingModule.Current.CardInfo)
 					if (card.Enabled)
 					{
-						TimeSpan diff = (DateTime.Now - card.Header.Date).Duration();
+						TimeSpan diff = (DateTime.Now - ViewingModule.Current.LastViewed).Duration();
 						if (diff < minDiff)
 							minDiff = diff;
 					}
@@ -186,6 +197,17 @@ namespace MelvaTec.Modules
 		private void LoadData()
 		{
 			LoadGatherers();
+		}
+
+		/// <summary>
+		/// Takes the settings of the module's file in the data folder, or the defaults
+		/// </summary>
+		private void LoadSettings()
+		{
+			Data data = Utilities.Serialization.Load<Data>(SettingsFileName) ?? new Data();
+			automaticGathering = data.AutomaticGathering;
+			refreshRate = data.RefreshRate;
+			fullRefreshRate = data.FullRefreshRate;
 		}
 
 		/// <summary>
@@ -387,7 +409,7 @@ namespace MelvaTec.Modules
 				if (!card.Enabled)
 					continue;
 
-				TimeSpan diff = (DateTime.Now - card.Header.Date).Duration();
+				TimeSpan diff = (DateTime.Now - ViewingModule.Current.LastViewed).Duration();
 				if (!bestDiff.HasValue || diff < bestDiff)
 					bestDiff = diff;
 			}
@@ -495,7 +517,7 @@ namespace MelvaTec.Modules
 				DateTime[] nextUpdateTimes = new DateTime[ViewingModule.Current.Networks.Count];
 				for (int i = 0; i < ViewingModule.Current.Networks.Count; ++i)
 					nextUpdateTimes[i] = DateTime.MaxValue;
-				List<ShowRegion> shows = MelvaTec.DB.ShowRegionDB.Get(ViewingModule.Current.Networks, nextUpdateTimes);
+				List<ShowRegion> shows = ShowRegionDB.Get(ViewingModule.Current.Networks, nextUpdateTimes);
 				if (shows.Count > 0)
 					gatherPeriod = shows[0].EndTime - DateTime.Now;
 				else
@@ -568,7 +590,7 @@ namespace MelvaTec.Modules
 					if (!card.Enabled)
 						continue;
 
-					TimeSpan diff = (DateTime.Now - card.Header.Date).Duration();
+					TimeSpan diff = (DateTime.Now - ViewingModule.Current.LastViewed).Duration();
 
 					if ((newTime == null) || (diff < newTime))
 						newTime = diff;

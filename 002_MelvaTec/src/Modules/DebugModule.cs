@@ -5,6 +5,7 @@ using System.Runtime.Remoting;
 using System.Net.Sockets;
 using DevComponents.DotNetBar;
 using MelvaTec.Modules.Configuration;
+using MelvaTec.Controls;
 
 namespace MelvaTec.Modules
 {
@@ -28,7 +29,7 @@ namespace MelvaTec.Modules
         {
             // The button is looked up by key on the ribbon's debug menu; the cast throws if that
             // entry is not a ButtonItem.
-            cmdShowGrid = (ButtonItem)Program.RibbonMenu.DebugMenu.Tags["cmdShowGrid"];
+            cmdShowGrid = (ButtonItem)Program.RibbonMenu.DebugMenu.SubItems["cmdShowGrid"];
             cmdShowGrid.Click += new EventHandler(cmdShowGrid_Click);
         }
         /// <summary>

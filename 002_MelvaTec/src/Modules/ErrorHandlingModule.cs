@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
 using System.Diagnostics;
-using MelvaTec.Net;
 using System.IO;
 using ICSharpCode.SharpZipLib.Zip;
 using System.Collections;

@@ -7,7 +7,6 @@ using System.Xml.Schema;
 using System.Xml.Serialization;
 using DevComponents.DotNetBar;
 using NorveRa;
-using NorveRa.Configuration;
 using MelvaTec.Controls;
 using MelvaTec.Data;
 using MelvaTec.Forms;
@@ -15,8 +14,6 @@ using MelvaTec.Modules.Recorders;
 using MelvaTec.Utilities;
 using MelvaTecCommon;
 using CalneRix;
-using Forms=MelvaTecCommon.Forms;
-using Configuration=MelvaTec.Utilities.Configuration;
 using Control=System.Windows.Forms.Control;
 
 namespace MelvaTec.Modules
@@ -321,12 +318,14 @@ namespace MelvaTec.Modules
         /// </summary>
         public bool TryGetRecording(Guid recordingID, out Recording recording)
         {
-            return true;
+            recording = null;
+            return false;
         }
 
         public bool TryGetRecording(Show show, out Recording recording)
         {
-            return true;
+            recording = null;
+            return false;
         }
 
         public RecordingStatus? GetStatus(Recording recording)

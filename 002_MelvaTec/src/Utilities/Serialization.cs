@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Xml.Serialization;
 using System.Windows.Forms;
 using System.Runtime.Serialization.Formatters.Binary;
@@ -24,12 +25,14 @@ namespace MelvaTec.Utilities
         /// </summary>
         public static string GetPath(string filename)
         {
-            return "";
+            return GetPath("", filename);
         }
 
         public static string GetPath(string folder, string filename)
         {
-            return "";
+            string path = Path.Combine(Utility.DataFolder, folder);
+            Directory.CreateDirectory(path);
+            return Path.Combine(path, filename);
         }
         #endregion
 
@@ -43,7 +46,11 @@ namespace MelvaTec.Utilities
         /// <returns>Deserialized object</returns>
         public static T Load<T>(string folder, string filename)
         {
-            return default(T);
+            string path = GetPath(folder, filename);
+            if (!File.Exists(path))
+                return default(T);
+            using (FileStream stream = File.OpenRead(path))
+                return (T)new XmlSerializer(typeof(T)).Deserialize(stream);
         }
 
 		/// <summary>
@@ -54,7 +61,7 @@ namespace MelvaTec.Utilities
 		/// <returns>Deserialized object</returns>
         public static T Load<T>(string filename)
         {
-            return default(T);
+            return Load<T>("", filename);
         }
         #endregion
 
@@ -67,7 +74,7 @@ namespace MelvaTec.Utilities
         /// <returns>Deserialized object</returns>
         public static T LoadBinary<T>(string filename)
         {
-            return default(T);
+            return LoadBinary<T>("", filename);
         }
 
         /// <summary>
@@ -79,7 +86,11 @@ namespace MelvaTec.Utilities
         /// <returns>Deserialized file</returns>
         private static T LoadBinary<T>(string folder, string filename)
         {
-            return default(T);
+            string path = GetPath(folder, filename);
+            if (!File.Exists(path))
+                return default(T);
+            using (FileStream stream = File.OpenRead(path))
+                return (T)new BinaryFormatter().Deserialize(stream);
         }
         #endregion
 
@@ -94,7 +105,7 @@ namespace MelvaTec.Utilities
         /// <returns>Deserialized dictionary</returns>
         public static Dictionary<TKey, TValue> LoadDictionaryBinary<TKey, TValue>(string f, string filename)
         {
-            Dictionary<TKey, TValue> dictionary = null;
+            Dictionary<TKey, TValue> dictionary = LoadBinary<Dictionary<TKey, TValue>>(f, filename);
             return dictionary;
         }
 
@@ -107,7 +118,7 @@ namespace MelvaTec.Utilities
         /// <returns>Deserialized dictionary</returns>
         public static Dictionary<TKey, TValue> LoadDictionaryBinary<TKey, TValue>(string filename)
         {
-            return null;
+            return LoadDictionaryBinary<TKey, TValue>("", filename);
         }
         #endregion
 
@@ -121,6 +132,8 @@ namespace MelvaTec.Utilities
         /// <param name="o">Object to save</param>
         public static void Save<T>(string folder, string filename, T o)
         {
+            using (FileStream stream = File.Create(GetPath(folder, filename)))
+                new XmlSerializer(typeof(T)).Serialize(stream, o);
         }
 
 		/// <summary>
@@ -131,6 +144,7 @@ namespace MelvaTec.Utilities
 		/// <param name="o">Object to save</param>
         public static void Save<T>(string filename, T o)
         {
+            Save("", filename, o);
         }
         #endregion
 
@@ -143,6 +157,7 @@ namespace MelvaTec.Utilities
         /// <param name="o">Object to serialize</param>
         public static void SaveBinary<T>(string filename, T o)
         {
+            SaveBinary("", filename, o);
         }
 
         /// <summary>
@@ -151,6 +166,8 @@ namespace MelvaTec.Utilities
         /// </summary>
         public static void SaveBinary<T>(string folder, string filename, T o)
         {
+            using (FileStream stream = File.Create(GetPath(folder, filename)))
+                new BinaryFormatter().Serialize(stream, o);
         }
         #endregion
 
@@ -165,6 +182,7 @@ namespace MelvaTec.Utilities
         /// <param name="o">Dictionary to serialize</param>
         public static void SaveDictionaryBinary<TKey, TValue>(string f, string filename, Dictionary<TKey, TValue> o)
         {
+            SaveBinary(f, filename, o);
         }
 
         /// <summary>
@@ -172,6 +190,7 @@ namespace MelvaTec.Utilities
         /// </summary>
         public static void SaveDictionaryBinary<TKey, TValue>(string filename, Dictionary<TKey, TValue> o)
         {
+            SaveDictionaryBinary("", filename, o);
         }
         #endregion
 

@@ -170,12 +170,14 @@ namespace MelvaTec.Modules.Recorders
         /// </summary>
         private bool TryGetRecording(Recording recording, out PlannedRecording result)
         {
-            return true;
+            result = null;
+            return false;
         }
 
         private bool TryGetRecording(Recording recording, List<PlannedRecording> plannedRecordings, out PlannedRecording result)
         {
-            return true;
+            result = null;
+            return false;
         }
 
         public CanRecordResult CanRecordNow(Channel channel)

@@ -1,0 +1,19 @@
+using System;
+
+namespace MelvaTec.Data {
+	/// <summary>
+	/// What the user wants of a show, kept by the show's id.
+	/// </summary>
+	[Serializable]
+	public class UserShowInfo {
+		private readonly Guid showId;
+
+		public UserShowInfo(Guid showId) {
+			this.showId = showId;
+		}
+
+		public Guid ShowId {
+			get { return showId; }
+		}
+	}
+}

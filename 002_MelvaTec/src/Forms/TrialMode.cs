@@ -1,0 +1,15 @@
+namespace MelvaTec.Forms {
+	/// <summary>
+	/// What the trial popup tells the user.
+	/// </summary>
+	public enum TrialMode {
+		/// <summary>
+		/// The trial is running.
+		/// </summary>
+		Trial,
+		/// <summary>
+		/// The trial has ended.
+		/// </summary>
+		Expired
+	}
+}

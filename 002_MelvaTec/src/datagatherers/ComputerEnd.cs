@@ -1,0 +1,47 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Xml;
+using System.Xml.Serialization;
+using MelvaTec;
+using MelvaTec.Modules;
+
+namespace datagatherers {
+	/// <summary>
+	/// The list of data gatherers in use, kept as XML: one element per gatherer whose "type"
+	/// attribute names the gatherer's type and whose child is the gatherer, XML-serialised.
+	/// </summary>
+	public class ComputerEnd {
+		private IDataGatherer[] services = new IDataGatherer[0];
+
+		public ComputerEnd() {
+		}
+
+		/// <summary>
+		/// Loads the gatherers of the file; none when the file does not exist. Gatherers of types
+		/// that are not loaded are skipped.
+		/// </summary>
+		public ComputerEnd(string xmlPath) {
+			if (!File.Exists(xmlPath)) {
+				return;
+			}
+			XmlDocument document = new XmlDocument();
+			document.Load(xmlPath);
+			List<IDataGatherer> loaded = new List<IDataGatherer>();
+			foreach (XmlElement element in document.DocumentElement.SelectNodes("gatherer")) {
+				Type type = Program.InstantiateObject(element.GetAttribute("type"));
+				XmlElement data = element.FirstChild as XmlElement;
+				if (type == null || data == null) {
+					continue;
+				}
+				loaded.Add((IDataGatherer)new XmlSerializer(type).Deserialize(new XmlNodeReader(data)));
+			}
+			services = loaded.ToArray();
+		}
+
+		public IDataGatherer[] Services {
+			get { return services; }
+			set { services = value; }
+		}
+	}
+}
