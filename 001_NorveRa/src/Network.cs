@@ -25,7 +25,6 @@ namespace NorveRa
         public Guid Id
         {
             get { return id; }
-            internal set { id = value; }
         }
 
         public string Name

@@ -61,7 +61,8 @@ namespace NorveRa
         /// </summary>
         private static List<Section> FindPmt(SectionCollector collector, short pmtPid)
         {
-            Dictionary<int, short> programs = ReadPat(collector);
+            int transportStreamId;
+            Dictionary<int, short> programs = ReadPat(collector, out transportStreamId);
             if (programs == null) return null;
             foreach (KeyValuePair<int, short> program in programs)
             {
@@ -72,11 +73,17 @@ namespace NorveRa
             return null;
         }
 
-        private static Dictionary<int, short> ReadPat(SectionCollector collector)
+        /// <summary>
+        /// program_number to program_map_PID from the complete PAT, whose transport_stream_id is given
+        /// out; null while the PAT is incomplete.
+        /// </summary>
+        private static Dictionary<int, short> ReadPat(SectionCollector collector, out int transportStreamId)
         {
+            transportStreamId = 0;
             List<Section> pat = collector.GetSections((int)DVBReservedPID.PAT, delegate(Section s) { return s.TableId == (byte)TableType.PAT; });
             if (pat.Count == 0) return null;
-            List<Section> table = collector.GetTable((int)DVBReservedPID.PAT, (int)TableType.PAT, pat[0].TableIdExtension);
+            transportStreamId = pat[0].TableIdExtension;
+            List<Section> table = collector.GetTable((int)DVBReservedPID.PAT, (int)TableType.PAT, transportStreamId);
             if (table == null) return null;
             Dictionary<int, short> programs = new Dictionary<int, short>();
             foreach (Section section in table) SiDecoder.ReadPat(section, programs);
@@ -94,9 +101,9 @@ namespace NorveRa
             SectionCollector collector = new SectionCollector((int)DVBReservedPID.PAT, NitPid, SdtPid);
             collector.Collect(sectionsFilter, IsNetworkComplete, NetworkTimeout);
 
-            Dictionary<int, short> programs = ReadPat(collector);
+            int transportStreamId;
+            Dictionary<int, short> programs = ReadPat(collector, out transportStreamId);
             if (programs == null) return null;
-            int transportStreamId = collector.GetSections((int)DVBReservedPID.PAT, delegate(Section s) { return true; })[0].TableIdExtension;
 
             Network stored = LoadNetwork(tuningInfo);
             Network network = new Network(stored != null ? stored.Id : Guid.NewGuid(), string.Empty, tuningInfo);
@@ -141,7 +148,8 @@ namespace NorveRa
         /// </summary>
         private static bool IsNetworkComplete(SectionCollector collector)
         {
-            Dictionary<int, short> programs = ReadPat(collector);
+            int transportStreamId;
+            Dictionary<int, short> programs = ReadPat(collector, out transportStreamId);
             if (programs == null) return false;
             bool complete = true;
             foreach (KeyValuePair<int, short> program in programs)
@@ -149,7 +157,6 @@ namespace NorveRa
                 collector.AddPid(program.Value);
                 if (collector.GetTable(program.Value, (int)TableType.PMT, program.Key) == null) complete = false;
             }
-            int transportStreamId = collector.GetSections((int)DVBReservedPID.PAT, delegate(Section s) { return true; })[0].TableIdExtension;
             return complete && collector.GetTable(SdtPid, (int)TableType.SDTActual, transportStreamId) != null && FindNit(collector) != null;
         }
 
@@ -267,7 +274,7 @@ namespace NorveRa
                 using (DbDataReader reader = db.ExecuteReader(conn, "SELECT ID, Name FROM Networks WHERE Frequency = ? AND Bandwidth = ?",
                     tuningInfo.Frequency, tuningInfo.Bandwidth))
                 {
-                    if (reader.Read()) network = new Network(ToGuid(reader.GetValue(0)), reader.GetValue(1).ToString(), tuningInfo);
+                    if (reader.Read()) network = new Network(reader.GetGuid(0), reader.GetValue(1).ToString(), tuningInfo);
                 }
                 if (network == null) return null;
 
@@ -278,7 +285,7 @@ namespace NorveRa
                 {
                     while (reader.Read())
                     {
-                        Service service = new DVBTService(ToGuid(reader.GetValue(0)));
+                        Service service = new DVBTService(reader.GetGuid(0));
                         service.Network = network;
                         service.Name = reader.GetValue(1).ToString();
                         service.Type = (ServiceType)Enum.Parse(typeof(ServiceType), reader.GetValue(2).ToString());
@@ -300,7 +307,7 @@ namespace NorveRa
                     while (reader.Read())
                     {
                         Service service;
-                        if (!services.TryGetValue(ToGuid(reader.GetValue(0)), out service)) continue;
+                        if (!services.TryGetValue(reader.GetGuid(0), out service)) continue;
                         StreamType type = (StreamType)Enum.Parse(typeof(StreamType), reader.GetValue(1).ToString());
                         byte[] extraData = reader.IsDBNull(3) ? null : (byte[])reader.GetValue(3);
                         service.Streams.Add(new Stream(type, Convert.ToInt16(reader.GetValue(2)), extraData));
@@ -336,17 +343,6 @@ namespace NorveRa
                         Guid.NewGuid(), service.Id, stream.Type.ToString(), (int)stream.PID, stream.ExtraData);
                 }
             }
-        }
-
-        /// <summary>
-        /// A Guid column as SQLite gives it back: a Guid, its 16 bytes or its text.
-        /// </summary>
-        private static Guid ToGuid(object value)
-        {
-            if (value is Guid) return (Guid)value;
-            byte[] bytes = value as byte[];
-            if (bytes != null) return new Guid(bytes);
-            return new Guid(value.ToString());
         }
         #endregion
     }

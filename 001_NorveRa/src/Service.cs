@@ -31,7 +31,6 @@ namespace NorveRa
         public Guid Id
         {
             get { return id; }
-            internal set { id = value; }
         }
 
         /// <summary>

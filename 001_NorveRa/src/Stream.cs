@@ -67,15 +67,7 @@ namespace NorveRa
         /// </summary>
         public bool IsAC3
         {
-            get
-            {
-                if (type != StreamType.Private) return false;
-                for (int i = 0; i + 1 < extraData.Length; i += 2 + extraData[i + 1])
-                {
-                    if (extraData[i] == 0x6A) return true;
-                }
-                return false;
-            }
+            get { return type == StreamType.Private && SiDecoder.FindDescriptor(extraData, 0, extraData.Length, 0x6A) >= 0; }
         }
     }
 }

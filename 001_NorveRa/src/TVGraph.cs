@@ -100,14 +100,21 @@ namespace NorveRa
         /// </summary>
         protected void AddDemuxAndSections(IBaseFilter source)
         {
+            AddDemux(source);
+            sectionsFilter = FilterGraphTools.AddFilterFromClsid(graphBuilder, PsiParserSourceClsid, "PSI Parser");
+            FilterGraphTools.ConnectFilters(graphBuilder, FindFreeOutput(source),
+                DsFindPin.ByDirection(sectionsFilter, PinDirection.Input, 0), false);
+        }
+
+        /// <summary>
+        /// Adds the demultiplexer, fed from a free output of the source.
+        /// </summary>
+        protected void AddDemux(IBaseFilter source)
+        {
             demux = (IBaseFilter)new MPEG2Demultiplexer();
             DsError.ThrowExceptionForHR(graphBuilder.AddFilter(demux, "MPEG-2 Demultiplexer"));
             FilterGraphTools.ConnectFilters(graphBuilder, FindFreeOutput(source),
                 DsFindPin.ByDirection(demux, PinDirection.Input, 0), false);
-
-            sectionsFilter = FilterGraphTools.AddFilterFromClsid(graphBuilder, PsiParserSourceClsid, "PSI Parser");
-            FilterGraphTools.ConnectFilters(graphBuilder, FindFreeOutput(source),
-                DsFindPin.ByDirection(sectionsFilter, PinDirection.Input, 0), false);
         }
 
         /// <summary>

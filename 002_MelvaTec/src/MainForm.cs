@@ -138,8 +138,8 @@ namespace MelvaTec {
 			// covers a form hidden to the tray.
 			SetForegroundWindow(Handle);
 			if (WindowState == FormWindowState.Minimized) {
-				WindowState = FormWindowState.Normal;
 				Show();
+				WindowState = FormWindowState.Normal;
 			}
 		}
 

@@ -25,7 +25,6 @@ namespace MelvaTec {
 		public const string MainFormUri = "MainForm";
 
 		private static AppMutex mutex;
-		private static DebugLevel debugLevel = DebugLevel.None;
 		private static readonly XmlDurationConverter xmlDurationConverter = new XmlDurationConverter();
 		private static readonly IndexLog indexLog = new IndexLog();
 		private static readonly RegistryStore programRegistry = new RegistryStore("Registry.bin");
@@ -129,8 +128,7 @@ namespace MelvaTec {
 		}
 
 		public static DebugLevel DebugLevel {
-			get { return debugLevel; }
-			set { debugLevel = value; }
+			get { return DebugLevel.None; }
 		}
 
 		/// <summary>

@@ -141,17 +141,6 @@ namespace DirectShowLib
 			}
 		}
 
-		public int Pause()
-		{
-			StopStreaming();
-			lock (graphLock)
-			{
-				foreach (IBaseFilter filter in Filters) filter.Pause();
-				state = FilterState.Paused;
-				return DsError.S_OK;
-			}
-		}
-
 		public int Stop()
 		{
 			StopStreaming();
@@ -161,12 +150,6 @@ namespace DirectShowLib
 				state = FilterState.Stopped;
 				return DsError.S_OK;
 			}
-		}
-
-		public int GetState(int msTimeout, out FilterState pfs)
-		{
-			pfs = state;
-			return DsError.S_OK;
 		}
 		#endregion
 

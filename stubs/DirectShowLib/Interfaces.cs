@@ -12,7 +12,6 @@ namespace DirectShowLib
 	public enum FilterState
 	{
 		Stopped,
-		Paused,
 		Running
 	}
 
@@ -32,9 +31,7 @@ namespace DirectShowLib
 	public interface IBaseFilter
 	{
 		int Stop();
-		int Pause();
 		int Run(long tStart);
-		int GetState(int dwMilliSecsTimeout, out FilterState filtState);
 		int FindPin(string Id, out IPin ppPin);
 		int QueryFilterInfo(out FilterInfo pInfo);
 		int JoinFilterGraph(IFilterGraph pGraph, string pName);
@@ -45,10 +42,7 @@ namespace DirectShowLib
 		int Connect(IPin pReceivePin, AMMediaType pmt);
 		int Disconnect();
 		int ConnectedTo(out IPin ppPin);
-		int ConnectionMediaType(AMMediaType pmt);
 		int QueryPinInfo(out PinInfo pInfo);
-		int QueryDirection(out PinDirection pPinDir);
-		int QueryId(out string Id);
 	}
 
 	public interface IFilterGraph
@@ -73,27 +67,22 @@ namespace DirectShowLib
 	public interface IMediaControl
 	{
 		int Run();
-		int Pause();
 		int Stop();
-		int GetState(int msTimeout, out FilterState pfs);
 	}
 
 	public interface IFileSinkFilter
 	{
 		int SetFileName(string pszFileName, AMMediaType pmt);
-		int GetCurFile(out string pszFileName, AMMediaType pmt);
 	}
 
 	public interface IFileSourceFilter
 	{
 		int Load(string pszFileName, AMMediaType pmt);
-		int GetCurFile(out string pszFileName, AMMediaType pmt);
 	}
 
 	public interface IMpeg2Demultiplexer
 	{
 		int CreateOutputPin(AMMediaType pMediaType, string pszPinName, out IPin ppIPin);
-		int SetOutputPinMediaType(string pszPinName, AMMediaType pMediaType);
 		int DeleteOutputPin(string pszPinName);
 	}
 }

@@ -29,15 +29,6 @@ namespace DirectShowLib
 			return DsError.S_OK;
 		}
 
-		public int SetOutputPinMediaType(string pszPinName, AMMediaType pMediaType)
-		{
-			DemuxOutputPin pin = FindOutput(pszPinName);
-			if (pin == null) return DsError.VFW_E_NOT_FOUND;
-			if (pin.Peer != null) return DsError.VFW_E_ALREADY_CONNECTED;
-			pin.MediaType = pMediaType;
-			return DsError.S_OK;
-		}
-
 		public int DeleteOutputPin(string pszPinName)
 		{
 			DemuxOutputPin pin = FindOutput(pszPinName);

@@ -56,10 +56,6 @@ namespace DirectShowLib
 
 	public interface IBasicAudio
 	{
-		int put_Volume(int lVolume);
-		int get_Volume(out int plVolume);
-		int put_Balance(int lBalance);
-		int get_Balance(out int plBalance);
 	}
 
 	public interface IVMRFilterConfig

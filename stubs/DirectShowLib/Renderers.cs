@@ -90,20 +90,12 @@ namespace DirectShowLib
 	[Guid("79376820-07D0-11CF-A24D-0020AFD79767")]
 	public class DSoundRender : StandInFilter, IBasicAudio
 	{
-		private int volume;
-		private int balance;
-
 		public DSoundRender()
 			: base("Default DirectSound Device", 1, 0)
 		{
 			Pins[0].Name = "Audio Input pin (rendered)";
 			Pins[0].MediaType = new AMMediaType { majorType = MediaType.Audio };
 		}
-
-		public int put_Volume(int lVolume) { volume = lVolume; return DsError.S_OK; }
-		public int get_Volume(out int plVolume) { plVolume = volume; return DsError.S_OK; }
-		public int put_Balance(int lBalance) { balance = lBalance; return DsError.S_OK; }
-		public int get_Balance(out int plBalance) { plBalance = balance; return DsError.S_OK; }
 	}
 
 	internal static class VideoInputs

@@ -9,10 +9,6 @@ namespace DirectShowLib
 	{
 		public Guid majorType;
 		public Guid subType;
-		public Guid formatType;
-		public bool fixedSizeSamples;
-		public bool temporalCompression;
-		public int sampleSize;
 	}
 
 	public static class MediaType
@@ -20,7 +16,6 @@ namespace DirectShowLib
 		public static readonly Guid Video = new Guid(0x73646976, 0x0000, 0x0010, 0x80, 0x00, 0x00, 0xaa, 0x00, 0x38, 0x9b, 0x71);
 		public static readonly Guid Audio = new Guid(0x73647561, 0x0000, 0x0010, 0x80, 0x00, 0x00, 0xaa, 0x00, 0x38, 0x9b, 0x71);
 		public static readonly Guid Stream = new Guid(0xe436eb83, 0x524f, 0x11ce, 0x9f, 0x53, 0x00, 0x20, 0xaf, 0x0b, 0xa7, 0x70);
-		public static readonly Guid Mpeg2Sections = new Guid(0x455f176c, 0x4b06, 0x47ce, 0x9a, 0xef, 0x8c, 0xae, 0xf7, 0x3d, 0xf7, 0xb5);
 	}
 
 	public static class MediaSubType
@@ -29,7 +24,6 @@ namespace DirectShowLib
 		public static readonly Guid Mpeg2Audio = new Guid(0xe06d802b, 0xdb46, 0x11cf, 0xb4, 0xd1, 0x00, 0x80, 0x5f, 0x6c, 0xbb, 0xea);
 		public static readonly Guid DolbyAC3 = new Guid(0xe06d802c, 0xdb46, 0x11cf, 0xb4, 0xd1, 0x00, 0x80, 0x5f, 0x6c, 0xbb, 0xea);
 		public static readonly Guid Mpeg2Transport = new Guid(0xe06d8023, 0xdb46, 0x11cf, 0xb4, 0xd1, 0x00, 0x80, 0x5f, 0x6c, 0xbb, 0xea);
-		public static readonly Guid Mpeg2Data = new Guid(0xc892e55b, 0x252d, 0x42b5, 0xa3, 0x16, 0xd9, 0x97, 0xe7, 0xa5, 0xd9, 0x95);
 	}
 
 	public static class FilterCategory
@@ -45,7 +39,6 @@ namespace DirectShowLib
 		public const int E_FAIL = unchecked((int)0x80004005);
 		public const int E_POINTER = unchecked((int)0x80004003);
 		public const int E_INVALIDARG = unchecked((int)0x80070057);
-		public const int E_NOTIMPL = unchecked((int)0x80004001);
 		public const int VFW_E_INVALID_DIRECTION = unchecked((int)0x80040208);
 		public const int VFW_E_ALREADY_CONNECTED = unchecked((int)0x80040204);
 		public const int VFW_E_NOT_CONNECTED = unchecked((int)0x80040209);
@@ -56,7 +49,6 @@ namespace DirectShowLib
 		public const int VFW_E_TYPE_NOT_ACCEPTED = unchecked((int)0x8004022A);
 		public const int VFW_E_WRONG_STATE = unchecked((int)0x80040227);
 		public const int VFW_E_DUPLICATE_NAME = unchecked((int)0x80040242);
-		public const int VFW_E_NOT_STOPPED = unchecked((int)0x80040224);
 
 		public static void ThrowExceptionForHR(int hr)
 		{
@@ -71,7 +63,6 @@ namespace DirectShowLib
 				case E_FAIL: return "Unspecified error.";
 				case E_POINTER: return "Invalid pointer.";
 				case E_INVALIDARG: return "The parameter is incorrect.";
-				case E_NOTIMPL: return "Not implemented.";
 				case VFW_E_INVALID_DIRECTION: return "The pin directions are not compatible.";
 				case VFW_E_ALREADY_CONNECTED: return "The operation cannot be performed because the pins are already connected.";
 				case VFW_E_NOT_CONNECTED: return "The operation cannot be performed because the pins are not connected.";
@@ -82,7 +73,6 @@ namespace DirectShowLib
 				case VFW_E_TYPE_NOT_ACCEPTED: return "This media type is not accepted.";
 				case VFW_E_WRONG_STATE: return "The operation could not be performed because the filter is in the wrong state.";
 				case VFW_E_DUPLICATE_NAME: return "Failed to add a filter with a duplicate name.";
-				case VFW_E_NOT_STOPPED: return "The operation could not be performed because the filter graph is not stopped.";
 			}
 			return string.Format("Error HRESULT 0x{0:X8}", hr);
 		}
@@ -94,10 +84,6 @@ namespace DirectShowLib
 		public int top;
 		public int right;
 		public int bottom;
-
-		public DsRect()
-		{
-		}
 
 		public DsRect(int left, int top, int right, int bottom)
 		{

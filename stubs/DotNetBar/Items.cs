@@ -211,6 +211,11 @@ namespace DevComponents.DotNetBar {
 		/// <summary>Raised each time before the sub-items are shown.</summary>
 		public event PopupOpenEventHandler PopupOpen;
 
+		/// <summary>The sub-items by name, as the code looks up the debug menu's buttons (DebugModule).</summary>
+		public SubItemsCollection Tags {
+			get { return SubItems; }
+		}
+
 		internal void SetChecked(bool value) {
 			isChecked = value;
 		}

@@ -117,12 +117,6 @@ namespace NormelorFilters
 			fileName = pszFileName;
 			return DsError.S_OK;
 		}
-
-		public int GetCurFile(out string pszFileName, AMMediaType pmt)
-		{
-			pszFileName = fileName;
-			return DsError.S_OK;
-		}
 		#endregion
 	}
 }

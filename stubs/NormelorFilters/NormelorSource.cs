@@ -28,12 +28,6 @@ namespace NormelorFilters
 			return DsError.S_OK;
 		}
 
-		public int GetCurFile(out string pszFileName, AMMediaType pmt)
-		{
-			pszFileName = streamName;
-			return DsError.S_OK;
-		}
-
 		protected override void OnRun()
 		{
 			if (streamName != null) PublishedStreams.Subscribe(streamName, this);

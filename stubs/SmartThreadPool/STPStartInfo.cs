@@ -2,17 +2,11 @@
 namespace Amib.Threading {
 	public class STPStartInfo {
 		private bool startSuspended;
-		private int maxWorkerThreads = 25;
 
 		/// <summary>A suspended pool holds queued work until Start.</summary>
 		public bool StartSuspended {
 			get { return startSuspended; }
 			set { startSuspended = value; }
-		}
-
-		public int MaxWorkerThreads {
-			get { return maxWorkerThreads; }
-			set { maxWorkerThreads = value; }
 		}
 	}
 }

@@ -1,24 +1,20 @@
 // Stand-in for Amib.Threading's SmartThreadPool: a queue served by up to MaxWorkerThreads threads of its own.
-using System;
 using System.Collections.Generic;
 using System.Threading;
 
 namespace Amib.Threading {
-	public class SmartThreadPool : IDisposable {
+	public class SmartThreadPool {
+		/// <summary>The library's default number of worker threads.</summary>
+		private const int MaxWorkerThreads = 25;
+
 		private readonly Queue<WorkItem> queue = new Queue<WorkItem>();
 		private readonly object sync = new object();
-		private readonly int maxThreads;
 		private bool started;
-		private bool disposed;
 		private int threads;
 		private int idleThreads;
 		private int inUse;
 
-		public SmartThreadPool() : this(new STPStartInfo()) {
-		}
-
 		public SmartThreadPool(STPStartInfo startInfo) {
-			maxThreads = Math.Max(1, startInfo.MaxWorkerThreads);
 			started = !startInfo.StartSuspended;
 		}
 
@@ -41,9 +37,6 @@ namespace Amib.Threading {
 		public IWorkItemResult QueueWorkItem(WorkItemCallback callback, object state, PostExecuteWorkItemCallback postExecuteWorkItemCallback, CallToPostExecute callToPostExecute) {
 			WorkItem item = new WorkItem(callback, state, postExecuteWorkItemCallback, callToPostExecute);
 			lock (sync) {
-				if (disposed) {
-					throw new ObjectDisposedException("SmartThreadPool");
-				}
 				queue.Enqueue(item);
 				Dispatch();
 			}
@@ -69,17 +62,6 @@ namespace Amib.Threading {
 			}
 		}
 
-		public void Shutdown() {
-			Dispose();
-		}
-
-		public void Dispose() {
-			lock (sync) {
-				disposed = true;
-				Monitor.PulseAll(sync);
-			}
-		}
-
 		/// <summary>Called under the lock: wakes an idle thread or starts one for the queued work.</summary>
 		private void Dispatch() {
 			if (!started || queue.Count == 0) {
@@ -89,7 +71,7 @@ namespace Amib.Threading {
 				Monitor.PulseAll(sync);
 				return;
 			}
-			if (threads < maxThreads) {
+			if (threads < MaxWorkerThreads) {
 				threads++;
 				Thread thread = new Thread(Work);
 				thread.IsBackground = true;
@@ -102,14 +84,10 @@ namespace Amib.Threading {
 			while (true) {
 				WorkItem item;
 				lock (sync) {
-					while (queue.Count == 0 && !disposed) {
+					while (queue.Count == 0) {
 						idleThreads++;
 						Monitor.Wait(sync);
 						idleThreads--;
-					}
-					if (queue.Count == 0) {
-						threads--;
-						return;
 					}
 					item = queue.Dequeue();
 					inUse++;

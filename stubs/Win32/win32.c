@@ -1,4 +1,4 @@
-/* Stand-in for the user32.dll and gdi32.dll calls of MelvaTec.exe (splash screen, main form, hover bar).
+/* Stand-in for the user32.dll and gdi32.dll calls of MelvaTec.exe (splash screen, main form).
    Windows' window manager and GDI are not here: device contexts are counted handles, a layered window
    update is accepted, and bringing a window forward is left to the WinForms calls that follow it. */
 #include <stdint.h>
@@ -17,7 +17,6 @@ int UpdateLayeredWindow(void *hwnd, void *dst, POINT *pos, SIZE *size, void *src
 	return hwnd != 0 && size != 0 && size->cx > 0 && size->cy > 0;
 }
 int SetForegroundWindow(void *hwnd) { return hwnd != 0; }
-int GetMessagePos(void) { return 0; }
 
 /* gdi32 */
 void *CreateCompatibleDC(void *hdc) { return calloc(1, sizeof(DC)); }

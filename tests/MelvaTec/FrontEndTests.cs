@@ -188,7 +188,7 @@ namespace Tests.MelvaTec {
 
 		private static System.Drawing.Point SlotPoint(EpgGridControl grid, Show show, int row) {
 			double hours = (show.StartTime - grid.StartTime).TotalHours;
-			return new System.Drawing.Point(EpgGridControl.ChannelWidth + (int)(hours * grid.HourWidth) + 3, EpgGridControl.HeaderHeight + row * EpgGridControl.RowHeight + 3);
+			return new System.Drawing.Point(EpgGridControl.ChannelWidth + (int)(hours * EpgGridControl.HourWidth) + 3, EpgGridControl.HeaderHeight + row * EpgGridControl.RowHeight + 3);
 		}
 
 		private static bool WaitForShowAt(EpgGridControl grid, Show expected, int row) {

@@ -148,7 +148,7 @@ namespace NorveRa.MPEG2SI
         /// <summary>
         /// 40 bits: the Modified Julian Date, then hours, minutes and seconds in BCD; UTC.
         /// </summary>
-        public static DateTime DecodeTime(byte[] d, int i)
+        private static DateTime DecodeTime(byte[] d, int i)
         {
             int mjd = (d[i] << 8) | d[i + 1];
             return MjdEpoch.AddDays(mjd).Add(new TimeSpan(Bcd(d[i + 2]), Bcd(d[i + 3]), Bcd(d[i + 4])));
@@ -162,7 +162,7 @@ namespace NorveRa.MPEG2SI
         /// <summary>
         /// The offset of the first descriptor with the tag in a descriptor loop, or -1.
         /// </summary>
-        private static int FindDescriptor(byte[] d, int start, int length, byte tag)
+        internal static int FindDescriptor(byte[] d, int start, int length, byte tag)
         {
             int end = Math.Min(start + length, d.Length);
             for (int i = start; i + 2 <= end; i += 2 + d[i + 1])

@@ -64,10 +64,7 @@ namespace NorveRa.TVLibrary
             }
             else
             {
-                demux = (IBaseFilter)new MPEG2Demultiplexer();
-                DsError.ThrowExceptionForHR(graphBuilder.AddFilter(demux, "MPEG-2 Demultiplexer"));
-                FilterGraphTools.ConnectFilters(graphBuilder, DsFindPin.ByDirection(source, PinDirection.Output, 0),
-                    DsFindPin.ByDirection(demux, PinDirection.Input, 0), false);
+                AddDemux(source);
             }
         }
 

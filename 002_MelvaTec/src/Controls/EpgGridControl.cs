@@ -26,6 +26,11 @@ namespace MelvaTec.Controls {
 		public const int HeaderHeight = 24;
 		public const int RowHeight = 36;
 
+		/// <summary>
+		/// Pixels per hour across.
+		/// </summary>
+		public const float HourWidth = 240;
+
 		private static readonly object sync = new object();
 		private static readonly Queue<EpgGridControl> pending = new Queue<EpgGridControl>();
 		private static Thread calculationThread;
@@ -33,7 +38,6 @@ namespace MelvaTec.Controls {
 
 		private List<Channel> channels = new List<Channel>();
 		private DateTime startTime = DateTime.Today;
-		private float hourWidth = 240;
 		private List<ShowBlock> blocks = new List<ShowBlock>();
 		private Show selectedShow;
 
@@ -50,17 +54,10 @@ namespace MelvaTec.Controls {
 		}
 
 		/// <summary>
-		/// Pixels per hour across.
-		/// </summary>
-		public float HourWidth {
-			get { return hourWidth; }
-		}
-
-		/// <summary>
 		/// The time at the right edge.
 		/// </summary>
 		public DateTime EndTime {
-			get { return startTime.AddHours(Math.Max(1, Width - ChannelWidth) / hourWidth); }
+			get { return startTime.AddHours(Math.Max(1, Width - ChannelWidth) / HourWidth); }
 		}
 
 		/// <summary>
@@ -175,8 +172,8 @@ namespace MelvaTec.Controls {
 					ShowBlock block = new ShowBlock();
 					block.Show = show;
 					block.Channel = viewChannels[row];
-					float left = ChannelWidth + (float)(show.StartTime - viewStart).TotalHours * hourWidth;
-					float right = ChannelWidth + (float)(show.EndTime - viewStart).TotalHours * hourWidth;
+					float left = ChannelWidth + (float)(show.StartTime - viewStart).TotalHours * HourWidth;
+					float right = ChannelWidth + (float)(show.EndTime - viewStart).TotalHours * HourWidth;
 					left = Math.Max(ChannelWidth, left);
 					block.Bounds = new RectangleF(left, HeaderHeight + row * RowHeight, right - left, RowHeight);
 					result.Add(block);
@@ -200,7 +197,7 @@ namespace MelvaTec.Controls {
 			using (Brush selectedBrush = new SolidBrush(Color.FromArgb(255, 255, 213, 140))) {
 				// Time header: every half hour
 				DateTime slot = startTime;
-				for (float x = ChannelWidth; x < Width; x += hourWidth / 2) {
+				for (float x = ChannelWidth; x < Width; x += HourWidth / 2) {
 					g.DrawLine(line, x, 0, x, Height);
 					g.DrawString(slot.ToShortTimeString(), Font, text, x + 2, 4);
 					slot = slot.AddMinutes(30);

@@ -7,14 +7,12 @@ namespace MelvaTec.Data {
 	[Serializable]
 	public class Programme {
 		private readonly string title;
-		private readonly string channelHeader;
 		private string description;
 
 		/// <param name="title">The programme's title.</param>
 		/// <param name="channelHeader">The heading of the channel the programme was listed under, or null.</param>
 		public Programme(string title, string channelHeader) {
 			this.title = title;
-			this.channelHeader = channelHeader;
 		}
 
 		public string Title {

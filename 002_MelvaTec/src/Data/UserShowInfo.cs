@@ -6,14 +6,5 @@ namespace MelvaTec.Data {
 	/// </summary>
 	[Serializable]
 	public class UserShowInfo {
-		private readonly Guid showId;
-
-		public UserShowInfo(Guid showId) {
-			this.showId = showId;
-		}
-
-		public Guid ShowId {
-			get { return showId; }
-		}
 	}
 }

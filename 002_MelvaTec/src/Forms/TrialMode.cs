@@ -6,10 +6,6 @@ namespace MelvaTec.Forms {
 		/// <summary>
 		/// The trial is running.
 		/// </summary>
-		Trial,
-		/// <summary>
-		/// The trial has ended.
-		/// </summary>
-		Expired
+		Trial
 	}
 }

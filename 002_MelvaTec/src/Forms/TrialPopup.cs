@@ -21,15 +21,11 @@ namespace MelvaTec.Forms {
 		}
 
 		/// <summary>
-		/// Tells the user when the trial ends, or that it has ended.
+		/// Tells the user when the trial ends.
 		/// </summary>
 		protected override void OnLoad(EventArgs e) {
 			base.OnLoad(e);
-			if (mode == TrialMode.Expired) {
-				lblCaption.Text = "The trial period has ended. Register MelvaTec to go on using it.";
-			} else {
-				lblCaption.Text = String.Format("This is a trial of MelvaTec. The trial ends on {0:D}.", ExpirationDate);
-			}
+			lblCaption.Text = String.Format("This is a trial of MelvaTec. The trial ends on {0:D}.", ExpirationDate);
 		}
 
 		private void lblCaption_MarkupLinkClick(object sender, MarkupLinkClickEventArgs e) {

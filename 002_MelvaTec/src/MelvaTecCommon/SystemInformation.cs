@@ -14,10 +14,8 @@ namespace MelvaTecCommon {
 		/// </summary>
 		public static IEnumerable<Type> GetPlugInList(Type interfaceType, string[] extraTypeNames) {
 			List<Type> result = new List<Type>();
-			foreach (Assembly assembly in AppDomain.CurrentDomain.GetAssemblies()) {
-				foreach (ModuleAttribute module in assembly.GetCustomAttributes(typeof(ModuleAttribute), false)) {
-					AddPlugIn(result, interfaceType, module.Type);
-				}
+			foreach (ModuleAttribute module in Program.FindAssemblyAttributes<ModuleAttribute>()) {
+				AddPlugIn(result, interfaceType, module.Type);
 			}
 			foreach (string name in extraTypeNames) {
 				AddPlugIn(result, interfaceType, FindType(name));

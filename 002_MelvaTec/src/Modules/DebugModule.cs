@@ -29,7 +29,7 @@ namespace MelvaTec.Modules
         {
             // The button is looked up by key on the ribbon's debug menu; the cast throws if that
             // entry is not a ButtonItem.
-            cmdShowGrid = (ButtonItem)Program.RibbonMenu.DebugMenu.SubItems["cmdShowGrid"];
+            cmdShowGrid = (ButtonItem)Program.RibbonMenu.DebugMenu.Tags["cmdShowGrid"];
             cmdShowGrid.Click += new EventHandler(cmdShowGrid_Click);
         }
         /// <summary>

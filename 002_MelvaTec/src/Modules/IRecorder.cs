@@ -1,6 +1,3 @@
-using System.Windows.Forms;
-using MelvaTec.Data;
-
 namespace MelvaTec.Modules
 {
     /// <summary>
@@ -8,9 +5,5 @@ namespace MelvaTec.Modules
     /// </summary>
     public interface IRecorder
     {
-        /// <summary>
-        /// The recorder's name
-        /// </summary>
-        string Name { get; set; }
     }
 }

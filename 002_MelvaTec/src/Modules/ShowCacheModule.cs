@@ -109,11 +109,19 @@ namespace MelvaTec.Modules
 
         private static void RemoveShows(Channel channel, DateTime start, DateTime end)
         {
-            DB db = new DB();
             string where = "StartTime >= ? AND StartTime < ?" + (channel == null ? "" : " AND ChannelName = ?");
             string channelName = channel == null ? null : channel.Name;
-            db.ExecuteNonQuery("DELETE FROM CachedProgrammes WHERE ShowID IN (SELECT ShowID FROM CachedShows WHERE " + where + ")", start, end, channelName);
-            db.ExecuteNonQuery("DELETE FROM CachedShows WHERE " + where, start, end, channelName);
+            DeleteShows(where, start, end, channelName);
+        }
+
+        /// <summary>
+        /// Deletes the shows that match the condition on CachedShows, with their programmes
+        /// </summary>
+        private static void DeleteShows(string where, params object[] args)
+        {
+            DB db = new DB();
+            db.ExecuteNonQuery("DELETE FROM CachedProgrammes WHERE ShowID IN (SELECT ShowID FROM CachedShows WHERE " + where + ")", args);
+            db.ExecuteNonQuery("DELETE FROM CachedShows WHERE " + where, args);
         }
 
         /// <summary>
@@ -121,10 +129,7 @@ namespace MelvaTec.Modules
         /// </summary>
         public void TrimShows()
         {
-            DateTime before = DateTime.Now - KeepEndedShows;
-            DB db = new DB();
-            db.ExecuteNonQuery("DELETE FROM CachedProgrammes WHERE ShowID IN (SELECT ShowID FROM CachedShows WHERE EndTime < ?)", before);
-            db.ExecuteNonQuery("DELETE FROM CachedShows WHERE EndTime < ?", before);
+            DeleteShows("EndTime < ?", DateTime.Now - KeepEndedShows);
         }
 
         /// <summary>

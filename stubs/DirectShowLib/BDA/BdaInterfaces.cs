@@ -38,10 +38,7 @@ namespace DirectShowLib.BDA
 	{
 		int get_TuningSpace(out ITuningSpace TuningSpace);
 		int put_TuningSpace(ITuningSpace TuningSpace);
-		int get_TuneRequest(out ITuneRequest TuneRequest);
 		int put_TuneRequest(ITuneRequest TuneRequest);
-		int Validate(ITuneRequest TuneRequest);
-		int get_SignalStrength(out int Strength);
 	}
 
 	public interface ITuningSpace
@@ -50,11 +47,7 @@ namespace DirectShowLib.BDA
 		int put_UniqueName(string Name);
 		int get_FriendlyName(out string Name);
 		int put_FriendlyName(string Name);
-		int get_NetworkType(out string NetworkTypeGuid);
-		int put_NetworkType(string NetworkTypeGuid);
 		int CreateTuneRequest(out ITuneRequest TuneRequest);
-		int get_DefaultLocator(out ILocator LocatorVal);
-		int put_DefaultLocator(ILocator LocatorVal);
 	}
 
 	public interface IDVBTuningSpace : ITuningSpace
@@ -65,8 +58,6 @@ namespace DirectShowLib.BDA
 
 	public interface IDVBTuningSpace2 : IDVBTuningSpace
 	{
-		int get_NetworkID(out int NetworkID);
-		int put_NetworkID(int NetworkID);
 	}
 
 	public interface ITuneRequest
@@ -74,7 +65,6 @@ namespace DirectShowLib.BDA
 		int get_TuningSpace(out ITuningSpace TuningSpace);
 		int get_Locator(out ILocator Locator);
 		int put_Locator(ILocator Locator);
-		int Clone(out ITuneRequest NewTuneRequest);
 	}
 
 	public interface IDVBTuneRequest : ITuneRequest
@@ -91,7 +81,6 @@ namespace DirectShowLib.BDA
 	{
 		int get_CarrierFrequency(out int Frequency);
 		int put_CarrierFrequency(int Frequency);
-		int Clone(out ILocator NewLocator);
 	}
 
 	public interface IDVBTLocator : ILocator

@@ -9,35 +9,19 @@ namespace DirectShowLib.BDA
 	{
 		private string uniqueName;
 		private string friendlyName;
-		private string networkType;
 		private DVBSystemType systemType;
-		private int networkId = -1;
-		private ILocator defaultLocator;
 
 		public int get_UniqueName(out string Name) { Name = uniqueName; return DsError.S_OK; }
 		public int put_UniqueName(string Name) { uniqueName = Name; return DsError.S_OK; }
 		public int get_FriendlyName(out string Name) { Name = friendlyName; return DsError.S_OK; }
 		public int put_FriendlyName(string Name) { friendlyName = Name; return DsError.S_OK; }
-		public int get_NetworkType(out string NetworkTypeGuid) { NetworkTypeGuid = networkType; return DsError.S_OK; }
-		public int put_NetworkType(string NetworkTypeGuid) { networkType = NetworkTypeGuid; return DsError.S_OK; }
 		public int get_SystemType(out DVBSystemType SysType) { SysType = systemType; return DsError.S_OK; }
 		public int put_SystemType(DVBSystemType SysType) { systemType = SysType; return DsError.S_OK; }
-		public int get_NetworkID(out int NetworkID) { NetworkID = networkId; return DsError.S_OK; }
-		public int put_NetworkID(int NetworkID) { networkId = NetworkID; return DsError.S_OK; }
-		public int get_DefaultLocator(out ILocator LocatorVal) { LocatorVal = defaultLocator; return DsError.S_OK; }
-		public int put_DefaultLocator(ILocator LocatorVal) { defaultLocator = LocatorVal; return DsError.S_OK; }
 
-		/// <summary>A new DVB tune request on this space, its ids unset (-1), holding a copy of the default locator if any.</summary>
+		/// <summary>A new DVB tune request on this space, its ids unset (-1) and without a locator.</summary>
 		public int CreateTuneRequest(out ITuneRequest TuneRequest)
 		{
-			DVBTuneRequest request = new DVBTuneRequest(this);
-			if (defaultLocator != null)
-			{
-				ILocator copy;
-				defaultLocator.Clone(out copy);
-				request.put_Locator(copy);
-			}
-			TuneRequest = request;
+			TuneRequest = new DVBTuneRequest(this);
 			return DsError.S_OK;
 		}
 	}
@@ -64,17 +48,6 @@ namespace DirectShowLib.BDA
 		public int put_TSID(int TSID) { tsid = TSID; return DsError.S_OK; }
 		public int get_SID(out int SID) { SID = sid; return DsError.S_OK; }
 		public int put_SID(int SID) { sid = SID; return DsError.S_OK; }
-
-		public int Clone(out ITuneRequest NewTuneRequest)
-		{
-			DVBTuneRequest copy = new DVBTuneRequest(tuningSpace);
-			copy.onid = onid;
-			copy.tsid = tsid;
-			copy.sid = sid;
-			if (locator != null) locator.Clone(out copy.locator);
-			NewTuneRequest = copy;
-			return DsError.S_OK;
-		}
 	}
 
 	/// <summary>A DVB-T locator: carrier frequency in kHz, bandwidth in MHz (-1 = not set).</summary>
@@ -88,14 +61,5 @@ namespace DirectShowLib.BDA
 		public int put_CarrierFrequency(int Frequency) { frequency = Frequency; return DsError.S_OK; }
 		public int get_Bandwidth(out int BandWidthVal) { BandWidthVal = bandwidth; return DsError.S_OK; }
 		public int put_Bandwidth(int BandwidthVal) { bandwidth = BandwidthVal; return DsError.S_OK; }
-
-		public int Clone(out ILocator NewLocator)
-		{
-			DVBTLocator copy = new DVBTLocator();
-			copy.frequency = frequency;
-			copy.bandwidth = bandwidth;
-			NewLocator = copy;
-			return DsError.S_OK;
-		}
 	}
 }

@@ -136,24 +136,11 @@ namespace DirectShowLib.StandIn
 			return DsError.S_OK;
 		}
 
-		public int Pause()
-		{
-			if (state == FilterState.Running) Stop();
-			state = FilterState.Paused;
-			return DsError.S_OK;
-		}
-
 		public int Run(long tStart)
 		{
 			if (state == FilterState.Running) return DsError.S_OK;
 			state = FilterState.Running;
 			OnRun();
-			return DsError.S_OK;
-		}
-
-		public int GetState(int dwMilliSecsTimeout, out FilterState filtState)
-		{
-			filtState = state;
 			return DsError.S_OK;
 		}
 

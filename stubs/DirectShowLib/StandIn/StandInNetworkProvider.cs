@@ -21,7 +21,6 @@ namespace DirectShowLib.StandIn
 
 		public int get_TuningSpace(out ITuningSpace TuningSpace) { TuningSpace = tuningSpace; return DsError.S_OK; }
 		public int put_TuningSpace(ITuningSpace TuningSpace) { tuningSpace = TuningSpace; return DsError.S_OK; }
-		public int get_TuneRequest(out ITuneRequest TuneRequest) { TuneRequest = tuneRequest; return TuneRequest == null ? DsError.E_FAIL : DsError.S_OK; }
 
 		public int put_TuneRequest(ITuneRequest TuneRequest)
 		{
@@ -34,20 +33,13 @@ namespace DirectShowLib.StandIn
 		}
 
 		/// <summary>A request needs a locator with a frequency.</summary>
-		public int Validate(ITuneRequest TuneRequest)
+		private static int Validate(ITuneRequest TuneRequest)
 		{
 			if (TuneRequest == null) return DsError.E_POINTER;
 			ILocator locator;
 			TuneRequest.get_Locator(out locator);
 			if (locator == null) return DsError.E_INVALIDARG;
 			return DsError.S_OK;
-		}
-
-		public int get_SignalStrength(out int Strength)
-		{
-			Strength = 0;
-			StandInTunerFilter tuner = Tuner;
-			return tuner == null ? DsError.E_FAIL : tuner.get_SignalStrength(out Strength);
 		}
 
 		private StandInTunerFilter Tuner

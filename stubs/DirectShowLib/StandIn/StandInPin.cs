@@ -12,7 +12,6 @@ namespace DirectShowLib.StandIn
 		internal string Name;
 		internal AMMediaType MediaType;
 		private volatile StandInPin peer;
-		private AMMediaType connectionType;
 
 		internal StandInPin(StandInFilter filter, PinDirection direction, string name, AMMediaType mediaType)
 		{
@@ -46,8 +45,6 @@ namespace DirectShowLib.StandIn
 			{
 				if (peer != null || receiver.peer != null) return DsError.VFW_E_ALREADY_CONNECTED;
 				if (!Accepts(type) || !receiver.Accepts(type)) return DsError.VFW_E_TYPE_NOT_ACCEPTED;
-				connectionType = type;
-				receiver.connectionType = type;
 				receiver.peer = this;
 				peer = receiver;
 			}
@@ -64,12 +61,7 @@ namespace DirectShowLib.StandIn
 				StandInPin other = peer;
 				if (other == null) return DsError.S_FALSE;
 				peer = null;
-				connectionType = null;
-				if (other.peer == this)
-				{
-					other.peer = null;
-					other.connectionType = null;
-				}
+				if (other.peer == this) other.peer = null;
 			}
 			return DsError.S_OK;
 		}
@@ -80,41 +72,12 @@ namespace DirectShowLib.StandIn
 			return ppPin == null ? DsError.VFW_E_NOT_CONNECTED : DsError.S_OK;
 		}
 
-		public int ConnectionMediaType(AMMediaType pmt)
-		{
-			AMMediaType type = connectionType;
-			if (peer == null) return DsError.VFW_E_NOT_CONNECTED;
-			if (pmt == null) return DsError.E_POINTER;
-			if (type != null)
-			{
-				pmt.majorType = type.majorType;
-				pmt.subType = type.subType;
-				pmt.formatType = type.formatType;
-				pmt.fixedSizeSamples = type.fixedSizeSamples;
-				pmt.temporalCompression = type.temporalCompression;
-				pmt.sampleSize = type.sampleSize;
-			}
-			return DsError.S_OK;
-		}
-
 		public int QueryPinInfo(out PinInfo pInfo)
 		{
 			pInfo = new PinInfo();
 			pInfo.filter = Filter;
 			pInfo.dir = Direction;
 			pInfo.name = Name;
-			return DsError.S_OK;
-		}
-
-		public int QueryDirection(out PinDirection pPinDir)
-		{
-			pPinDir = Direction;
-			return DsError.S_OK;
-		}
-
-		public int QueryId(out string Id)
-		{
-			Id = Name;
 			return DsError.S_OK;
 		}
 	}

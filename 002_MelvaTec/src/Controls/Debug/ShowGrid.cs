@@ -10,17 +10,10 @@ namespace MelvaTec.Controls.Debug {
 	/// Control used to show shows in the debug area of the PVR
 	/// </summary>
 	public partial class ShowGrid : DevComponents.DotNetBar.Office2007Form {
-		private readonly ListBox channels;
-		private readonly List<Network> networks;
-		private readonly GetShowsHandler getShows;
-
 		/// <summary>
 		/// A grid of the shows of the listed channels and networks, read through getShows
 		/// </summary>
 		public ShowGrid(ListBox channels, List<Network> networks, GetShowsHandler getShows) {
-			this.channels = channels;
-			this.networks = networks;
-			this.getShows = getShows;
 			InitializeComponent();
 		}
 
