@@ -9,11 +9,9 @@ using DevComponents.DotNetBar;
 using DevComponents.DotNetBar.Controls;
 using MelvaTec.WebServices;
 using RegionSettings = RegionSettingsUtil.RegionSettings;
-using MelvaTec.Modules.Commands;
 using MelvaTec.Modules;
 using ICSharpCode.SharpZipLib.Zip;
 using RegionSettingsUtil;
-using NormelorSetupBootstrap;
 using NorveRa;
 using CalneRix.CardObjects;
 using MelvaTec.Utilities;
@@ -21,11 +19,9 @@ using MelvaTec.Data;
 using CalneRixUI;
 using MelvaTec.Modules.Configuration;
 using CalneRix;
-using CalneRix.Components;
 using System.Windows.Forms.Design;
 using System.Drawing.Design;
 using DirectShowLib;
-using NormelorDotNet.COM.DirectShow;
 
 namespace MelvaTec
 {

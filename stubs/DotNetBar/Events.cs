@@ -29,10 +29,4 @@ namespace DevComponents.DotNetBar {
 	/// <summary>Raised by a link in label markup; no markup is shown here, so it is never raised.</summary>
 	public class MarkupLinkClickEventArgs : EventArgs {
 	}
-
-	public class WizardPageChangeEventArgs : EventArgs {
-	}
-
-	public class WizardCancelPageChangeEventArgs : WizardPageChangeEventArgs {
-	}
 }

@@ -83,10 +83,4 @@ namespace DevComponents.DotNetBar {
 
 	public class ItemPanel : Panel {
 	}
-
-	public class Wizard : UserControl {
-	}
-
-	public class WizardPage : Panel {
-	}
 }

@@ -32,7 +32,7 @@ namespace MelvaTec.Controls {
 		/// </returns>
 		public virtual bool IsDirty
 		{
-			get { return true; }
+			get { return isDirty; }
 		}
 
 		/// <summary>
@@ -41,6 +41,10 @@ namespace MelvaTec.Controls {
 		/// </summary>
 		protected void SetDirty(bool value)
 		{
+			if (isDirty == value)
+				return;
+			isDirty = value;
+			OnPropertyChanged("IsDirty");
 		}
 
 		/// <summary>
@@ -54,6 +58,8 @@ namespace MelvaTec.Controls {
 		/// <param name="propertyName">Name of the property.</param>
 		protected void OnPropertyChanged(string propertyName)
 		{
+			if (PropertyChanged != null)
+				PropertyChanged(this, new PropertyChangedEventArgs(propertyName));
 		}
 
 		/// <summary>
@@ -61,6 +67,7 @@ namespace MelvaTec.Controls {
 		/// </summary>
 		public virtual void Save()
 		{
+			SetDirty(false);
 		}
 	}
 }

@@ -94,6 +94,20 @@ namespace MelvaTec.Controls {
 		#region Nested Classes
 
 		/// <summary>
+		/// Adds an item to the list
+		/// </summary>
+		public void Add(DescriptionItem item) {
+		}
+
+		/// <summary>
+		/// Whether the items are kept sorted by their text
+		/// </summary>
+		public bool SorterEnabled {
+			get { return Sorted; }
+			set { Sorted = value; }
+		}
+
+		/// <summary>
 		/// Represents the item that is displayed within 
 		/// a <see cref="DescriptionListBox"/> instance.
 		/// </summary>

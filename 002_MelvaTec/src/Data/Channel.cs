@@ -1,4 +1,7 @@
 using System;
+using System.Collections.Generic;
+using System.Runtime.Serialization;
+using NorveRa;
 
 namespace MelvaTec.Data {
 	/// <summary>
@@ -9,6 +12,12 @@ namespace MelvaTec.Data {
 		private string name;
 		private string title;
 		private bool visible = true;
+		[OptionalField]
+		private bool fta;
+		[OptionalField]
+		private List<Service> services;
+		[OptionalField]
+		private Service defaultService;
 
 		public Channel() {
 		}
@@ -39,6 +48,30 @@ namespace MelvaTec.Data {
 		public bool Visible {
 			get { return visible; }
 			set { visible = value; }
+		}
+
+		/// <summary>
+		/// Whether the channel is free to air.
+		/// </summary>
+		public bool Fta {
+			get { return fta; }
+			set { fta = value; }
+		}
+
+		/// <summary>
+		/// The broadcast services the channel is mapped to.
+		/// </summary>
+		public List<Service> Services {
+			get { return services ?? (services = new List<Service>()); }
+			set { services = value; }
+		}
+
+		/// <summary>
+		/// The service tuned for the channel; one of the Services, or null when not mapped.
+		/// </summary>
+		public Service DefaultService {
+			get { return defaultService; }
+			set { defaultService = value; }
 		}
 
 		public override bool Equals(object obj) {

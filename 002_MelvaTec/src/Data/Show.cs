@@ -13,6 +13,8 @@ namespace MelvaTec.Data {
 		private DateTime startTime;
 		private DateTime endTime;
 		private readonly List<Programme> programmes = new List<Programme>();
+		private readonly List<Channel> additionalChannels = new List<Channel>();
+		private bool startTimeError;
 
 		public Show() : this(Guid.NewGuid()) {
 		}
@@ -46,6 +48,21 @@ namespace MelvaTec.Data {
 
 		public List<Programme> Programmes {
 			get { return programmes; }
+		}
+
+		/// <summary>
+		/// Other channels that broadcast the same show at the same time.
+		/// </summary>
+		public List<Channel> AdditionalChannels {
+			get { return additionalChannels; }
+		}
+
+		/// <summary>
+		/// Whether the start time is uncertain.
+		/// </summary>
+		public bool StartTimeError {
+			get { return startTimeError; }
+			set { startTimeError = value; }
 		}
 
 		/// <summary>

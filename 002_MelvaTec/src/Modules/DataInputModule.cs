@@ -388,6 +388,14 @@ namespace MelvaTec.Modules
 		}
 
 		/// <summary>
+		/// Asks the user for a source specification file and imports it
+		/// </summary>
+		/// <param name="typeFullName">The full name of the gatherer type chosen</param>
+		public void SetupAndImportXmlSourceSpecification(string typeFullName)
+		{
+		}
+
+		/// <summary>
 		/// Add a new gatherer to the list
 		/// </summary>
 		/// <param name="gatherer">Gatherer to add</param>

@@ -1,7 +1,9 @@
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.Drawing;
 using MelvaTec.Data;
 using MelvaTec.Forms;
+using MelvaTec.Utilities;
 
 namespace MelvaTec.Modules
 {
@@ -34,5 +36,20 @@ namespace MelvaTec.Modules
         /// Gathers the shows of the regions (all it can when null)
         /// </summary>
         List<Show> GatherShows(List<ShowRegion> regions, bool userInitiated, ProgressInfo progressInfo);
+
+        /// <summary>
+        /// Whether the gatherer has an options page
+        /// </summary>
+        bool HasConfiguration { get; }
+
+        /// <summary>
+        /// The gatherer's options page, or null
+        /// </summary>
+        System.Windows.Forms.Control GetConfig();
+
+        /// <summary>
+        /// Finds the gatherer's channels in the background, then calls completedHandler
+        /// </summary>
+        void GetChannelsAsync(List<NorveRa.Network> networks, AsyncCompletedEventHandler completedHandler, NormelorProgressChangedEventHandler progressHandler);
     }
 }

@@ -11,6 +11,7 @@ namespace MelvaTec.Utilities
         /// </summary>
         public NameAttribute(string name)
         {
+            this.name = name;
         }
 
         /// <summary>
@@ -18,17 +19,19 @@ namespace MelvaTec.Utilities
         /// </summary>
         public static string GetName(Type type)
         {
-            return "";
+            NameAttribute[] attributes = (NameAttribute[])type.GetCustomAttributes(typeof(NameAttribute), false);
+            return attributes.Length == 0 ? type.Name : attributes[0].name;
         }
 
         public string Name
         {
             get
             {
-                return "";
+                return name;
             }
             set
             {
+                name = value;
             }
         }
     }

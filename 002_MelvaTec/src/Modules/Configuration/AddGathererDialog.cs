@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using DevComponents.DotNetBar;
 using MelvaTec.Controls;
-using MelvaTec.Modules.ProgramGather.XMLTVGathering;
 using MelvaTecCommon;
 
 namespace MelvaTec.Modules.Configuration {

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Net;
 using MelvaTec.Data;
+using MelvaTec.Forms;
 using MelvaTec.Net;
 using MelvaTec.Util;
 using MelvaTec.Utilities;
@@ -212,6 +213,22 @@ namespace MelvaTec.Modules.Gatherers
         }
 
         public System.Windows.Forms.Control GetConfig()
+        {
+            return null;
+        }
+
+        /// <summary>
+        /// The gatherer's icon
+        /// </summary>
+        public System.Drawing.Image Image
+        {
+            get { return null; }
+        }
+
+        /// <summary>
+        /// The regions the gatherer can supply
+        /// </summary>
+        public List<ShowRegion> GetRegions()
         {
             return null;
         }

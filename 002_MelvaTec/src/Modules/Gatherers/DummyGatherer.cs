@@ -85,5 +85,21 @@ namespace MelvaTec.Modules.Gatherers
             AsyncOperationManager.CreateOperation(null).Post(delegate {
                 completedHandler(this, new AsyncCompletedEventArgs(null, false, null)); }, null);
         }
+
+        /// <summary>
+        /// The gatherer's icon
+        /// </summary>
+        public System.Drawing.Image Image
+        {
+            get { return null; }
+        }
+
+        /// <summary>
+        /// The regions the gatherer can supply
+        /// </summary>
+        public List<ShowRegion> GetRegions()
+        {
+            return null;
+        }
     }
 }

@@ -144,5 +144,21 @@ namespace MelvaTec.Modules.Gatherers
         /// </summary>
         [NonSerialized]
         private AutoResetEvent scanComplete;
+
+        /// <summary>
+        /// The gatherer's icon
+        /// </summary>
+        public System.Drawing.Image Image
+        {
+            get { return null; }
+        }
+
+        /// <summary>
+        /// The regions the gatherer can supply
+        /// </summary>
+        public List<ShowRegion> GetRegions()
+        {
+            return null;
+        }
     }
 }

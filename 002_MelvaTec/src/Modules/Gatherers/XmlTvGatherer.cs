@@ -11,6 +11,7 @@ using MelvaTec.Data;
 using MelvaTec.Forms;
 using MelvaTec.Utilities;
 using MessageBox=MelvaTec.Forms.MessageBox;
+using Stream=System.IO.Stream;
 
 namespace MelvaTec.Modules.Gatherers
 {
@@ -147,6 +148,7 @@ namespace MelvaTec.Modules.Gatherers
         /// </summary>
         public bool GetAvailableChannels(bool forceLoad, out List<Channel> channels)
         {
+            channels = null;
             return true;
         }
 
@@ -171,6 +173,22 @@ namespace MelvaTec.Modules.Gatherers
         public bool ForceRefresh()
         {
             return true;
+        }
+
+        /// <summary>
+        /// The gatherer's icon
+        /// </summary>
+        public System.Drawing.Image Image
+        {
+            get { return null; }
+        }
+
+        /// <summary>
+        /// The regions the gatherer can supply
+        /// </summary>
+        public List<ShowRegion> GetRegions()
+        {
+            return null;
         }
     }
 }

@@ -1,0 +1,18 @@
+using System;
+
+namespace MelvaTec.Util
+{
+    /// <summary>
+    /// Reads dates and times from text
+    /// </summary>
+    public static class DateTimeTokeniser
+    {
+        /// <summary>
+        /// Reads the date and time in text, taking what it lacks from baseTime
+        /// </summary>
+        public static DateTime Tokenise(string text, DateTime baseTime, DateTimeFlags flags)
+        {
+            return baseTime;
+        }
+    }
+}

@@ -1,0 +1,4 @@
+namespace MelvaTec.WebServices
+{
+    public delegate void GetRegionCompletedEventHandler(object sender, GetRegionCompletedEventArgs e);
+}

@@ -1,0 +1,4 @@
+namespace MelvaTec.WebServices
+{
+    public delegate void GetRegionsCompletedEventHandler(object sender, GetRegionsCompletedEventArgs e);
+}
