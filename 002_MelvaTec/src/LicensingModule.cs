@@ -1,5 +1,7 @@
 using System;
+using System.IO;
 using System.Windows.Forms;
+using DevComponents.DotNetBar;
 using MelvaTec.Forms;
 
 namespace MelvaTec {
@@ -60,6 +62,10 @@ namespace MelvaTec {
 		/// left.
 		/// </summary>
 		public void Initialise() {
+			// The splash stays on top of every window, so it goes before a dialog is shown.
+			if (IsExpired || IsTrial) {
+				SplashScreen.HideSplash();
+			}
 			if (IsExpired) {
 				ShowRegistrationForm(true);
 			} else if (IsTrial) {
@@ -81,7 +87,8 @@ namespace MelvaTec {
 		}
 
 		/// <summary>
-		/// Lets the user choose a licence file and hands it to LicenseManager.
+		/// Lets the user choose a licence file and hands it to LicenseManager; tells the user when
+		/// the file is missing or not accepted.
 		/// </summary>
 		public void ShowRegistrationForm() {
 			ShowRegistrationForm(false);
@@ -91,7 +98,14 @@ namespace MelvaTec {
 			using (RegistrationForm form = new RegistrationForm()) {
 				form.IsEvaluationComplete = isEvaluationComplete;
 				if (form.ShowDialog(MainForm.Current) == DialogResult.OK) {
+					if (!File.Exists(form.LicensePath)) {
+						MessageBoxEx.Show("The licence file " + form.LicensePath + " does not exist.", "Register");
+						return;
+					}
 					LicenseManager.LoadLicense(form.LicensePath);
+					if (!LicenseManager.Licensed) {
+						MessageBoxEx.Show("The licence was not accepted.", "Register");
+					}
 				}
 			}
 		}

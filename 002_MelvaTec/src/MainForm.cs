@@ -36,6 +36,7 @@ namespace MelvaTec {
 		private readonly List<ButtonItem> recentItems;
 
 		private int showDetailsPanelHeight;
+		private string errorCountMessage;
 
 		[DllImport("user32.dll")]
 		private static extern bool SetForegroundWindow(IntPtr hWnd);
@@ -194,6 +195,14 @@ namespace MelvaTec {
 		/// </summary>
 		public void StopTaskbarProgress(ProgressInfo progressInfo) {
 			lblStatus.Text = "";
+		}
+
+		/// <summary>
+		/// Shows text as the error count in the status bar; a click on it shows message.
+		/// </summary>
+		public void SetErrorCount(string text, string message) {
+			mnuErrorCount.Text = text;
+			errorCountMessage = message;
 		}
 
 		#region Event handlers
@@ -505,7 +514,7 @@ namespace MelvaTec {
 			if (mnuErrorCount.Text == "") {
 				return;
 			}
-			MessageBoxEx.Show(lblStatus.Text, mnuErrorCount.Text);
+			MessageBoxEx.Show(errorCountMessage, mnuErrorCount.Text);
 		}
 
 		private void mainMenuButton_DoubleClick(object sender, EventArgs e) {

@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
 using System.Runtime.Remoting;
+using System.Runtime.Remoting.Channels;
+using System.Runtime.Remoting.Channels.Ipc;
 using System.Windows.Forms;
 using MelvaTec.Forms;
 using MelvaTec.Modules;
@@ -25,6 +27,7 @@ namespace MelvaTec {
 		public const string MainFormUri = "MainForm";
 
 		private static AppMutex mutex;
+		private static IChannel channel;
 		private static readonly XmlDurationConverter xmlDurationConverter = new XmlDurationConverter();
 		private static readonly IndexLog indexLog = new IndexLog();
 		private static readonly RegistryStore programRegistry = new RegistryStore("Registry.bin");
@@ -70,7 +73,7 @@ namespace MelvaTec {
 				Stop();
 				return null;
 			}
-			AppMutex.MarshalServerObject(form, MutexName, MainFormUri);
+			channel = AppMutex.MarshalServerObject(form, MutexName, MainFormUri);
 			return form;
 		}
 
@@ -78,6 +81,12 @@ namespace MelvaTec {
 			if (mutex != null) {
 				mutex.Dispose();
 				mutex = null;
+			}
+			// Stops accepting remote calls, as the service's Manager does, so the process can end.
+			IpcChannel ipcChannel = channel as IpcChannel;
+			if (ipcChannel != null) {
+				ipcChannel.StopListening(null);
+				channel = null;
 			}
 		}
 

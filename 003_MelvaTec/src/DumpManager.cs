@@ -4,7 +4,7 @@ using System.Runtime.InteropServices;
 
 namespace MelvaTec {
 	/// <summary>
-	/// Manages crash-dump files in the ErrorDumps folder under the common application data folder.
+	/// Manages crash-dump files in the ErrorDumps folder under the data folder, beside the logs.
 	/// </summary>
 	public static class DumpManager {
 		[DllImport("clrdump.dll", SetLastError=true, CharSet=CharSet.Unicode)]
@@ -15,17 +15,25 @@ namespace MelvaTec {
 		/// same two parts.
 		/// </summary>
 		public static void SetupDumpFilter(string filename) {
-			filename = Utility.GetPath(Environment.SpecialFolder.CommonApplicationData, "ErrorDumps", filename);
+			filename = GetDumpFile(filename);
 			RegisterFilter(filename, 0);
 		}
 
 		public static string GetDumpFile(string filename) {
-			return Utility.GetPath(Environment.SpecialFolder.CommonApplicationData, "ErrorDumps", filename);
+			return Path.Combine(GetFolder(), filename);
 		}
 
 		public static string[] AvailableDumps() {
-			string folder = Utility.GetFolder(Environment.SpecialFolder.CommonApplicationData, "ErrorDumps");
-			return Directory.GetFiles(folder, "*.dmp");
+			return Directory.GetFiles(GetFolder(), "*.dmp");
+		}
+
+		/// <summary>
+		/// The ErrorDumps folder of the data folder, created if missing.
+		/// </summary>
+		private static string GetFolder() {
+			string folder = Path.Combine(Utility.DataFolder, "ErrorDumps");
+			Directory.CreateDirectory(folder);
+			return folder;
 		}
 	}
 }

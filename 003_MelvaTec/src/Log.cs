@@ -69,7 +69,7 @@ namespace MelvaTec {
 
 				DB db = new DB();
 				using (LockedDbConnection connection = db.CreateConnection())
-				using (System.Data.Common.DbDataReader reader = db.ExecuteReader(connection, "SELECT [Time], [User], ExceptionType, ExceptionMessage, StackTrace, Message, InnerExceptions, Build, ClrVersion, ROWID FROM Errors ORDER BY [Time] ASC")) {
+				using (System.Data.Common.DbDataReader reader = db.ExecuteReader(connection, "SELECT [Time], [User], ExceptionType, ExceptionMessage, StackTrace, Message, InnerExceptions, Build, ClrVersion, ROWID, OperatingSystem FROM Errors ORDER BY [Time] ASC")) {
 					while (reader.Read()) {
 						try {
 							result.Add(new ErrorItem(reader));
@@ -90,7 +90,7 @@ namespace MelvaTec {
 
 				DB db = new DB();
 				using (LockedDbConnection connection = db.CreateConnection())
-				using (System.Data.Common.DbDataReader reader = db.ExecuteReader(connection, String.Format("SELECT [Time], [User], ExceptionType, ExceptionMessage, StackTrace, Message, InnerExceptions, Build, ClrVersion, ROWID FROM Errors ORDER BY [Time] ASC LIMIT {0}", count))) {
+				using (System.Data.Common.DbDataReader reader = db.ExecuteReader(connection, String.Format("SELECT [Time], [User], ExceptionType, ExceptionMessage, StackTrace, Message, InnerExceptions, Build, ClrVersion, ROWID, OperatingSystem FROM Errors ORDER BY [Time] ASC LIMIT {0}", count))) {
 					while (reader.Read()) {
 						try {
 							result.Add(new ErrorItem(reader));
@@ -164,6 +164,8 @@ namespace MelvaTec {
 				if (!reader.IsDBNull(8))
 					clrVersion = reader.GetString(8);
 				id = reader.GetInt32(9);
+				if (!reader.IsDBNull(10))
+					operatingSystem = reader.GetString(10);
 				
 			}
 
@@ -223,9 +225,9 @@ namespace MelvaTec {
 
 			public void Save() {
 				DB db = new DB();
-				db.ExecuteNonQuery("INSERT INTO Errors ([Time], [User], ExceptionType, ExceptionMessage, StackTrace, Message, InnerExceptions, Build, ClrVersion) " +
-					"SELECT ?, ?, ?, ?, ?, ?, ?, ?, ?",
-					time, user, exceptionType, exceptionMessage, stackTrace, message, innerExceptions, build, clrVersion);
+				db.ExecuteNonQuery("INSERT INTO Errors ([Time], [User], ExceptionType, ExceptionMessage, StackTrace, Message, InnerExceptions, Build, ClrVersion, OperatingSystem) " +
+					"SELECT ?, ?, ?, ?, ?, ?, ?, ?, ?, ?",
+					time, user, exceptionType, exceptionMessage, stackTrace, message, innerExceptions, build, clrVersion, operatingSystem);
 			}
 		}
 

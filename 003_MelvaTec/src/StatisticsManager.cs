@@ -13,6 +13,13 @@ namespace MelvaTec {
 			Add(counter, value.Ticks);
 		}
 
+		/// <summary>
+		/// The counter's total; 0 while it has none. A time reads back in ticks.
+		/// </summary>
+		public static long Get(string counter) {
+			return Convert.ToInt64(new DB().ExecuteScalar("SELECT Value FROM Statistics WHERE Counter = ?", counter));
+		}
+
 		private static void Add(string counter, long value) {
 			DB db = new DB();
 			db.ExecuteNonQuery("INSERT OR IGNORE INTO Statistics (Counter, Value) SELECT ?, 0", counter);

@@ -31,6 +31,12 @@ namespace MelvaTec.Modules
             // entry is not a ButtonItem.
             cmdShowGrid = (ButtonItem)Program.RibbonMenu.DebugMenu.Tags["cmdShowGrid"];
             cmdShowGrid.Click += new EventHandler(cmdShowGrid_Click);
+
+            ButtonItem mnuStatistics = new ButtonItem();
+            mnuStatistics.Name = "mnuStatistics";
+            mnuStatistics.Text = "Statistics";
+            mnuStatistics.Click += new EventHandler(mnuShowStatistics_Click);
+            Program.RibbonMenu.DebugMenu.SubItems.Add(mnuStatistics);
         }
         /// <summary>
         /// Shutdown the debug module
@@ -63,6 +69,9 @@ namespace MelvaTec.Modules
 
         private void mnuShowStatistics_Click(Object sender, EventArgs args)
         {
+            MessageBoxEx.Show(String.Format("Recordings: {0}\nRecording time: {1}",
+                StatisticsManager.Get("RecordingCount"),
+                TimeSpan.FromTicks(StatisticsManager.Get("RecordingTime"))), "Statistics");
         }
     }
 }

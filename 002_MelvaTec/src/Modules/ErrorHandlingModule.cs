@@ -9,6 +9,7 @@ using System.Xml.Serialization;
 using Amib.Threading;
 
 using MelvaTec.WebServices;
+using DevComponents.DotNetBar;
 
 namespace MelvaTec.Modules
 {
@@ -30,6 +31,32 @@ namespace MelvaTec.Modules
             /// </summary>
             public ErrorReport()
             {
+                tempfolder = Path.Combine(Path.GetTempPath(), "ErrorReport" + Guid.NewGuid().ToString("N"));
+                Directory.CreateDirectory(tempfolder);
+                files = new List<string>();
+            }
+
+            /// <summary>
+            /// Copy a file into the temporary folder; it is read with FileShare.ReadWrite, since the
+            /// logs stay open for append
+            /// </summary>
+            public void AddFile(string file)
+            {
+                string copy = Path.Combine(tempfolder, Path.GetFileName(file));
+                using (FileStream source = new FileStream(file, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+                using (FileStream target = File.Create(copy))
+                    source.CopyTo(target);
+                files.Add(copy);
+            }
+
+            /// <summary>
+            /// Zip the files of the report
+            /// </summary>
+            public byte[] Zip()
+            {
+                MemoryStream zip = new MemoryStream();
+                new FastZip().CreateZip(zip, tempfolder, false, null, null);
+                return zip.ToArray();
             }
 
             /// <summary>
@@ -64,8 +91,8 @@ namespace MelvaTec.Modules
             /// </summary>
             public void Send()
             {
-                // When no files have been added, sending throws; otherwise the report is not sent
-                // anywhere.
+                // The report is not sent from here: SendErrors hands its errors to
+                // BeginAddErrorLog and its Zip to FinishSendErrorLogs.
                 if (Files == null)
                     throw new ApplicationException("Please use both \"BeginAddErrorLog\" and \"FinishSendErrorLogs\" methods to send an error log.");
             }
@@ -104,7 +131,14 @@ namespace MelvaTec.Modules
             timer = new Timer();
             // Four hours is 14,400,000 ms, well within the int range the Interval property takes.
             timer.Interval = (int)TimeSpan.FromHours(4).TotalMilliseconds;
+            timer.Tick += PeriodicCheckErrors;
             timer.Enabled = true;
+
+            Program.MainForm.AddMenuItem("Report errors", mnuReportErrors_Click);
+            Program.MainForm.AddMenuItem("Send feedback", mnuSendFeedback_Click);
+            Program.MainForm.AddMenuItem("Forums", mnuVisitForums_Click);
+            Program.MainForm.AddMenuItem("Help", mnuVisitHelp_Click);
+            ShowErrorCount();
         }
         /// <summary>
         /// Shutdown the module, sending any unsent errors.
@@ -155,7 +189,7 @@ namespace MelvaTec.Modules
                     // Saving true in the registry makes later reports go out without asking the
                     // user again.
                     SubmitErrors = true;
-                    ForceSendErrors();
+                    ForceSendErrors(new string[] { dia.Email, dia.Comments });
                 }
             }
         }
@@ -195,22 +229,98 @@ namespace MelvaTec.Modules
         /// <param name="forceUI">True if the error reporting form should be forcible shown</param>
         public void CheckErrors(bool forceUI)
         {
+            if (ShowErrorCount() == 0 && !forceUI)
+                return;
+            if (forceUI || SubmitErrors == null)
+                mnuReportErrors_Click(this, EventArgs.Empty);
+            else if (SubmitErrors == true)
+                ForceSendErrors(null);
+        }
+
+        /// <summary>
+        /// Show the number of stored errors in the status bar
+        /// </summary>
+        private int ShowErrorCount()
+        {
+            int count = Log.GetErrorCount();
+            Program.MainForm.SetErrorCount(count == 0 ? "" : count + " errors",
+                count + " errors have occurred. Use Report errors in the File menu to send them.");
+            return count;
         }
 
         /// <summary>
         /// Force an error report to be sent
         /// </summary>
-        public void ForceSendErrors()
+        /// <param name="words">The user's email and comments, or null</param>
+        public void ForceSendErrors(string[] words)
         {
             object state = periodicChecking;
             if (state != null)
                 ((IWorkItemResult)state).GetResult();
 
-            periodicChecking = SendErrors(null);
+            periodicChecking = SendErrors(words);
         }
 
+        /// <summary>
+        /// Queue the sending of the stored errors, the logs and the dumps; null when the user
+        /// has not agreed to send them
+        /// </summary>
         private object SendErrors(object state)
         {
+            if (SubmitErrors != true)
+                return null;
+            return ModuleManager.Current.Pool.QueueWorkItem(SendReport, state);
+        }
+
+        private object SendReport(object state)
+        {
+            string[] words = (string[])state ?? new string[2];
+            int count = Log.GetErrorCount();
+            if (count == 0)
+                return null;
+            try
+            {
+                List<ErrorItem> errors = new List<ErrorItem>();
+                foreach (Log.ErrorItem item in Log.ErrorItem.GetItems(count))
+                {
+                    ErrorItem error = new ErrorItem();
+                    error.Time = item.Time;
+                    error.User = item.User;
+                    error.ExceptionType = item.ExceptionType;
+                    error.ExceptionMessage = item.ExceptionMessage;
+                    error.StackTrace = item.StackTrace;
+                    error.InnerExceptions = item.InnerExceptions;
+                    error.Message = item.Message;
+                    error.Build = item.Build;
+                    error.ClrVersion = item.ClrVersion;
+                    error.OperatingSystem = item.OperatingSystem;
+                    errors.Add(error);
+                }
+                List<string> logs = new List<string>();
+                AddLog(logs, Log.BasePath + "_");
+                AddLog(logs, Path.Combine(Utility.DataFolder, "CalneRix_"));
+                logs.AddRange(DumpManager.AvailableDumps());
+                using (ErrorReport report = new ErrorReport())
+                {
+                    foreach (string file in logs)
+                        report.AddFile(file);
+                    ErrorReporter proxy = GetServiceProxy();
+                    string reportId = proxy.BeginAddErrorLog(errors.ToArray(), GetUserID(), words[0], words[1]);
+                    if (!proxy.FinishSendErrorLogs(reportId, report.Zip()))
+                        throw new ApplicationException("The web service did not take the error report");
+                }
+                Log.ErrorItem.DeleteItems(count);
+            }
+            catch (Exception e)
+            {
+                Log.WriteLine("The error report could not be sent: {0}", e.Message);
+                if (!ModuleManager.Current.IsShutdown)
+                    Program.MainForm.BeginInvoke(new MethodInvoker(delegate {
+                        MessageBoxEx.Show("The error report could not be sent: " + e.Message, "Report errors");
+                    }));
+            }
+            if (!ModuleManager.Current.IsShutdown)
+                Program.MainForm.BeginInvoke(new MethodInvoker(delegate { ShowErrorCount(); }));
             return null;
         }
 

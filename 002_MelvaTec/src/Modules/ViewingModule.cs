@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
 using NorveRa;
+using MelvaTec.Modules.Configuration;
 
 namespace MelvaTec.Modules
 {
@@ -44,11 +45,11 @@ namespace MelvaTec.Modules
         { }
 
         /// <summary>
-        /// (Not used)
+        /// The options page: the channels
         /// </summary>
         public Control GetConfig()
         {
-            return null;
+            return new ViewingConfiguration();
         }
 
         /// <summary>

@@ -37,90 +37,100 @@ namespace MelvaTec.WebServices {
         /// <remarks/>
         public System.DateTime Time {
             get {
-                return new System.DateTime();
+                return this.timeField;
             }
             set {
+                this.timeField = value;
             }
         }
         
         /// <remarks/>
         public string User {
             get {
-                return "";
+                return this.userField;
             }
             set {
+                this.userField = value;
             }
         }
         
         /// <remarks/>
         public string ExceptionType {
             get {
-                return "";
+                return this.exceptionTypeField;
             }
             set {
+                this.exceptionTypeField = value;
             }
         }
         
         /// <remarks/>
         public string ExceptionMessage {
             get {
-                return "";
+                return this.exceptionMessageField;
             }
             set {
+                this.exceptionMessageField = value;
             }
         }
         
         /// <remarks/>
         public string StackTrace {
             get {
-                return "";
+                return this.stackTraceField;
             }
             set {
+                this.stackTraceField = value;
             }
         }
         
         /// <remarks/>
         public string InnerExceptions {
             get {
-                return "";
+                return this.innerExceptionsField;
             }
             set {
+                this.innerExceptionsField = value;
             }
         }
         
         /// <remarks/>
         public string Message {
             get {
-                return "";
+                return this.messageField;
             }
             set {
+                this.messageField = value;
             }
         }
         
         /// <remarks/>
         public string Build {
             get {
-                return "";
+                return this.buildField;
             }
             set {
+                this.buildField = value;
             }
         }
         
         /// <remarks/>
         public string ClrVersion {
             get {
-                return "";
+                return this.clrVersionField;
             }
             set {
+                this.clrVersionField = value;
             }
         }
         
         /// <remarks/>
         public string OperatingSystem {
             get {
-                return "";
+                return this.operatingSystemField;
             }
             set {
+                this.operatingSystemField = value;
             }
         }
     }
