@@ -32,7 +32,7 @@ namespace Tests.MelvaTec {
 			info.RedirectStandardError = true;
 			windowManager = Process.Start(info);
 			Thread.Sleep(1500);
-			form = Program.Start();
+			form = RunningProgram.Form;
 			form.Show();
 			Pump(300);
 		}

@@ -1,0 +1,83 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+using DevComponents.DotNetBar;
+using MelvaTec;
+
+namespace Tests.MelvaTec {
+	/// <summary>
+	/// The front end started in process once for the fixtures that drive it: its modules start
+	/// once per process.
+	/// </summary>
+	public static class RunningProgram {
+		public static MainForm Form {
+			get {
+				if (!ModuleManager.Current.IsInitialised) {
+					Program.Start().Show();
+					Pump(300);
+				}
+				return MainForm.Current;
+			}
+		}
+
+		/// <summary>
+		/// A private field of the main window.
+		/// </summary>
+		public static object Field(string name) {
+			return typeof(MainForm).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(Form);
+		}
+
+		/// <summary>
+		/// Clicks the item and pumps until done (or 30 s; null: until a message box was shown). Every
+		/// modal window opened meanwhile is handed to answer; one it leaves (false) is a message box,
+		/// whose text is returned and which is closed.
+		/// </summary>
+		public static List<string> Click(BaseItem item, Func<Form, bool> answer, Func<bool> done) {
+			List<string> messages = new List<string>();
+			System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer();
+			timer.Interval = 200;
+			timer.Tick += delegate {
+				foreach (Form open in Application.OpenForms) {
+					if (open != Form && open.Modal && open.Visible) {
+						if (!answer(open)) {
+							messages.Add(MessageText(open));
+							open.Close();
+						}
+						return;
+					}
+				}
+			};
+			timer.Start();
+			typeof(BaseItem).GetMethod("OnClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(item, null);
+			Stopwatch watch = Stopwatch.StartNew();
+			while (!(done == null ? messages.Count > 0 : done()) && watch.Elapsed < TimeSpan.FromSeconds(30)) {
+				Pump(50);
+			}
+			timer.Dispose();
+			return messages;
+		}
+
+		/// <summary>
+		/// The text of a shown message box: its only string field besides its caption.
+		/// </summary>
+		private static string MessageText(Form box) {
+			foreach (FieldInfo field in box.GetType().GetFields(BindingFlags.Instance | BindingFlags.NonPublic)) {
+				if (field.FieldType == typeof(string) && field.GetValue(box) != null && (string)field.GetValue(box) != box.Text) {
+					return (string)field.GetValue(box);
+				}
+			}
+			return null;
+		}
+
+		public static void Pump(int milliseconds) {
+			Stopwatch watch = Stopwatch.StartNew();
+			do {
+				Application.DoEvents();
+				Thread.Sleep(10);
+			} while (watch.ElapsedMilliseconds < milliseconds);
+		}
+	}
+}
