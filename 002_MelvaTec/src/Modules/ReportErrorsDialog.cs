@@ -178,6 +178,7 @@ namespace MelvaTec.Modules
             this.Controls.Add(this.tableLayoutPanel1);
             this.Controls.Add(this.cmdOK);
             this.Controls.Add(this.cmdCancel);
+            this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedDialog;
             this.MaximizeBox = false;
             this.MinimizeBox = false;
             this.Name = "ReportErrorsDialog";
