@@ -230,7 +230,7 @@ namespace Tests.MelvaTec {
 		/// <summary>
 		/// The text of a shown message box: its only string field besides its caption.
 		/// </summary>
-		private static string MessageText(Form box) {
+		internal static string MessageText(Form box) {
 			foreach (FieldInfo field in box.GetType().GetFields(BindingFlags.Instance | BindingFlags.NonPublic)) {
 				if (field.FieldType == typeof(string) && field.GetValue(box) != null && (string)field.GetValue(box) != box.Text) {
 					return (string)field.GetValue(box);
@@ -267,7 +267,7 @@ namespace Tests.MelvaTec {
 			return text;
 		}
 
-		private static void Pump(int milliseconds) {
+		internal static void Pump(int milliseconds) {
 			Stopwatch watch = Stopwatch.StartNew();
 			do {
 				Application.DoEvents();

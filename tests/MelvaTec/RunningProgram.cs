@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Reflection;
-using System.Threading;
 using System.Windows.Forms;
 using DevComponents.DotNetBar;
 using MelvaTec;
@@ -17,7 +16,7 @@ namespace Tests.MelvaTec {
 			get {
 				if (!ModuleManager.Current.IsInitialised) {
 					Program.Start().Show();
-					Pump(300);
+					FrontEndTests.Pump(300);
 				}
 				return MainForm.Current;
 			}
@@ -43,7 +42,7 @@ namespace Tests.MelvaTec {
 				foreach (Form open in Application.OpenForms) {
 					if (open != Form && open.Modal && open.Visible) {
 						if (!answer(open)) {
-							messages.Add(MessageText(open));
+							messages.Add(FrontEndTests.MessageText(open));
 							open.Close();
 						}
 						return;
@@ -54,30 +53,10 @@ namespace Tests.MelvaTec {
 			typeof(BaseItem).GetMethod("OnClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(item, null);
 			Stopwatch watch = Stopwatch.StartNew();
 			while (!(done == null ? messages.Count > 0 : done()) && watch.Elapsed < TimeSpan.FromSeconds(30)) {
-				Pump(50);
+				FrontEndTests.Pump(50);
 			}
 			timer.Dispose();
 			return messages;
-		}
-
-		/// <summary>
-		/// The text of a shown message box: its only string field besides its caption.
-		/// </summary>
-		private static string MessageText(Form box) {
-			foreach (FieldInfo field in box.GetType().GetFields(BindingFlags.Instance | BindingFlags.NonPublic)) {
-				if (field.FieldType == typeof(string) && field.GetValue(box) != null && (string)field.GetValue(box) != box.Text) {
-					return (string)field.GetValue(box);
-				}
-			}
-			return null;
-		}
-
-		public static void Pump(int milliseconds) {
-			Stopwatch watch = Stopwatch.StartNew();
-			do {
-				Application.DoEvents();
-				Thread.Sleep(10);
-			} while (watch.ElapsedMilliseconds < milliseconds);
 		}
 	}
 }

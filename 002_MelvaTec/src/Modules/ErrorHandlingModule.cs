@@ -159,8 +159,8 @@ namespace MelvaTec.Modules
 
                 try
                 {
-                        // SendErrors always returns null here, so the finally block never waits on
-                        // anything.
+                        // SendErrors returns null unless the user agreed to send reports; the
+                        // finally block then waits for the send.
                         errors = SendErrors(null);
                 }
                 finally
