@@ -25,36 +25,40 @@ namespace MelvaTec.WebServices {
         /// <remarks/>
         public string Title {
             get {
-                return "";
+                return this.titleField;
             }
             set {
+                this.titleField = value;
             }
         }
 
         /// <remarks/>
         public int[] ChannelNumbers {
             get {
-                return null;
+                return this.channelNumbersField;
             }
             set {
+                this.channelNumbersField = value;
             }
         }
 
         /// <remarks/>
         public string ImageUrl {
             get {
-                return "";
+                return this.imageUrlField;
             }
             set {
+                this.imageUrlField = value;
             }
         }
         
         /// <remarks/>
         public string[] IDs {
             get {
-                return null;
+                return this.iDsField;
             }
             set {
+                this.iDsField = value;
             }
         }
     }

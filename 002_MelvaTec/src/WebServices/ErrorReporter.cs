@@ -14,8 +14,14 @@ namespace MelvaTec.WebServices {
 		private SendOrPostCallback getRegionsOperationCompleted;
 		private SendOrPostCallback getRegionOperationCompleted;
 
+		/// <summary>
+		/// A client of the service at the WebServiceUrl setting; without the setting (a host other than
+		/// MelvaTec.exe) the caller sets Url.
+		/// </summary>
 		public ErrorReporter() {
-			Url = ConfigurationManager.AppSettings["WebServiceUrl"];
+			string url = ConfigurationManager.AppSettings["WebServiceUrl"];
+			if (url != null)
+				Url = url;
 		}
 
 		public event GetRegionsCompletedEventHandler GetRegionsCompleted;
