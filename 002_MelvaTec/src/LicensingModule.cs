@@ -62,8 +62,9 @@ namespace MelvaTec {
 		/// left.
 		/// </summary>
 		public void Initialise() {
-			// The splash stays on top of every window, so it goes before a dialog is shown.
-			if (IsExpired || IsTrial) {
+			// The splash stays on top of every window, so it goes before either dialog (an expired
+			// program is a trial too) is shown.
+			if (IsTrial) {
 				SplashScreen.HideSplash();
 			}
 			if (IsExpired) {

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
 using NorveRa;
-using MelvaTec.Modules.Configuration;
 
 namespace MelvaTec.Modules
 {
@@ -49,7 +48,7 @@ namespace MelvaTec.Modules
         /// </summary>
         public Control GetConfig()
         {
-            return new ViewingConfiguration();
+            return new Configuration.ViewingConfiguration();
         }
 
         /// <summary>
