@@ -5,6 +5,7 @@ using System.Reflection;
 using System.Runtime.Remoting;
 using System.Runtime.Remoting.Channels;
 using System.Runtime.Remoting.Channels.Ipc;
+using System.Threading;
 using System.Windows.Forms;
 using MelvaTec.Forms;
 using MelvaTec.Modules;
@@ -60,6 +61,9 @@ namespace MelvaTec {
 				return null;
 			}
 
+			// Set before the splash's thread makes the first control: Mono posts every form's
+			// asynchronous completions through the thread that did, and the splash's thread ends.
+			SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
 			SplashScreen.ShowSplash();
 			SplashScreen.SetText("Starting MelvaTec...");
 			MainForm form = new MainForm();
