@@ -98,12 +98,13 @@ namespace CalneRix
 		public CardObjects.EpgScannerProxy GetEpgScanner(TVCard card, TuningInfo tuningInfo)
 		{
 			CardReservationProxy reservation = this.GetCard(tuningInfo, false, card);
-			return reservation.GetEpgScanner(tuningInfo);
+			// No reservation when no card is free
+			return reservation == null ? null : reservation.GetEpgScanner(tuningInfo);
 		}
 		public CardObjects.EpgScannerProxy GetEpgScanner(TuningInfo tuningInfo)
 		{
 			CardReservationProxy reservation = this.GetCard(tuningInfo, false, null);
-			return reservation.GetEpgScanner(tuningInfo);
+			return reservation == null ? null : reservation.GetEpgScanner(tuningInfo);
 		}
 
 		private IEnumerable<TVCard> GetFreeCards(List<TVCard> attemptedCards)

@@ -126,6 +126,11 @@ namespace MelvaTec.Modules
 		/// </summary>
 		public const string SettingsFileName = "DataInput.xml";
 
+		/// <summary>
+		/// The file in the data folder the gatherers are kept in
+		/// </summary>
+		public const string GatherersFileName = "DataInput_ComEnd.xml";
+
 		private Timer timer;
 		private ButtonItem cmdUpdateData;
 
@@ -166,7 +171,7 @@ namespace MelvaTec.Modules
 			cmdUpdateData = (ButtonItem)Program.RibbonMenu.NormelorToolbar.Items["cmdUpdateData"];
 			cmdUpdateData.Click += new EventHandler(toolStrip_ScrapeData);
 
-			isAutomatic = false;
+			isAutomatic = true;
 			LoadSettings();
 
 			System.Threading.Thread loadThread = new System.Threading.Thread(LoadData);
@@ -355,21 +360,19 @@ namespace MelvaTec.Modules
 						if (!reader.MoveToAttribute("gatherer"))
 							throw new ImportException("Attribute \"gatherer\" not specified.");
 
-						Type gathererType;
-
-						using (XmlReader reader2 = reader.ReadSubtree())
+						Type gathererType = Program.InstantiateObject(reader.Value);
+						reader.MoveToElement();
+						// The gatherer is the element inside <items>
+						if (gathererType == null || reader.IsEmptyElement || !reader.ReadToDescendant(gathererType.Name))
 						{
-							if (reader2.EOF)
-								continue;
-
-                            gathererType = Program.InstantiateObject(reader2.Value);
-							if (gathererType == null)
-								continue;
+							reader.Skip();
+							continue;
 						}
 
 						XmlSerializer serializer = new XmlSerializer(gathererType);
 						IDataGatherer gatherer = (IDataGatherer)serializer.Deserialize(reader.ReadSubtree());
 						gdTypes.Add(gathererType);
+						AddGatherer(gatherer);
 
 						foreach (ShowRegion region in gatherer.GetRegions())
 							ShowCacheModule.Current.RemoveShows(region, false);
@@ -393,6 +396,22 @@ namespace MelvaTec.Modules
 		/// <param name="typeFullName">The full name of the gatherer type chosen</param>
 		public void SetupAndImportXmlSourceSpecification(string typeFullName)
 		{
+			using (OpenFileDialog dialog = new OpenFileDialog())
+			{
+				dialog.Title = "Import a source specification";
+				dialog.Filter = "Source specifications (*.xml)|*.xml|All files (*.*)|*.*";
+				if (dialog.ShowDialog() != DialogResult.OK)
+					return;
+				try
+				{
+					Import(dialog.FileName);
+				}
+				catch (Exception e)
+				{
+					Log.WriteError(e, "Importing {0}", dialog.FileName);
+					MelvaTec.Forms.MessageBox.Show("The source specification could not be imported: " + e.Message, "Import", MessageBoxButtons.OK, MessageBoxIcon.Error);
+				}
+			}
 		}
 
 		/// <summary>
@@ -402,6 +421,7 @@ namespace MelvaTec.Modules
 		public void AddGatherer(IDataGatherer gatherer)
 		{
 			gatherers.Add(gatherer);
+			SaveGatherers();
 
 			BeginRefresh();
 		}
@@ -484,19 +504,26 @@ namespace MelvaTec.Modules
 			}
 			catch (Exception)
 			{
-				endGatherers = Path.Combine(Program.ApplicationPath, @"..\Data\DataInput_ComEnd.xml");
+				endGatherers = Path.Combine(Utility.DataFolder, GatherersFileName);
 			}
 
-			datagatherers.ComputerEnd ce = new datagatherers.ComputerEnd(endGatherers);
-
 			gatherers = new List<IDataGatherer>();
-			gatherers.AddRange(ce.Services);
+			try
+			{
+				datagatherers.ComputerEnd ce = new datagatherers.ComputerEnd(endGatherers);
+				gatherers.AddRange(ce.Services);
+			}
+			catch (Exception e)
+			{
+				Log.WriteError(e, "The gatherers of {0} could not be read", endGatherers);
+			}
         }
 		private void SaveGatherers()
 		{
-			Program.ProgramRegistry.CreateSubKey("Gatherers").SetValue("ComEnd", Program.MyDocuments.FilePath("DataInput_ComEnd.xml"));
+			Program.ProgramRegistry.CreateSubKey("Gatherers").SetValue("ComEnd", Path.Combine(Utility.DataFolder, GatherersFileName));
 			datagatherers.ComputerEnd ce = new datagatherers.ComputerEnd();
 			ce.Services = gatherers.ToArray();
+			ce.Save(Path.Combine(Utility.DataFolder, GatherersFileName));
 		}
 
 		private void toolStrip_ScrapeData(Object state, EventArgs args)
@@ -535,21 +562,20 @@ namespace MelvaTec.Modules
 			if (lastCheck == null)
 				lastCheck = DateTime.Now;
 
-			if (!AutomaticGathering)
+			if (!AutomaticGathering && isAutomatic)
 				return;
 
 			timer.Enabled = false;
 
 			if ((DateTime.Now - LastCheck) > FullRefreshRate)
 			{
-				CheckExtraChannels();
 				LastCheck = DateTime.Now;
+				CheckExtraChannels();
 			}
 
 			if (gatherers.Count == 0)
 				return;
 
-			isAutomatic = true;
 			BeginScrapeData(null);
 		}
 
@@ -558,20 +584,23 @@ namespace MelvaTec.Modules
 			MelvaTec.Forms.ProgressInfo progressInfo = new ProgressInfo(TaskbarManager.Instance);
 			progressInfo.BarStyle = MelvaTec.Forms.ProgressBarStyle.Marquee;
 			Program.RibbonMenu.StartTaskbarProgress(progressInfo);
+			bool userInitiated = !isAutomatic;
+			isAutomatic = true;
+			cmdUpdateData.Enabled = false;
 
-			IWorkItemResult item = ThreadPool.SmartThreadPool.QueueWorkItem(new WorkItemCallback(
+			// The gathering runs in the background and ends on the main window's thread
+			ThreadPool.SmartThreadPool.QueueWorkItem(new WorkItemCallback(
 				delegate(Object innerState)
 				{
-					return ScrapeData(isAutomatic, progressInfo);
-				}));
-
-			ThreadPool.SmartThreadPool.WaitForIdle();
-
-			if (cmdUpdateData.Enabled = ThreadPool.SmartThreadPool.IsIdle)
-			{
-				Program.RibbonMenu.StopTaskbarProgress(progressInfo);
-				EndScrapeData(item);
-			}
+					return ScrapeData(userInitiated, progressInfo);
+				}), null, delegate(IWorkItemResult item)
+				{
+					Program.MainForm.BeginInvoke(new MethodInvoker(delegate
+					{
+						Program.RibbonMenu.StopTaskbarProgress(progressInfo);
+						EndScrapeData(item);
+					}));
+				}, CallToPostExecute.Always);
 
 			return null;
 		}
@@ -712,11 +741,8 @@ namespace MelvaTec.Modules
                         foundShows[region].Add(show);
                     }
 
-                    if (++found >= 200)
-					{
+                    if (++found % 200 == 0)
                         Program.IndexLog.InfoFormat("{0} has been running for {1} seconds.", gatherer.Name, (DateTime.Now - start).Duration().TotalSeconds);
-						break;
-					}
 				}
 
                 timer.Stop();
@@ -849,7 +875,7 @@ namespace MelvaTec.Modules
                 delegate(ShowRegion need)
                 {
                     DateTime needEndTime = oldShows ? need.FullEnd : need.PartialEnd;
-                    return (needEndTime > datesChange.Items[0].Date) &&
+                    return (needEndTime != DateTime.MaxValue) && (needEndTime > datesChange.Items[0].Date) &&
                             (!needEndTime.Add(-(DateTime.Now - datesChange.Items[0].Date)).IsReached(need.StartTime, TimeSpan.FromMinutes(minutes)));
                 });
             needed.Sort();

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Windows.Forms;
 using NorveRa;
 
@@ -68,11 +69,19 @@ namespace MelvaTec.Modules
         }
 
         /// <summary>
-        /// When the user last watched; the start of the module until then
+        /// When the cards last read the broadcast guide (the newest scan of an EpgGatherer); the
+        /// start of the module until then
         /// </summary>
         public DateTime LastViewed
         {
-            get { return lastViewed; }
+            get
+            {
+                DateTime last = lastViewed;
+                foreach (MelvaTec.Modules.Gatherers.EpgGatherer gatherer in DataInputModule.Current.Gatherers.OfType<MelvaTec.Modules.Gatherers.EpgGatherer>())
+                    if (gatherer.LastScan > last)
+                        last = gatherer.LastScan;
+                return last;
+            }
         }
     }
 }

@@ -10,7 +10,11 @@ namespace MelvaTec.Net
         /// </summary>
         public static string RetrieveTextFile(string url)
         {
-            return null;
+            using (System.Net.WebClient client = new System.Net.WebClient())
+            {
+                client.Encoding = System.Text.Encoding.UTF8;
+                return client.DownloadString(url);
+            }
         }
     }
 }

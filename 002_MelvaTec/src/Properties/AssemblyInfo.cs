@@ -18,3 +18,9 @@ using MelvaTec.Modules;
 [assembly: Module(typeof(RecordingModule))]
 [assembly: Module(typeof(ErrorHandlingModule))]
 [assembly: Module(typeof(DebugModule))]
+
+// The guide-data gatherers the user can add.
+[assembly: Gatherer(typeof(MelvaTec.Modules.Gatherers.XmlTvGatherer))]
+[assembly: Gatherer(typeof(MelvaTec.Modules.Gatherers.D1Gatherer))]
+[assembly: Gatherer(typeof(MelvaTec.Modules.Gatherers.EpgGatherer))]
+[assembly: Gatherer(typeof(MelvaTec.Modules.Gatherers.DummyGatherer))]

@@ -12,7 +12,10 @@ namespace MelvaTec.Util
         /// </summary>
         public static DateTime Tokenise(string text, DateTime baseTime, DateTimeFlags flags)
         {
-            return baseTime;
+            DateTime parsed = DateTime.Parse(text.Trim(), System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.NoCurrentDateDefault);
+            if ((flags & DateTimeFlags.TimeOnly) != 0 || parsed.Date == DateTime.MinValue.Date)
+                return baseTime.Date + parsed.TimeOfDay;
+            return parsed;
         }
     }
 }

@@ -39,6 +39,23 @@ namespace datagatherers {
 			services = loaded.ToArray();
 		}
 
+		/// <summary>
+		/// Writes the gatherers in the format the loading constructor reads.
+		/// </summary>
+		public void Save(string xmlPath) {
+			XmlDocument document = new XmlDocument();
+			document.AppendChild(document.CreateElement("root"));
+			foreach (IDataGatherer gatherer in services) {
+				XmlElement element = document.CreateElement("gatherer");
+				element.SetAttribute("type", gatherer.GetType().FullName);
+				using (XmlWriter writer = element.CreateNavigator().AppendChild()) {
+					new XmlSerializer(gatherer.GetType()).Serialize(writer, gatherer);
+				}
+				document.DocumentElement.AppendChild(element);
+			}
+			document.Save(xmlPath);
+		}
+
 		public IDataGatherer[] Services {
 			get { return services; }
 			set { services = value; }

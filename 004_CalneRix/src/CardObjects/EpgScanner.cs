@@ -4,6 +4,7 @@ using System.Threading;
 using MelvaTec;
 using NorveRa;
 using NorveRa.TVLibrary;
+using MelvaTec.Utilities;
 
 namespace CalneRix.CardObjects
 {
@@ -19,6 +20,7 @@ namespace CalneRix.CardObjects
 		public event GenericHandler<Network> NetworkFound;
 		public event GenericHandler<List<EpgEvent>> EventsFound;
 		public event EventHandler ScanComplete;
+		public event NormelorProgressChangedEventHandler Feedback;
 
 		internal EpgScanner(CardReservation reservation, TuningInfo tuningInfo)
 			: base(reservation, tuningInfo, false)
@@ -53,12 +55,16 @@ namespace CalneRix.CardObjects
 		{
 			try
 			{
+				Fire(Feedback, new NormelorProgressChangedEventArgs(0, "Reading the network at " + TuningInfo));
 				Network network = ScanningManager.ScanNetwork(graph.SectionsFilter, TuningInfo);
 				if (network != null)
 				{
 					Fire(NetworkFound, network);
 					if (includeEit)
+					{
+						Fire(Feedback, new NormelorProgressChangedEventArgs(50, "Reading the broadcast guide of " + network.Name));
 						Fire(EventsFound, ScanningManager.ScanEpg(graph.SectionsFilter, TuningInfo));
+					}
 				}
 			}
 			catch (Exception ex)

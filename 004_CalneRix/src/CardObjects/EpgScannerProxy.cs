@@ -43,6 +43,12 @@ namespace CalneRix.CardObjects
 			remove { scanner.ScanComplete -= value; }
 		}
 
+		public event MelvaTec.Utilities.NormelorProgressChangedEventHandler Feedback
+		{
+			add { scanner.Feedback += value; }
+			remove { scanner.Feedback -= value; }
+		}
+
 		/// <summary>
 		/// Tunes the card and starts the scan, with the broadcast guide when includeEit is set.
 		/// </summary>

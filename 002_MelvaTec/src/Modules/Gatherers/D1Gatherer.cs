@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Configuration;
 using System.Net;
 using MelvaTec.Data;
 using MelvaTec.Forms;
@@ -24,6 +25,10 @@ namespace MelvaTec.Modules.Gatherers
     public class D1Gatherer : IDataGatherer
     {
         private List<Channel> channels = new List<Channel>();
+        /// <summary>
+        /// The end of the last show gathered; the time new data is needed from
+        /// </summary>
+        private DateTime dataEnd = DateTime.MinValue;
 
         /// <summary>
         /// Construct a new D1Gatherer
@@ -41,6 +46,7 @@ namespace MelvaTec.Modules.Gatherers
         /// <summary>
         /// Returns all channels listed on the D1 website
         /// </summary>
+        [XmlIgnore]
         public List<Channel> Channels
         {
             get { return channels; }
@@ -58,7 +64,7 @@ namespace MelvaTec.Modules.Gatherers
 		{
             using (WebClient client = new WebClient())
             {
-                String content = HttpHelper.RetrieveTextFile("http://d1.com.au/XMLTVGrid_noIMDB.html");
+                String content = HttpHelper.RetrieveTextFile(ConfigurationManager.AppSettings["D1GridUrl"]);
                 
                 // Strips a duration row that would otherwise be read as a grid line and throw off
                 // the row indexes.
@@ -70,6 +76,7 @@ namespace MelvaTec.Modules.Gatherers
                 // The channel header is taken to be the third line; a page with fewer lines throws
                 // here.
                 String[] header = ProcessLine(lines[2]);
+                channels.Clear();
 
                 foreach (string head in header)
 				{
@@ -77,12 +84,12 @@ namespace MelvaTec.Modules.Gatherers
 						continue;
 					// Only columns starting with "Test" become channels, so channels[i - 1] lines
 					// up with header[i] only while every column before it also starts with "Test".
-					Channel channel = new Channel("Test", head);
+					Channel channel = new Channel(head, head);
 					channel.Fta = true;
 					this.channels.Add(channel);
 				}
 
-                Dictionary<DateTime, Show> showLookup = new Dictionary<DateTime,Show>();
+                Dictionary<KeyValuePair<DateTime, Channel>, Show> showLookup = new Dictionary<KeyValuePair<DateTime, Channel>, Show>();
                 bool partialCode;
 
                 DateTime baseDate = DateTime.Today;
@@ -142,18 +149,19 @@ namespace MelvaTec.Modules.Gatherers
 							continue;
 
 						String title = splitLines[i - 1][i];
+						KeyValuePair<DateTime, Channel> key = new KeyValuePair<DateTime, Channel>(startTime, channels[i - 1]);
 
 						// A title from a continued cell is cut at " : ", and it throws when that
 						// separator is missing.
 						if (partialCode)
 							title = title.Substring(0, title.IndexOf(" : "));
                         
-						// Shows are keyed by start time only. The same title at the same time is
+						// Shows are keyed by start time and channel. The same title at the same time is
 						// merged as an extra channel and flagged as having an uncertain start
 						// time, while a different title replaces the earlier show.
-						if (showLookup.ContainsKey(startTime))
+						if (showLookup.ContainsKey(key))
 						{
-							Show existing = showLookup[startTime];
+							Show existing = showLookup[key];
 							bool merged = false;
 							foreach (Programme existingProgramme in existing.Programmes)
 								if (existingProgramme.Title == title)
@@ -165,7 +173,7 @@ namespace MelvaTec.Modules.Gatherers
 								}
 							if (merged)
 								continue;
-                            showLookup.Remove(startTime);
+                            showLookup.Remove(key);
 						}
 
                         Show show = new Show(startTime);
@@ -175,11 +183,31 @@ namespace MelvaTec.Modules.Gatherers
                         programme.Description = splitLines[i - 1][i + header.Length];
 						show.Programmes.Add(programme);
 						show.AdditionalChannels.Add(channels[i - 1]);
-						showLookup[startTime] = show;
+						show.Channel = channels[i - 1];
+						showLookup[key] = show;
 					}
                 }
 
-                return new List<Show>(showLookup.Values);
+                // A row gives the show on air at its time: a show runs until the next other title
+                // on its channel, the last one until the end of its day.
+                List<Show> rows = new List<Show>(showLookup.Values);
+                rows.Sort(delegate(Show a, Show b) { return a.StartTime.CompareTo(b.StartTime); });
+                List<Show> shows = new List<Show>();
+                Dictionary<Channel, Show> previous = new Dictionary<Channel, Show>();
+                foreach (Show show in rows)
+                {
+                    Show before;
+                    if (previous.TryGetValue(show.Channel, out before) && before.Title == show.Title)
+                        continue;
+                    if (before != null)
+                        before.EndTime = show.StartTime;
+                    show.EndTime = show.StartTime.Date.AddDays(1);
+                    previous[show.Channel] = show;
+                    shows.Add(show);
+                    if (show.EndTime > dataEnd)
+                        dataEnd = show.EndTime;
+                }
+                return shows;
             }
         }
         
@@ -205,11 +233,26 @@ namespace MelvaTec.Modules.Gatherers
         /// <returns></returns>
         public bool HasConfiguration
         {
-            get { return true; }
+            get { return false; }
         }
 
         public void GetChannelsAsync(List<NorveRa.Network> networks, AsyncCompletedEventHandler completedHandler, NormelorProgressChangedEventHandler progressHandler)
         {
+            // The channels are the grid's columns, so the grid is read in the background.
+            AsyncOperation operation = AsyncOperationManager.CreateOperation(null);
+            System.Threading.ThreadPool.QueueUserWorkItem(delegate {
+                Exception error = null;
+                try
+                {
+                    GatherShows(null, true, null);
+                }
+                catch (Exception e)
+                {
+                    error = e;
+                }
+                operation.PostOperationCompleted(delegate {
+                    completedHandler(this, new AsyncCompletedEventArgs(error, false, null)); }, null);
+            });
         }
 
         public System.Windows.Forms.Control GetConfig()
@@ -230,7 +273,8 @@ namespace MelvaTec.Modules.Gatherers
         /// </summary>
         public List<ShowRegion> GetRegions()
         {
-            return null;
+            // Every channel of the grid, from the end of the data gathered so far
+            return new List<ShowRegion> { new ShowRegion(null, null, dataEnd, DateTime.MaxValue, false, DateTime.MaxValue, DateTime.MaxValue) };
         }
     }
 }

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using MelvaTec.Data;
 using System.Windows.Forms;
+using System.Xml.Serialization;
 
 using MelvaTec.Forms;
 using MelvaTec.Utilities;
@@ -39,10 +40,11 @@ namespace MelvaTec.Modules.Gatherers
         /// <summary>
         /// Returns all channels constructed with the constructor
         /// </summary>
+        [XmlIgnore]
         public List<Channel> Channels
         {
-            // Null when the parameterless constructor was used.
-            get { return channels; }
+            // Empty when the parameterless constructor was used.
+            get { return channels ?? (channels = new List<Channel>()); }
         }
 
         /// <summary>
@@ -99,7 +101,8 @@ namespace MelvaTec.Modules.Gatherers
         /// </summary>
         public List<ShowRegion> GetRegions()
         {
-            return null;
+            // It never has shows to gather
+            return new List<ShowRegion>();
         }
     }
 }

@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Threading;
+using System.Windows.Forms;
+using System.Xml.Serialization;
 using NorveRa;
 using MelvaTec.Data;
 using MelvaTec.Forms;
@@ -25,9 +27,13 @@ namespace MelvaTec.Modules.Gatherers
         {
         }
 
+        /// <summary>
+        /// The networks scanned: those given to GetChannelsAsync, else the user's
+        /// </summary>
+        [XmlIgnore]
         public List<Network> Networks
         {
-            get { return null; }
+            get { return networks ?? UserSettings.Current.Networks; }
         }
 
         /// <summary>
@@ -39,24 +45,38 @@ namespace MelvaTec.Modules.Gatherers
             get { return lastScan; }
         }
 
+        [XmlIgnore]
         public List<Channel> Channels
         {
-            get { return null; }
+            get { return channels ?? (channels = new List<Channel>()); }
         }
 
         public List<Show> GatherShows(List<ShowRegion> regions, bool userInitiated, ProgressInfo progressInfo)
         {
-            return null;
+            shows = new List<Show>();
+            try
+            {
+                PerformScan(true, userInitiated, progressInfo, null);
+            }
+            catch (Exception e)
+            {
+                Log.WriteLine("The broadcast guide was not read: {0}", e.Message);
+                if (userInitiated)
+                    Program.MainForm.Invoke(new MethodInvoker(delegate {
+                        MelvaTec.Forms.MessageBox.Show(e.Message, Name, MessageBoxButtons.OK, MessageBoxIcon.Error); }));
+            }
+            lock (shows)
+                return new List<Show>(shows);
         }
 
         public string Name
         {
-            get { return null; }
+            get { return "DVB-T Gatherer"; }
         }
 
         public bool HasConfiguration
         {
-            get { return true; }
+            get { return false; }
         }
 
         public System.Windows.Forms.Control GetConfig()
@@ -64,21 +84,88 @@ namespace MelvaTec.Modules.Gatherers
             return null;
         }
 
+        /// <summary>
+        /// The channels are the services of the networks, which a scan has found already
+        /// </summary>
         public void GetChannelsAsync(List<Network> networks, AsyncCompletedEventHandler completedHandler, NormelorProgressChangedEventHandler progressHandler)
         {
+            this.networks = networks;
+            foreach (Network network in Networks)
+                foreach (Service service in network.Services)
+                    GetChannel(service);
+            AsyncOperationManager.CreateOperation(null).Post(delegate {
+                completedHandler(this, new AsyncCompletedEventArgs(null, false, null)); }, null);
         }
 
+        /// <summary>
+        /// Reads each network's guide through the recording service's scanner, one network at a time
+        /// </summary>
         private void PerformScan(bool includeEit, bool forceScan, ProgressInfo progressInfo, NormelorProgressChangedEventHandler progressHandler)
         {
+            if (!Manager.IsManagerAvailable)
+                throw new InvalidOperationException("The recording service is not running, so the broadcast guide cannot be read. Start the service and update the data again.");
+            Manager manager = Manager.GetManager();
+            scanComplete = new AutoResetEvent(false);
+            CompleteMonitor monitor = new CompleteMonitor(this, progressInfo, Networks.Count);
+            foreach (Network network in Networks)
+            {
+                EpgScannerProxy scanner = manager.GetEpgScanner(network.TuningInfo);
+                if (scanner == null)
+                    throw new InvalidOperationException("No tuner card is free to read the broadcast guide of " + network.Name + ". Update the data again when a recording has ended.");
+                try
+                {
+                    scanner.ScanComplete += monitor.scanner_ScanComplete;
+                    scanner.Feedback += monitor.scanner_Feedback;
+                    if (includeEit)
+                        scanner.EventsFound += monitor.scanner_EventsFound;
+                    if (!scanner.Start(includeEit))
+                        throw new InvalidOperationException("The tuner card could not be tuned to " + network.Name + ".");
+                    if (!scanComplete.WaitOne(TimeSpan.FromSeconds(90)))
+                        throw new TimeoutException("The broadcast guide of " + network.Name + " did not arrive in time.");
+                }
+                finally
+                {
+                    scanner.Dispose();
+                }
+            }
+            lastScan = DateTime.Now;
         }
 
         private void Process(List<EpgEvent> currentEvents)
         {
+            foreach (EpgEvent epgEvent in currentEvents)
+            {
+                Show show = new Show(epgEvent.Start);
+                show.Channel = GetChannel(epgEvent.Service);
+                show.EndTime = epgEvent.Start + epgEvent.Length;
+                Programme programme = new Programme(epgEvent.Title, null);
+                programme.Description = epgEvent.Text;
+                show.Programmes.Add(programme);
+                lock (shows)
+                    shows.Add(show);
+                if (show.EndTime > dataEnd)
+                    dataEnd = show.EndTime;
+            }
         }
 
+        /// <summary>
+        /// The gatherer's channel of the service, named as the service; services arrive by value, so
+        /// the name is compared
+        /// </summary>
         private Channel GetChannel(Service service)
         {
-            return null;
+            lock (Channels)
+            {
+                Channel channel = channels.Find(delegate(Channel c) { return c.Name == service.Name; });
+                if (channel == null)
+                {
+                    channel = new Channel(service.Name, service.Name);
+                    channel.Services.Add(service);
+                    channel.DefaultService = service;
+                    channels.Add(channel);
+                }
+                return channel;
+            }
         }
 
         /// <summary>
@@ -93,14 +180,26 @@ namespace MelvaTec.Modules.Gatherers
 
             public CompleteMonitor(EpgGatherer gatherer, ProgressInfo progressInfo, int count)
             {
+                this.gatherer = gatherer;
+                this.progressInfo = progressInfo;
+                this.count = count;
             }
 
             public void scanner_ScanComplete(object sender, EventArgs e)
             {
+                Interlocked.Decrement(ref count);
+                gatherer.scanComplete.Set();
             }
 
             public void scanner_Feedback(object sender, NormelorProgressChangedEventArgs args)
             {
+                if (progressInfo != null)
+                    progressInfo.Text = args.Message;
+            }
+
+            public void scanner_EventsFound(object sender, List<EpgEvent> events)
+            {
+                gatherer.Process(events);
             }
         }
 
@@ -114,10 +213,12 @@ namespace MelvaTec.Modules.Gatherers
 
             public FeedbackMonitor(ProgressInfo progressInfo)
             {
+                this.progressInfo = progressInfo;
             }
 
             public void OnFeedback(object sender, NormelorProgressChangedEventArgs args)
             {
+                progressInfo.Text = args.Message;
             }
         }
 
@@ -128,6 +229,10 @@ namespace MelvaTec.Modules.Gatherers
         [NonSerialized]
         private List<Network> networks;
         private DateTime lastScan;
+        /// <summary>
+        /// The end of the last show gathered; the time new data is needed from
+        /// </summary>
+        private DateTime dataEnd = DateTime.MinValue;
         /// <summary>
         /// Not serialized, so a deserialized gatherer starts with no shows.
         /// </summary>
@@ -158,7 +263,8 @@ namespace MelvaTec.Modules.Gatherers
         /// </summary>
         public List<ShowRegion> GetRegions()
         {
-            return null;
+            // Every channel of the networks, from the end of the data gathered so far
+            return new List<ShowRegion> { new ShowRegion(null, null, dataEnd, DateTime.MaxValue, false, DateTime.MaxValue, DateTime.MaxValue) };
         }
     }
 }
