@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using System.Windows.Forms;
 using NorveRa;
 
@@ -13,7 +12,6 @@ namespace MelvaTec.Modules
     public class ViewingModule : IModule
     {
         private List<TVCard> cardInfo;
-        private DateTime lastViewed;
 
         /// <summary>
         /// Create the viewing module
@@ -34,7 +32,6 @@ namespace MelvaTec.Modules
         /// </summary>
         public void Initialise()
         {
-            lastViewed = DateTime.Now;
             cardInfo = TVCard.LoadAll();
         }
 
@@ -69,18 +66,15 @@ namespace MelvaTec.Modules
         }
 
         /// <summary>
-        /// When the cards last read the broadcast guide (the newest scan of an EpgGatherer); the
-        /// start of the module until then
+        /// The date of the cards' guide: the end of the guide data gathered so far (the last end
+        /// of a cached show); DateTime.MaxValue while there is none
         /// </summary>
         public DateTime LastViewed
         {
             get
             {
-                DateTime last = lastViewed;
-                foreach (MelvaTec.Modules.Gatherers.EpgGatherer gatherer in DataInputModule.Current.Gatherers.OfType<MelvaTec.Modules.Gatherers.EpgGatherer>())
-                    if (gatherer.LastScan > last)
-                        last = gatherer.LastScan;
-                return last;
+                List<MelvaTec.Data.ShowRegion> regions = MelvaTec.Data.ShowRegionDB.Get(Networks, new DateTime[0]);
+                return regions.Count == 0 ? DateTime.MaxValue : regions[regions.Count - 1].EndTime;
             }
         }
     }

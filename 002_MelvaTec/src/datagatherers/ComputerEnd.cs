@@ -43,17 +43,18 @@ namespace datagatherers {
 		/// Writes the gatherers in the format the loading constructor reads.
 		/// </summary>
 		public void Save(string xmlPath) {
-			XmlDocument document = new XmlDocument();
-			document.AppendChild(document.CreateElement("root"));
-			foreach (IDataGatherer gatherer in services) {
-				XmlElement element = document.CreateElement("gatherer");
-				element.SetAttribute("type", gatherer.GetType().FullName);
-				using (XmlWriter writer = element.CreateNavigator().AppendChild()) {
+			XmlWriterSettings settings = new XmlWriterSettings();
+			settings.Indent = true;
+			using (XmlWriter writer = XmlWriter.Create(xmlPath, settings)) {
+				writer.WriteStartElement("root");
+				foreach (IDataGatherer gatherer in services) {
+					writer.WriteStartElement("gatherer");
+					writer.WriteAttributeString("type", gatherer.GetType().FullName);
 					new XmlSerializer(gatherer.GetType()).Serialize(writer, gatherer);
+					writer.WriteEndElement();
 				}
-				document.DocumentElement.AppendChild(element);
+				writer.WriteEndElement();
 			}
-			document.Save(xmlPath);
 		}
 
 		public IDataGatherer[] Services {
