@@ -389,8 +389,11 @@ namespace MelvaTec.Modules.Gatherers
         /// </summary>
         public List<ShowRegion> GetRegions()
         {
-            // Every channel of the file, from the end of the data gathered so far
-            return new List<ShowRegion> { new ShowRegion(null, null, dataEnd, DateTime.MaxValue, false, DateTime.MaxValue, DateTime.MaxValue) };
+            // Each channel of the file, from the end of the data gathered so far
+            List<ShowRegion> regions = new List<ShowRegion>();
+            foreach (Channel channel in Channels)
+                regions.Add(new ShowRegion(null, channel, dataEnd, DateTime.MaxValue, false, DateTime.MaxValue, DateTime.MaxValue));
+            return regions;
         }
     }
 }
