@@ -372,7 +372,6 @@ namespace MelvaTec.Modules
 						XmlSerializer serializer = new XmlSerializer(gathererType);
 						IDataGatherer gatherer = (IDataGatherer)serializer.Deserialize(reader.ReadSubtree());
 						gdTypes.Add(gathererType);
-						AddGatherer(gatherer);
 
 						foreach (ShowRegion region in gatherer.GetRegions())
 							ShowCacheModule.Current.RemoveShows(region, false);
@@ -381,6 +380,7 @@ namespace MelvaTec.Modules
 						foreach (Show show in shows)
 							ShowCacheModule.Current.AddShow(show);
 						ShowCacheModule.Current.TrimShows();
+						AddGatherer(gatherer);
 					}
 					else
 						reader.Read();
