@@ -217,7 +217,7 @@ namespace MelvaTec.Modules.Gatherers
             this.cmdRefreshChannels.Name = "cmdRefreshChannels";
             this.cmdRefreshChannels.Size = new System.Drawing.Size(100, 23);
             this.cmdRefreshChannels.TabIndex = 3;
-            this.cmdRefreshChannels.Text = "&Refresh channels";
+            this.cmdRefreshChannels.Text = "&Refresh";
             this.cmdRefreshChannels.Click += new System.EventHandler(this.cmdRefreshChannels_Click);
             // 
             // refreshProgress
