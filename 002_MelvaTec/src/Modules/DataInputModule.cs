@@ -588,7 +588,9 @@ namespace MelvaTec.Modules
 			isAutomatic = true;
 			cmdUpdateData.Enabled = false;
 
-			// The gathering runs in the background and ends on the main window's thread
+			// The gathering runs in the background and ends on the main window's thread, through
+			// its window (made now when the modules start before it is shown)
+			IntPtr window = Program.MainForm.Handle;
 			ThreadPool.SmartThreadPool.QueueWorkItem(new WorkItemCallback(
 				delegate(Object innerState)
 				{
