@@ -62,7 +62,7 @@ namespace MelvaTec.Modules.Gatherers
             {
                 Log.WriteLine("The broadcast guide was not read: {0}", e.Message);
                 if (userInitiated)
-                    Program.MainForm.Invoke(new MethodInvoker(delegate {
+                    Program.MainForm.BeginInvoke(new MethodInvoker(delegate {
                         MelvaTec.Forms.MessageBox.Show(e.Message, Name, MessageBoxButtons.OK, MessageBoxIcon.Error); }));
             }
             lock (shows)

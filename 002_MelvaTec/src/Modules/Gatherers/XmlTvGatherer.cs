@@ -57,9 +57,10 @@ namespace MelvaTec.Modules.Gatherers
         public static void DisplayErrorMessageBox(XmlTvErrorCode xmlTvErrorCode, HttpStatusCode httpStatusCode, bool credentialsSpecified)
         {
             string text = ErrorMessage(xmlTvErrorCode, httpStatusCode, credentialsSpecified);
-            // Gathering runs in the background; the box belongs to the main window's thread.
+            // Gathering runs in the background; the box belongs to the main window's thread, and the
+            // gathering does not wait for it.
             if (Program.MainForm != null && Program.MainForm.InvokeRequired)
-                Program.MainForm.Invoke(new MethodInvoker(delegate { MessageBox.Show(text, "XmlTV Gatherer", MessageBoxButtons.OK, MessageBoxIcon.Error); }));
+                Program.MainForm.BeginInvoke(new MethodInvoker(delegate { MessageBox.Show(text, "XmlTV Gatherer", MessageBoxButtons.OK, MessageBoxIcon.Error); }));
             else
                 MessageBox.Show(text, "XmlTV Gatherer", MessageBoxButtons.OK, MessageBoxIcon.Error);
         }
