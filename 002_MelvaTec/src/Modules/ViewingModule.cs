@@ -12,7 +12,6 @@ namespace MelvaTec.Modules
     public class ViewingModule : IModule
     {
         private List<TVCard> cardInfo;
-        private DateTime lastViewed;
 
         /// <summary>
         /// Create the viewing module
@@ -33,7 +32,6 @@ namespace MelvaTec.Modules
         /// </summary>
         public void Initialise()
         {
-            lastViewed = DateTime.Now;
             cardInfo = TVCard.LoadAll();
         }
 
@@ -68,11 +66,16 @@ namespace MelvaTec.Modules
         }
 
         /// <summary>
-        /// When the user last watched; the start of the module until then
+        /// The date of the cards' guide: the end of the guide data gathered so far (the last end
+        /// of a cached show); DateTime.MaxValue while there is none
         /// </summary>
         public DateTime LastViewed
         {
-            get { return lastViewed; }
+            get
+            {
+                List<MelvaTec.Data.ShowRegion> regions = MelvaTec.Data.ShowRegionDB.Get(Networks, new DateTime[0]);
+                return regions.Count == 0 ? DateTime.MaxValue : regions[regions.Count - 1].EndTime;
+            }
         }
     }
 }
