@@ -1,13 +1,16 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
+using System.Diagnostics;
 using System.Drawing;
+using System.IO;
 using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using DevComponents.DotNetBar;
 using MelvaTec.Controls;
 using MelvaTec.Data;
+using MelvaTec.Modules;
 using MelvaTec.Modules.Configuration;
 using MelvaTecCommon;
 using Timer=System.Windows.Forms.Timer;
@@ -432,6 +435,15 @@ namespace MelvaTec {
 		}
 
 		private void PopulateRecentRecordings() {
+			// The recent items are the ten latest recordings that have ended and whose file is there.
+			List<Recording> ended = new List<Recording>(RecordingModule.Current.Recordings).FindAll(delegate(Recording r) {
+				return (r.Status == CalneRix.RecordingStatus.Success || r.EndTime + r.PostBuffer < DateTime.Now) && File.Exists(r.Target);
+			});
+			ended.Sort(delegate(Recording a, Recording b) { return b.StartTime.CompareTo(a.StartTime); });
+			recentItems.Clear();
+			foreach (Recording recording in ended.GetRange(0, Math.Min(10, ended.Count))) {
+				AddRecentRecordingMenuItem(recording, recording.Target);
+			}
 			// Rebuilt on every popup: header label first, then the recent items. The section is
 			// hidden when the list is empty.
 			mnuRecentContainer.SubItems.Clear();
@@ -442,13 +454,38 @@ namespace MelvaTec {
 			mnuRecentContainer.Visible = recentItems.Count > 0;
 		}
 
+		/// <summary>
+		/// An item named after the recording, with Play (Tag: the file) and Delete (Tag: the recording).
+		/// </summary>
 		private void AddRecentRecordingMenuItem(Recording recording, string target) {
+			ButtonItem item = new ButtonItem();
+			item.Text = string.Format("{0} ({1:g})", recording.Title, recording.StartTime);
+			ButtonItem play = new ButtonItem();
+			play.Text = "Play";
+			play.Tag = target;
+			play.Click += cmdRecentRecording_Click;
+			ButtonItem delete = new ButtonItem();
+			delete.Text = "Delete";
+			delete.Tag = recording;
+			delete.Click += cmdDeleteRecentRecording_Click;
+			item.SubItems.AddRange(new BaseItem[] { play, delete });
+			recentItems.Add(item);
 		}
 
+		/// <summary>
+		/// Opens the file with the desktop's program for it.
+		/// </summary>
 		private static void cmdRecentRecording_Click(object sender, EventArgs e) {
+			Process.Start((string)((ButtonItem)sender).Tag);
 		}
 
+		/// <summary>
+		/// Deletes the file and forgets the recording.
+		/// </summary>
 		private static void cmdDeleteRecentRecording_Click(object sender, EventArgs args) {
+			Recording recording = (Recording)((ButtonItem)sender).Tag;
+			File.Delete(recording.Target);
+			RecordingModule.Current.RemoveRecording(recording);
 		}
 
 		private void showDetailsPanel_ExpandedChanging(object sender, ExpandedChangeEventArgs e) {

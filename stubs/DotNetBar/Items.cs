@@ -1,5 +1,5 @@
 // Stand-in for DevComponents DotNetBar's items (BaseItem, SubItemsCollection, ButtonItem, Office2007StartButton,
-// RibbonTabItem, ItemContainer, LabelItem, TextBoxItem, ComboBoxItem, QatCustomizeItem): each item shows itself as
+// RibbonTabItem, ItemContainer, LabelItem, TextBoxItem, ComboBoxItem, ControlContainerItem, QatCustomizeItem): each item shows itself as
 // a real WinForms control (ItemViews.cs) inside the bar, ribbon, container or popup that holds it.
 using System;
 using System.Collections;
@@ -359,8 +359,42 @@ namespace DevComponents.DotNetBar {
 		}
 	}
 
-	/// <summary>A combo box item; only declared by the code.</summary>
+	/// <summary>A drop-down list of items; LostFocus is raised when its list loses the focus.</summary>
 	public class ComboBoxItem : BaseItem {
+		private readonly ItemComboBox combo = new ItemComboBox();
+
+		public ComboBoxItem() {
+			combo.DropDownStyle = ComboBoxStyle.DropDownList;
+			combo.LostFocus += delegate(object sender, EventArgs e) {
+				if (LostFocus != null) {
+					LostFocus(this, e);
+				}
+			};
+		}
+
+		public ComboBox.ObjectCollection Items {
+			get { return combo.Items; }
+		}
+
+		public object SelectedItem {
+			get { return combo.SelectedItem; }
+			set { combo.SelectedItem = value; }
+		}
+
+		public event EventHandler LostFocus;
+
+		internal override Control CreateView() {
+			return combo;
+		}
+	}
+
+	/// <summary>Hosts a control of the code's own among the items.</summary>
+	public class ControlContainerItem : BaseItem {
+		public Control Control { get; set; }
+
+		internal override Control CreateView() {
+			return Control;
+		}
 	}
 
 	/// <summary>The quick-access toolbar's customise button; shows nothing here.</summary>

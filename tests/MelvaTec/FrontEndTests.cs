@@ -54,7 +54,7 @@ namespace Tests.MelvaTec {
 			foreach (BaseItem item in form.Ribbon.Items) {
 				tabs.Add(item.Text);
 			}
-			CollectionAssert.AreEqual(new[] { "View", "TV Guide" }, tabs);
+			CollectionAssert.AreEqual(new[] { "View", "TV Guide", "Recording" }, tabs);
 			Assert.IsTrue(form.Schedule.Visible && form.showDetailsPanel.Visible && form.statusBar.Visible);
 
 			string log = ReadLog();

@@ -194,7 +194,9 @@ namespace MelvaTec.Controls {
 			using (Pen line = new Pen(Color.LightGray))
 			using (Brush text = new SolidBrush(ForeColor))
 			using (Brush showBrush = new SolidBrush(Color.FromArgb(255, 250, 244, 220)))
-			using (Brush selectedBrush = new SolidBrush(Color.FromArgb(255, 255, 213, 140))) {
+			using (Brush selectedBrush = new SolidBrush(Color.FromArgb(255, 255, 213, 140)))
+			using (Brush recordBrush = new SolidBrush(Color.FromArgb(255, 200, 230, 190)))
+			using (Brush recordingBrush = new SolidBrush(Color.FromArgb(255, 240, 160, 150))) {
 				// Time header: every half hour
 				DateTime slot = startTime;
 				for (float x = ChannelWidth; x < Width; x += HourWidth / 2) {
@@ -209,7 +211,13 @@ namespace MelvaTec.Controls {
 				}
 				foreach (ShowBlock block in blocks) {
 					RectangleF r = block.Bounds;
-					g.FillRectangle(selectedShow != null && block.Show.Id == selectedShow.Id ? selectedBrush : showBrush, r);
+					// Shows to be recorded are green, shows recording now red.
+					Recording recording;
+					Brush brush = showBrush;
+					if (RecordingModule.Current.TryGetRecording(block.Show, out recording)) {
+						brush = recording.Status == CalneRix.RecordingStatus.New ? recordingBrush : recordBrush;
+					}
+					g.FillRectangle(selectedShow != null && block.Show.Id == selectedShow.Id ? selectedBrush : brush, r);
 					g.DrawRectangle(Pens.Gray, r.X, r.Y, r.Width, r.Height);
 					g.DrawString(block.Show.Title, Font, text, new RectangleF(r.X + 3, r.Y + 3, Math.Max(0, r.Width - 6), r.Height - 6));
 				}

@@ -136,9 +136,15 @@ namespace MelvaTec.Modules
         /// </summary>
         public Recording SelectedRecording
         {
-            // Only a direct cast, so this throws when the selected show is not a Recording, and
-            // gives null when no show is selected.
-            get { return (Recording)selectedShow; }
+            // The recording of the selected show (the guide selects plain shows), or null when no
+            // show is selected or the show is not recorded.
+            get
+            {
+                Recording recording = null;
+                if (selectedShow != null)
+                    RecordingModule.Current.TryGetRecording(selectedShow, out recording);
+                return recording;
+            }
         }
 
         /// <summary>

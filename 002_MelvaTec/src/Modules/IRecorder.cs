@@ -1,3 +1,10 @@
+using System;
+using System.Windows.Forms;
+using MelvaTec.Data;
+using NorveRa;
+using CalneRix;
+using Recording=MelvaTec.Data.Recording;
+
 namespace MelvaTec.Modules
 {
     /// <summary>
@@ -5,5 +12,20 @@ namespace MelvaTec.Modules
     /// </summary>
     public interface IRecorder
     {
+        string Name { get; set; }
+        bool HasConfiguration { get; }
+        Control GetConfiguration();
+        void Initialise();
+        bool CanRecord(Channel channel);
+        CanRecordResult CanRecord(Show show);
+        CanRecordResult CanRecordNow(Channel channel);
+        void RecordNow(Service service, TimeSpan length, string name);
+        bool DisplayMaybeRecordUI();
+        bool DisplayMaybeRecordNowUI();
+        RecordingStatus? GetStatus(Recording recording);
+        bool? IsRunning(Recording recording);
+        void UserStop(Recording recording);
+        void ResyncRecordings();
+        void RefreshRecordings();
     }
 }

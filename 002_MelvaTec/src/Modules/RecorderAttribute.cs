@@ -13,6 +13,7 @@ namespace MelvaTec.Modules
 
         public RecorderAttribute(Type type)
         {
+            this.type = type;
         }
 
         public Type Type

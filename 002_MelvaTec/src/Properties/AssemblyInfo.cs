@@ -18,3 +18,6 @@ using MelvaTec.Modules;
 [assembly: Module(typeof(RecordingModule))]
 [assembly: Module(typeof(ErrorHandlingModule))]
 [assembly: Module(typeof(DebugModule))]
+
+// The recorders RecordingModule records with.
+[assembly: Recorder(typeof(MelvaTec.Modules.Recorders.CalneRixInterface))]

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
+using System.IO;
 using System.Windows.Forms;
 using NorveRa;
 using MelvaTec.Controls;
@@ -9,6 +10,7 @@ using MelvaTec.Utilities;
 using CalneRix;
 using CalneRix.CardObjects;
 using Recording=MelvaTec.Data.Recording;
+using MessageBox=MelvaTec.Forms.MessageBox;
 
 namespace MelvaTec.Modules.Recorders
 {
@@ -38,8 +40,13 @@ namespace MelvaTec.Modules.Recorders
         /// </summary>
         public static ViewerProxy GetViewer(string filename, TuningInfo tuningInfo, short pmtPid)
         {
-            return null;
+            return Manager.IsManagerAvailable ? Manager.GetManager().GetViewer(filename, tuningInfo, pmtPid) : null;
         }
+
+        /// <summary>
+        /// The key of the planned recording's extension property that names the Recording it plans.
+        /// </summary>
+        private const string RecordingIdProperty = "RecordingID";
 
         #region IPlugin Members
 
@@ -50,7 +57,7 @@ namespace MelvaTec.Modules.Recorders
 
         public Control GetConfiguration()
         {
-            return null;
+            return new MelvaTecConfiguration(this);
         }
 
         #endregion
@@ -63,23 +70,50 @@ namespace MelvaTec.Modules.Recorders
         /// </summary>
         public bool CanRecord(Channel channel)
         {
-            return true;
+            return channel.DefaultService != null;
         }
 
         public CanRecordResult CanRecord(Show show)
         {
-            return default(CanRecordResult);
+            return CanRecord(show.Channel, show.StartTime - recordingModule.DefaultPreBuffer, show.EndTime + recordingModule.DefaultPostBuffer);
+        }
+
+        /// <summary>
+        /// No while the service is not running; Maybe when the channel is not mapped yet or the
+        /// service may have no card free then.
+        /// </summary>
+        private static CanRecordResult CanRecord(Channel channel, DateTime start, DateTime stop)
+        {
+            if (!Manager.IsManagerAvailable)
+            {
+                return CanRecordResult.No;
+            }
+            if (channel.DefaultService == null)
+            {
+                return CanRecordResult.Maybe;
+            }
+            try
+            {
+                return Manager.GetManager().CanRecord(channel.DefaultService, start, stop) ? CanRecordResult.Yes : CanRecordResult.Maybe;
+            }
+            catch (System.Runtime.Remoting.RemotingException)
+            {
+                return CanRecordResult.No;
+            }
         }
 
         public string Name
         {
-            get { return name; }
+            get { return name ?? NameAttribute.GetName(GetType()); }
             // Settable, so an instance's display name can differ from the type's Name attribute.
             set { name = value; }
         }
 
         public void Initialise()
         {
+            recordingModule = RecordingModule.Current;
+            recordingModule.RecordingChanged += recordingModule_RecordingChanged;
+            recordingModule.RecordingRemoved += recordingModule_RecordingRemoved;
         }
 
         /// <summary>
@@ -87,21 +121,38 @@ namespace MelvaTec.Modules.Recorders
         /// </summary>
         public RecordingStatus? GetStatus(Recording recording)
         {
-            return null;
+            PlannedRecording plan;
+            if (!TryGetRecording(recording, out plan))
+            {
+                return null;
+            }
+            plan.RefreshStatus();
+            return plan.Status;
         }
 
+        /// <summary>
+        /// Plans again what the service has lost, and brings its plans in line with the recordings.
+        /// </summary>
         public void ResyncRecordings()
         {
+            if (Manager.IsManagerAvailable)
+            {
+                List<PlannedRecording> plannedRecordings = PlannedRecording.LoadAll();
+                foreach (Recording recording in recordingModule.Recordings)
+                {
+                    SynchroniseShow(recording, plannedRecordings);
+                }
+            }
         }
 
         public bool DisplayMaybeRecordUI()
         {
-            return true;
+            return MessageBox.Show("No tuner card may be free when this show is on. Record it anyway?", "Record", MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.Yes;
         }
 
         public bool DisplayMaybeRecordNowUI()
         {
-            return true;
+            return MessageBox.Show("No tuner card may be free now. Record anyway?", "Record now", MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.Yes;
         }
 
         /// <summary>
@@ -109,11 +160,22 @@ namespace MelvaTec.Modules.Recorders
         /// </summary>
         public bool? IsRunning(Recording recording)
         {
-            return null;
+            PlannedRecording plan;
+            if (!TryGetRecording(recording, out plan))
+            {
+                return null;
+            }
+            return Manager.GetManager().IsRunning(plan);
         }
 
         public void UserStop(Recording recording)
         {
+            PlannedRecording plan;
+            ActiveRecordingProxy proxy;
+            if (TryGetRecording(recording, out plan) && Manager.GetManager().IsRunning(plan, out proxy))
+            {
+                proxy.Recording.UserStop();
+            }
         }
 
         #endregion
@@ -122,6 +184,11 @@ namespace MelvaTec.Modules.Recorders
 
         private void recordingModule_RecordingRemoved(object sender, Recording recording)
         {
+            PlannedRecording plan;
+            if (TryGetRecording(recording, out plan))
+            {
+                CancelRecording(Manager.GetManager(), plan);
+            }
         }
 
         /// <summary>
@@ -129,22 +196,64 @@ namespace MelvaTec.Modules.Recorders
         /// </summary>
         private void CancelRecording(Manager manager, PlannedRecording melvatecRecording)
         {
+            ActiveRecordingProxy proxy;
+            if (manager.IsRunning(melvatecRecording, out proxy))
+            {
+                proxy.Recording.Cancel();
+            }
+            else
+            {
+                manager.RemoveRecording(melvatecRecording);
+            }
         }
 
         private void recordingModule_RecordingChanged(object sender, Recording recording)
         {
+            if (Manager.IsManagerAvailable)
+            {
+                SynchroniseShow(recording, PlannedRecording.LoadAll());
+            }
         }
         
         #endregion
 
         #region Methods
 
+        /// <summary>
+        /// Updates the recording's plan, or plans a recording that has not ended and has none.
+        /// </summary>
         private void SynchroniseShow(Recording recording, List<PlannedRecording> plannedRecordings)
         {
+            PlannedRecording plan;
+            if (TryGetRecording(recording, plannedRecordings, out plan))
+            {
+                UpdateRecording(recording, plan);
+            }
+            else if (recording.EndTime + recording.PostBuffer > DateTime.Now)
+            {
+                CreateRecording(recording);
+            }
         }
 
+        /// <summary>
+        /// Plans the recording with the service, into a file named after its shows in the default
+        /// folder (with the show's id when that file exists already).
+        /// </summary>
         private void CreateRecording(Recording recording)
         {
+            if (recording.Target == null)
+            {
+                string target = RecordingModule.Canonicalize(Path.Combine(recordingModule.DefaultFolder, RecordingModule.GetTarget(recording.Shows, false)));
+                if (File.Exists(target + GetExtension()))
+                {
+                    target = RecordingModule.Canonicalize(Path.Combine(recordingModule.DefaultFolder, RecordingModule.GetTarget(recording.Shows, true)));
+                }
+                recording.Target = target + GetExtension();
+            }
+            PlannedRecording plan = new PlannedRecording();
+            plan.ExtensionProperties[RecordingIdProperty] = recording.Id.ToString();
+            SetPlan(recording, plan);
+            Manager.GetManager().AddRecording(plan);
         }
 
         /// <summary>
@@ -153,15 +262,34 @@ namespace MelvaTec.Modules.Recorders
         /// </summary>
         private void UpdateRecording(PlannedRecording melvatecRecording)
         {
+            Manager.GetManager().UpdateRecording(melvatecRecording);
         }
 
         private void UpdateRecording(Recording recording, PlannedRecording melvatecRecording)
         {
+            SetPlan(recording, melvatecRecording);
+            UpdateRecording(melvatecRecording);
+        }
+
+        /// <summary>
+        /// Gives the plan the recording's file (without its extension), service, times with the
+        /// buffers, file type and shutdown.
+        /// </summary>
+        private static void SetPlan(Recording recording, PlannedRecording plan)
+        {
+            plan.Target = Path.Combine(Path.GetDirectoryName(recording.Target), Path.GetFileNameWithoutExtension(recording.Target));
+            plan.TuningInfo = recording.Service.Network.TuningInfo;
+            plan.PmtPid = recording.Service.PmtPid;
+            plan.StartTime = recording.StartTime - recording.PreBuffer;
+            plan.StopTime = recording.EndTime + recording.PostBuffer;
+            plan.FileType = recording.FileType;
+            plan.Shutdown = recording.Shutdown;
+            plan.ExtensionProperties["Channel"] = recording.Service.Name;
         }
 
         private string GetExtension()
         {
-            return null;
+            return RecordingFileTypeUtilities.GetExtension(recordingModule.FileType);
         }
 
         /// <summary>
@@ -171,18 +299,19 @@ namespace MelvaTec.Modules.Recorders
         private bool TryGetRecording(Recording recording, out PlannedRecording result)
         {
             result = null;
-            return false;
+            return Manager.IsManagerAvailable && TryGetRecording(recording, PlannedRecording.LoadAll(), out result);
         }
 
         private bool TryGetRecording(Recording recording, List<PlannedRecording> plannedRecordings, out PlannedRecording result)
         {
-            result = null;
-            return false;
+            string id = recording.Id.ToString();
+            result = plannedRecordings.Find(delegate(PlannedRecording plan) { return plan.ExtensionProperties[RecordingIdProperty] == id; });
+            return result != null;
         }
 
         public CanRecordResult CanRecordNow(Channel channel)
         {
-            return default(CanRecordResult);
+            return CanRecord(channel, DateTime.Now, DateTime.Now);
         }
 
         /// <summary>
@@ -191,10 +320,34 @@ namespace MelvaTec.Modules.Recorders
         /// </summary>
         public void RecordNow(Service service, TimeSpan length, string name)
         {
+            PlannedRecording plan = new PlannedRecording();
+            plan.Target = RecordingModule.Canonicalize(Path.Combine(recordingModule.DefaultFolder, name));
+            plan.TuningInfo = service.Network.TuningInfo;
+            plan.PmtPid = service.PmtPid;
+            plan.StartTime = DateTime.Now;
+            plan.StopTime = plan.StartTime + length;
+            plan.FileType = recordingModule.FileType;
+            plan.ExtensionProperties["Channel"] = service.Name;
+            Manager.GetManager().AddRecording(plan);
         }
 
+        /// <summary>
+        /// Reads each recording's status from the shared database.
+        /// </summary>
         public void RefreshRecordings()
         {
+            if (Manager.IsManagerAvailable)
+            {
+                List<PlannedRecording> plannedRecordings = PlannedRecording.LoadAll();
+                foreach (Recording recording in recordingModule.Recordings)
+                {
+                    PlannedRecording plan;
+                    if (TryGetRecording(recording, plannedRecordings, out plan))
+                    {
+                        recording.Status = plan.Status;
+                    }
+                }
+            }
         }
 
         #endregion
