@@ -388,12 +388,12 @@ namespace DevComponents.DotNetBar {
 		}
 	}
 
-	/// <summary>Hosts a control of the code's own among the items.</summary>
+	/// <summary>Hosts a control of the code's own among the items, at the control's size.</summary>
 	public class ControlContainerItem : BaseItem {
 		public Control Control { get; set; }
 
 		internal override Control CreateView() {
-			return Control;
+			return new ItemControlHost(Control);
 		}
 	}
 

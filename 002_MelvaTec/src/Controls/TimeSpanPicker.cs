@@ -3,52 +3,57 @@ using System.Windows.Forms;
 
 namespace MelvaTec.Controls {
 	/// <summary>
-	/// Edits a span of time, in hours and minutes (less than a day).
+	/// Edits a span of time in whole minutes (less than a day).
 	/// </summary>
 	public class TimeSpanPicker : UserControl {
-		private DateTimePicker picker;
+		private NumericUpDown minutes;
+		private Label lblMinutes;
 
 		public TimeSpanPicker() {
 			InitializeComponent();
 		}
 
 		public TimeSpan Value {
-			get { return picker.Value.TimeOfDay; }
-			set { picker.Value = DateTime.Today.Add(value); }
+			get { return TimeSpan.FromMinutes((double)minutes.Value); }
+			set { minutes.Value = (decimal)Math.Round(value.TotalMinutes); }
 		}
 
 		public event EventHandler ValueChanged;
 
-		private void picker_ValueChanged(object sender, EventArgs e) {
+		private void minutes_ValueChanged(object sender, EventArgs e) {
 			if (ValueChanged != null) {
 				ValueChanged(this, e);
 			}
 		}
 
-		private void picker_LostFocus(object sender, EventArgs e) {
-			OnLostFocus(e);
-		}
-
 		private void InitializeComponent() {
-			this.picker = new DateTimePicker();
+			this.minutes = new NumericUpDown();
+			this.lblMinutes = new Label();
+			((System.ComponentModel.ISupportInitialize)(this.minutes)).BeginInit();
 			this.SuspendLayout();
 			// 
-			// picker
+			// minutes
 			// 
-			this.picker.CustomFormat = "HH:mm";
-			this.picker.Dock = DockStyle.Fill;
-			this.picker.Format = DateTimePickerFormat.Custom;
-			this.picker.Name = "picker";
-			this.picker.ShowUpDown = true;
-			this.picker.Value = DateTime.Today;
-			this.picker.ValueChanged += new EventHandler(this.picker_ValueChanged);
-			this.picker.LostFocus += new EventHandler(this.picker_LostFocus);
+			this.minutes.Dock = DockStyle.Fill;
+			this.minutes.Maximum = 1439;
+			this.minutes.Name = "minutes";
+			this.minutes.ValueChanged += new EventHandler(this.minutes_ValueChanged);
+			// 
+			// lblMinutes
+			// 
+			this.lblMinutes.Dock = DockStyle.Right;
+			this.lblMinutes.Name = "lblMinutes";
+			this.lblMinutes.Size = new System.Drawing.Size(30, 21);
+			this.lblMinutes.Text = "min";
+			this.lblMinutes.TextAlign = System.Drawing.ContentAlignment.MiddleLeft;
 			// 
 			// TimeSpanPicker
 			// 
-			this.Controls.Add(this.picker);
+			this.Controls.Add(this.minutes);
+			this.Controls.Add(this.lblMinutes);
 			this.Name = "TimeSpanPicker";
-			this.Size = new System.Drawing.Size(70, 21);
+			this.Size = new System.Drawing.Size(90, 21);
+			((System.ComponentModel.ISupportInitialize)(this.minutes)).EndInit();
 			this.ResumeLayout(false);
 		}
 	}

@@ -165,10 +165,11 @@ namespace MelvaTec.Modules
         {
             ItemContainer container = new ItemContainer();
             container.LayoutOrientation = eOrientation.Vertical;
+            // Each change queues the save (the pickers' editor, not the picker, has the focus).
             tspPreBuffer = new TimeSpanPicker();
-            tspPreBuffer.LostFocus += tspPreBuffer_LostFocus;
+            tspPreBuffer.ValueChanged += tspPreBuffer_LostFocus;
             tspPostBuffer = new TimeSpanPicker();
-            tspPostBuffer.LostFocus += tspPostBuffer_LostFocus;
+            tspPostBuffer.ValueChanged += tspPostBuffer_LostFocus;
             AddControlWithLabel(container, "Start early", tspPreBuffer);
             AddControlWithLabel(container, "End late", tspPostBuffer);
             ribbonBarProperties.Items.Add(container);
@@ -865,6 +866,7 @@ namespace MelvaTec.Modules
             }
             TransferData();
             MainForm.Current.Schedule.Invalidate(true);
+            contextModule_PropertyChanged(this, new PropertyChangedEventArgs("SelectedShow"));
         }
 
         public event RecordingHandler RecordingChanged
@@ -885,6 +887,7 @@ namespace MelvaTec.Modules
             }
             TransferData();
             MainForm.Current.Schedule.Invalidate(true);
+            contextModule_PropertyChanged(this, new PropertyChangedEventArgs("SelectedShow"));
         }
 
         #endregion
