@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
-using System.Diagnostics;
 using System.Drawing;
 using System.IO;
 using System.Reflection;
@@ -472,11 +471,8 @@ namespace MelvaTec {
 			recentItems.Add(item);
 		}
 
-		/// <summary>
-		/// Opens the file with the desktop's program for it.
-		/// </summary>
 		private static void cmdRecentRecording_Click(object sender, EventArgs e) {
-			Process.Start((string)((ButtonItem)sender).Tag);
+			RecordingModule.Play((string)((ButtonItem)sender).Tag);
 		}
 
 		/// <summary>

@@ -211,10 +211,10 @@ namespace MelvaTec.Controls {
 				}
 				foreach (ShowBlock block in blocks) {
 					RectangleF r = block.Bounds;
-					// Shows to be recorded are green, shows recording now red.
+					// Shows to be recorded are green, shows recording now red; ended ones are not marked.
 					Recording recording;
 					Brush brush = showBrush;
-					if (RecordingModule.Current.TryGetRecording(block.Show, out recording)) {
+					if (RecordingModule.Current.TryGetRecording(block.Show, out recording) && recording.Status != CalneRix.RecordingStatus.Success && recording.EndTime + recording.PostBuffer > DateTime.Now) {
 						brush = recording.Status == CalneRix.RecordingStatus.New ? recordingBrush : recordBrush;
 					}
 					g.FillRectangle(selectedShow != null && block.Show.Id == selectedShow.Id ? selectedBrush : brush, r);

@@ -566,15 +566,27 @@ namespace MelvaTec.Modules
             Record(show, recorder, service);
         }
 
-        /// <summary>
-        /// Opens the recorded file with the desktop's program for it.
-        /// </summary>
         private void mnuPlay_Click(object sender, EventArgs args)
         {
             Recording recording;
             if (TryGetRecording((Show)GetTag(sender), out recording))
             {
-                Process.Start(recording.Target);
+                Play(recording.Target);
+            }
+        }
+
+        /// <summary>
+        /// Opens a recorded file with the desktop's program for it; the user is told when there is none.
+        /// </summary>
+        public static void Play(string file)
+        {
+            try
+            {
+                Process.Start(file);
+            }
+            catch (Win32Exception)
+            {
+                MessageBox.Show("No program on this computer plays " + file, "Play", MessageBoxButtons.OK, MessageBoxIcon.Information);
             }
         }
 
