@@ -1040,7 +1040,7 @@ namespace MelvaTec.Modules
                 {
                     Recording recording = new Recording(new Guid((string)element.Attribute("Id")));
                     recording.Target = (string)element.Attribute("Target");
-                    recording.Service = UserSettings.Current.FindService(new Guid((string)element.Attribute("Service")));
+                    recording.Service = UserSettings.Current.FindService(((Guid?)element.Attribute("Service")).GetValueOrDefault());
                     recording.PreBuffer = (TimeSpan)element.Attribute("PreBuffer");
                     recording.PostBuffer = (TimeSpan)element.Attribute("PostBuffer");
                     recording.FileType = (RecordingFileType)Enum.Parse(typeof(RecordingFileType), (string)element.Attribute("FileType"));
@@ -1058,6 +1058,8 @@ namespace MelvaTec.Modules
                         show.Programmes.Add(new Programme((string)showElement.Attribute("Title"), null));
                         recording.AddShow(show);
                     }
+                    // A service no longer found (channels scanned again) is the channel's service.
+                    recording.Service = recording.Service ?? recording.Channel.DefaultService;
                     recordings.Add(recording);
                 }
             }
@@ -1075,7 +1077,7 @@ namespace MelvaTec.Modules
                 {
                     XElement element = new XElement("Recording",
                         new XAttribute("Id", recording.Id), recording.Target != null ? new XAttribute("Target", recording.Target) : null,
-                        new XAttribute("Service", recording.Service.Id), new XAttribute("PreBuffer", recording.PreBuffer),
+                        recording.Service != null ? new XAttribute("Service", recording.Service.Id) : null, new XAttribute("PreBuffer", recording.PreBuffer),
                         new XAttribute("PostBuffer", recording.PostBuffer), new XAttribute("FileType", recording.FileType),
                         new XAttribute("Shutdown", recording.Shutdown));
                     if (recording.Status.HasValue)

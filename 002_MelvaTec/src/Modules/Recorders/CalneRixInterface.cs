@@ -131,7 +131,7 @@ namespace MelvaTec.Modules.Recorders
         }
 
         /// <summary>
-        /// Plans again what the service has lost, and brings its plans in line with the recordings.
+        /// Plans again what the service has lost, and updates the other plans.
         /// </summary>
         public void ResyncRecordings()
         {
@@ -220,7 +220,8 @@ namespace MelvaTec.Modules.Recorders
         #region Methods
 
         /// <summary>
-        /// Updates the recording's plan, or plans a recording that has not ended and has none.
+        /// Updates the recording's plan, or plans a recording that has not ended and has none (and
+        /// a service to record).
         /// </summary>
         private void SynchroniseShow(Recording recording, List<PlannedRecording> plannedRecordings)
         {
@@ -229,7 +230,7 @@ namespace MelvaTec.Modules.Recorders
             {
                 UpdateRecording(recording, plan);
             }
-            else if (recording.EndTime + recording.PostBuffer > DateTime.Now)
+            else if (recording.Service != null && recording.EndTime + recording.PostBuffer > DateTime.Now)
             {
                 CreateRecording(recording);
             }
