@@ -227,7 +227,7 @@ namespace MelvaTec {
 		}
 
 		private void mnuToolsConfiguration_Click(object sender, EventArgs e) {
-			// Create a ConfigForm and set the StartPosition to 
+			// Show the options dialog (ConfigurationDialog, once ConfigForm); its StartPosition is
 			// CenterParent so it will show up on top of the main form.
 			ConfigurationDialog.Show(null);
 		}

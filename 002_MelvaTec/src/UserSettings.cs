@@ -84,9 +84,12 @@ namespace MelvaTec
         #endregion
 
         #region IModule Members
+        /// <summary>
+        /// The General options page
+        /// </summary>
         public Control GetConfig()
         {
-            return null;
+            return new MelvaTec.Controls.GeneralSettingsConfiguration();
         }
         #endregion
 

@@ -81,6 +81,20 @@ namespace DevComponents.DotNetBar {
 		}
 	}
 
+	/// <summary>A panel of items in a column, each as wide as the panel; stretched items take the height to spare.</summary>
 	public class ItemPanel : Panel {
+		private readonly SubItemsCollection items = new SubItemsCollection();
+		private readonly ItemStrip strip;
+
+		public ItemPanel() {
+			strip = new ItemStrip(items, true);
+			strip.Fit = false;
+			strip.Dock = DockStyle.Fill;
+			Controls.Add(strip);
+		}
+
+		public SubItemsCollection Items {
+			get { return items; }
+		}
 	}
 }

@@ -1,6 +1,8 @@
 using System.Windows.Forms;
 using System.ComponentModel;
 using System;
+using System.Drawing;
+using MelvaTec.Utilities;
 
 namespace MelvaTec.Controls {
 	/// <summary>
@@ -41,6 +43,7 @@ namespace MelvaTec.Controls {
 		/// </summary>
 		public DescriptionListBox()
 		{
+			DrawMode = DrawMode.OwnerDrawVariable;
 		}
 		#endregion
 
@@ -52,6 +55,8 @@ namespace MelvaTec.Controls {
 		/// <param name="e">A <see cref="MeasureItemEventArgs"/> that contains the event data.</param>
 		protected override void OnMeasureItem(MeasureItemEventArgs e)
 		{
+			e.ItemHeight = 2 * Font.Height + 2 * ItemMargin;
+			base.OnMeasureItem(e);
 		}
 
 		/// <summary>
@@ -60,6 +65,21 @@ namespace MelvaTec.Controls {
 		/// <param name="e">A <see cref="DrawItemEventArgs"/> that contains the event data.</param>
 		protected override void OnDrawItem(DrawItemEventArgs e)
 		{
+			e.DrawBackground();
+			if (e.Index < 0 || e.Index >= Items.Count)
+				return;
+			bool selected = (e.State & DrawItemState.Selected) == DrawItemState.Selected;
+			if (e.Index == hotIndex && !selected)
+				using (Brush brush = new SolidBrush(Color.FromArgb(255, 244, 204)))
+					e.Graphics.FillRectangle(brush, e.Bounds);
+			DescriptionItem item = Items[e.Index] as DescriptionItem;
+			Rectangle bounds = Rectangle.Inflate(e.Bounds, -ItemMargin, -ItemMargin);
+			using (Font bold = new Font(Font, FontStyle.Bold))
+				TextRenderer.DrawText(e.Graphics, GetItemText(Items[e.Index]), bold, bounds, e.ForeColor, TextFormatFlags.Left | TextFormatFlags.SingleLine);
+			if (item != null)
+				TextRenderer.DrawText(e.Graphics, item.Description, Font, new Rectangle(bounds.X + DescriptionIndent, bounds.Y + Font.Height, bounds.Width - DescriptionIndent, Font.Height), selected ? e.ForeColor : SystemColors.GrayText, TextFormatFlags.Left | TextFormatFlags.SingleLine | TextFormatFlags.EndEllipsis);
+			e.DrawFocusRectangle();
+			base.OnDrawItem(e);
 		}
 
 		/// <summary>
@@ -68,6 +88,13 @@ namespace MelvaTec.Controls {
 		/// <param name="e">A <see cref="T:MouseEventArgs"/> that contains the event data.</param>
 		protected override void OnMouseMove(MouseEventArgs e)
 		{
+			base.OnMouseMove(e);
+			int index = IndexFromPoint(e.Location);
+			if (index != hotIndex)
+			{
+				hotIndex = index;
+				Invalidate();
+			}
         }
 
 		/// <summary>
@@ -76,6 +103,9 @@ namespace MelvaTec.Controls {
 		/// <param name="e">An <see cref="T:EventArgs"/> that contains the event data.</param>
 		protected override void OnMouseLeave(EventArgs e)
 		{
+			base.OnMouseLeave(e);
+			hotIndex = -1;
+			Invalidate();
         }
 		#endregion
 
@@ -97,6 +127,7 @@ namespace MelvaTec.Controls {
 		/// Adds an item to the list
 		/// </summary>
 		public void Add(DescriptionItem item) {
+			Items.Add(item);
 		}
 
 		/// <summary>
@@ -135,8 +166,8 @@ namespace MelvaTec.Controls {
 			/// </summary>
 			/// <value>A <see cref="String"/> that represents the textual content of the item.</value>
 			public string Text {
-				get { return ""; }
-                set { }
+				get { return text; }
+                set { text = value; }
 			}
 
 			/// <summary>
@@ -144,8 +175,16 @@ namespace MelvaTec.Controls {
 			/// </summary>
 			/// <value>A <see cref="String"/> that represents the textual description of the item.</value>
 			public string Description {
-				get { return ""; }
-                set { }
+				get { return description; }
+                set { description = value; }
+			}
+
+			/// <summary>
+			/// The list box shows and sorts an item by its text.
+			/// </summary>
+			public override string ToString()
+			{
+				return Text;
 			}
 		}
 
@@ -167,6 +206,10 @@ namespace MelvaTec.Controls {
 			/// <param name="type">The type.</param>
 			public TypeDescriptionItem(Type type)
 			{
+				this.type = type;
+				Text = NameAttribute.GetName(type);
+				DescriptionAttribute[] attributes = (DescriptionAttribute[])type.GetCustomAttributes(typeof(DescriptionAttribute), false);
+				Description = attributes.Length == 0 ? "" : attributes[0].Description;
 			}
 
 			/// <summary>
@@ -175,6 +218,8 @@ namespace MelvaTec.Controls {
 			/// <param name="value">The value.</param>
 			public TypeDescriptionItem(object value)
 			{
+				_value = value;
+				Text = value.ToString();
 			}
 
 			/// <summary>
@@ -184,6 +229,8 @@ namespace MelvaTec.Controls {
 			/// <param name="value">The value.</param>
 			public TypeDescriptionItem(string text, object value)
 			{
+				Text = text;
+				_value = value;
 			}
 
 			/// <summary>
@@ -191,8 +238,8 @@ namespace MelvaTec.Controls {
 			/// </summary>
 			/// <value>The type represented by the item.</value>
 			public Type Type {
-				get { return null; }
-                set { }
+				get { return type; }
+                set { type = value; }
 			}
 
 			/// <summary>
@@ -200,8 +247,8 @@ namespace MelvaTec.Controls {
 			/// </summary>
 			/// <value>The value represented by the item.</value>
 			public object Value {
-				get { return null; }
-                set { }
+				get { return _value; }
+                set { _value = value; }
 			}
 		}
 		#endregion

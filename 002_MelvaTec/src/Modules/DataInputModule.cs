@@ -220,12 +220,12 @@ namespace MelvaTec.Modules
 		}
 
 		/// <summary>
-		/// (Not used)
+		/// The guide data page: the gatherers in use
 		/// </summary>
 		/// <returns></returns>
 		public System.Windows.Forms.Control GetConfig()
 		{
-			return null;
+			return new Configuration.GatherersConfiguration(this, SaveGatherers);
 		}
 
 		/// <summary>
