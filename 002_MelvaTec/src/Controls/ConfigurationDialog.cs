@@ -226,7 +226,6 @@ namespace MelvaTec.Controls {
 			// lstModules
 			// 
 			this.lstModules.Name = "lstModules";
-			this.lstModules.SorterEnabled = true;
 			// 
 			// tabNames
 			// 

@@ -125,22 +125,22 @@ namespace MelvaTec.Controls {
 			this.lblMinimiseToTray.Location = new System.Drawing.Point(26, 26);
 			this.lblMinimiseToTray.Name = "lblMinimiseToTray";
 			this.lblMinimiseToTray.Size = new System.Drawing.Size(400, 18);
-			this.lblMinimiseToTray.Text = "A minimised window is hidden; double-click the tray icon to bring it back.";
+			this.lblMinimiseToTray.Text = "Double-click the tray icon to bring the window back.";
 			// 
 			// labelX1
 			// 
-			this.labelX1.Location = new System.Drawing.Point(8, 52);
+			this.labelX1.Location = new System.Drawing.Point(8, 56);
 			this.labelX1.Name = "labelX1";
 			this.labelX1.Size = new System.Drawing.Size(150, 22);
 			this.labelX1.Text = "Guide drag rate:";
 			// 
 			// sliderDragRate
 			// 
-			this.sliderDragRate.Location = new System.Drawing.Point(160, 48);
+			this.sliderDragRate.Location = new System.Drawing.Point(160, 50);
 			this.sliderDragRate.Maximum = 50;
 			this.sliderDragRate.Minimum = 1;
 			this.sliderDragRate.Name = "sliderDragRate";
-			this.sliderDragRate.Size = new System.Drawing.Size(260, 30);
+			this.sliderDragRate.Size = new System.Drawing.Size(260, 45);
 			this.sliderDragRate.TickFrequency = 5;
 			this.sliderDragRate.Value = 10;
 			this.sliderDragRate.ValueChanged += new System.EventHandler(this.ValueChanged);
@@ -148,66 +148,66 @@ namespace MelvaTec.Controls {
 			// labelX2
 			// 
 			this.labelX2.ForeColor = System.Drawing.SystemColors.GrayText;
-			this.labelX2.Location = new System.Drawing.Point(26, 80);
+			this.labelX2.Location = new System.Drawing.Point(26, 94);
 			this.labelX2.Name = "labelX2";
 			this.labelX2.Size = new System.Drawing.Size(400, 18);
 			this.labelX2.Text = "How fast the guide scrolls when it is dragged.";
 			// 
 			// lblFontSize
 			// 
-			this.lblFontSize.Location = new System.Drawing.Point(8, 108);
+			this.lblFontSize.Location = new System.Drawing.Point(8, 126);
 			this.lblFontSize.Name = "lblFontSize";
 			this.lblFontSize.Size = new System.Drawing.Size(150, 22);
 			this.lblFontSize.Text = "Guide font size: 9 pt";
 			// 
 			// sliderFontSize
 			// 
-			this.sliderFontSize.Location = new System.Drawing.Point(160, 104);
+			this.sliderFontSize.Location = new System.Drawing.Point(160, 120);
 			this.sliderFontSize.Maximum = 20;
 			this.sliderFontSize.Minimum = 6;
 			this.sliderFontSize.Name = "sliderFontSize";
-			this.sliderFontSize.Size = new System.Drawing.Size(260, 30);
+			this.sliderFontSize.Size = new System.Drawing.Size(260, 45);
 			this.sliderFontSize.Value = 9;
 			this.sliderFontSize.ValueChanged += new System.EventHandler(this.sliderFontSize_ValueChanged);
 			// 
 			// labelX3
 			// 
-			this.labelX3.Location = new System.Drawing.Point(8, 150);
+			this.labelX3.Location = new System.Drawing.Point(8, 172);
 			this.labelX3.Name = "labelX3";
 			this.labelX3.Size = new System.Drawing.Size(400, 18);
 			this.labelX3.Text = "Updates";
 			// 
 			// chkCheckForUpdates
 			// 
-			this.chkCheckForUpdates.Location = new System.Drawing.Point(8, 172);
+			this.chkCheckForUpdates.Location = new System.Drawing.Point(8, 192);
 			this.chkCheckForUpdates.Name = "chkCheckForUpdates";
 			this.chkCheckForUpdates.Size = new System.Drawing.Size(420, 22);
 			this.chkCheckForUpdates.Text = "Check for updates";
 			// 
 			// chkPrerelease
 			// 
-			this.chkPrerelease.Location = new System.Drawing.Point(8, 196);
+			this.chkPrerelease.Location = new System.Drawing.Point(8, 214);
 			this.chkPrerelease.Name = "chkPrerelease";
 			this.chkPrerelease.Size = new System.Drawing.Size(420, 22);
 			this.chkPrerelease.Text = "Include pre-release versions";
 			// 
 			// lblCheckFrequency
 			// 
-			this.lblCheckFrequency.Location = new System.Drawing.Point(8, 224);
+			this.lblCheckFrequency.Location = new System.Drawing.Point(8, 240);
 			this.lblCheckFrequency.Name = "lblCheckFrequency";
 			this.lblCheckFrequency.Size = new System.Drawing.Size(150, 22);
 			this.lblCheckFrequency.Text = "Check every:";
 			// 
 			// tspCheckFrequency
 			// 
-			this.tspCheckFrequency.Location = new System.Drawing.Point(160, 224);
+			this.tspCheckFrequency.Location = new System.Drawing.Point(160, 240);
 			this.tspCheckFrequency.Name = "tspCheckFrequency";
 			this.tspCheckFrequency.Size = new System.Drawing.Size(160, 22);
 			// 
 			// lblCheckFrequencyDescription
 			// 
 			this.lblCheckFrequencyDescription.ForeColor = System.Drawing.SystemColors.GrayText;
-			this.lblCheckFrequencyDescription.Location = new System.Drawing.Point(26, 250);
+			this.lblCheckFrequencyDescription.Location = new System.Drawing.Point(26, 264);
 			this.lblCheckFrequencyDescription.Name = "lblCheckFrequencyDescription";
 			this.lblCheckFrequencyDescription.Size = new System.Drawing.Size(400, 18);
 			this.lblCheckFrequencyDescription.Text = "How long to wait between two checks for updates.";
