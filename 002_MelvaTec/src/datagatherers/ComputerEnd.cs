@@ -39,6 +39,24 @@ namespace datagatherers {
 			services = loaded.ToArray();
 		}
 
+		/// <summary>
+		/// Writes the gatherers in the format the loading constructor reads.
+		/// </summary>
+		public void Save(string xmlPath) {
+			XmlWriterSettings settings = new XmlWriterSettings();
+			settings.Indent = true;
+			using (XmlWriter writer = XmlWriter.Create(xmlPath, settings)) {
+				writer.WriteStartElement("root");
+				foreach (IDataGatherer gatherer in services) {
+					writer.WriteStartElement("gatherer");
+					writer.WriteAttributeString("type", gatherer.GetType().FullName);
+					new XmlSerializer(gatherer.GetType()).Serialize(writer, gatherer);
+					writer.WriteEndElement();
+				}
+				writer.WriteEndElement();
+			}
+		}
+
 		public IDataGatherer[] Services {
 			get { return services; }
 			set { services = value; }
