@@ -24,3 +24,6 @@ using MelvaTec.Modules;
 [assembly: Gatherer(typeof(MelvaTec.Modules.Gatherers.D1Gatherer))]
 [assembly: Gatherer(typeof(MelvaTec.Modules.Gatherers.EpgGatherer))]
 [assembly: Gatherer(typeof(MelvaTec.Modules.Gatherers.DummyGatherer))]
+
+// The recorders RecordingModule records with.
+[assembly: Recorder(typeof(MelvaTec.Modules.Recorders.CalneRixInterface))]
