@@ -35,10 +35,11 @@ namespace MelvaTec.Controls {
 			controls = new List<IConfigurationControl>();
 			initialisationParameters = new Dictionary<Type, Dictionary<string, object>>();
 
-			// The plug-ins: every module, the recorder and every gatherer that can be added
+			// The plug-ins: every module, recorder and gatherer
 			foreach (IModule module in ModuleManager.Current.Modules)
 				lstModules.Add(new DescriptionListBox.TypeDescriptionItem(module.GetType()));
-			lstModules.Add(new DescriptionListBox.TypeDescriptionItem(RecordingModule.Current.Recorder.GetType()));
+			foreach (RecorderAttribute recorder in Program.FindAssemblyAttributes<RecorderAttribute>())
+				lstModules.Add(new DescriptionListBox.TypeDescriptionItem(recorder.Type));
 			foreach (Type gatherer in DataInputModule.Current.AvailableGatherers)
 				lstModules.Add(new DescriptionListBox.TypeDescriptionItem(gatherer));
 		}
