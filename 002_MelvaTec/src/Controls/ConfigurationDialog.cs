@@ -236,7 +236,7 @@ namespace MelvaTec.Controls {
 			this.lblSeparator,
 			this.cmdPlugins});
 			this.tabNames.Name = "tabNames";
-			this.tabNames.Size = new System.Drawing.Size(140, 400);
+			this.tabNames.Size = new System.Drawing.Size(150, 440);
 			// 
 			// lblSeparator
 			// 
@@ -255,9 +255,9 @@ namespace MelvaTec.Controls {
 			this.panelHeader.BackColor = System.Drawing.Color.White;
 			this.panelHeader.Controls.Add(this.lblHeader);
 			this.panelHeader.Controls.Add(this.pictureBox1);
-			this.panelHeader.Location = new System.Drawing.Point(140, 0);
+			this.panelHeader.Location = new System.Drawing.Point(150, 0);
 			this.panelHeader.Name = "panelHeader";
-			this.panelHeader.Size = new System.Drawing.Size(460, 48);
+			this.panelHeader.Size = new System.Drawing.Size(570, 48);
 			this.panelHeader.Anchor = System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left | System.Windows.Forms.AnchorStyles.Right;
 			// 
 			// pictureBox1
@@ -273,20 +273,20 @@ namespace MelvaTec.Controls {
 			this.lblHeader.Font = new System.Drawing.Font(this.Font.FontFamily, 14F, System.Drawing.FontStyle.Bold);
 			this.lblHeader.Location = new System.Drawing.Point(48, 8);
 			this.lblHeader.Name = "lblHeader";
-			this.lblHeader.Size = new System.Drawing.Size(400, 32);
+			this.lblHeader.Size = new System.Drawing.Size(500, 32);
 			this.lblHeader.TextAlign = System.Drawing.ContentAlignment.MiddleLeft;
 			// 
 			// configControlPanel
 			// 
 			this.configControlPanel.Anchor = System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left | System.Windows.Forms.AnchorStyles.Right;
-			this.configControlPanel.Location = new System.Drawing.Point(148, 56);
+			this.configControlPanel.Location = new System.Drawing.Point(158, 56);
 			this.configControlPanel.Name = "configControlPanel";
-			this.configControlPanel.Size = new System.Drawing.Size(444, 302);
+			this.configControlPanel.Size = new System.Drawing.Size(554, 340);
 			// 
 			// cmdOK
 			// 
 			this.cmdOK.Anchor = System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right;
-			this.cmdOK.Location = new System.Drawing.Point(356, 366);
+			this.cmdOK.Location = new System.Drawing.Point(476, 406);
 			this.cmdOK.Name = "cmdOK";
 			this.cmdOK.Size = new System.Drawing.Size(75, 25);
 			this.cmdOK.Text = "OK";
@@ -295,7 +295,7 @@ namespace MelvaTec.Controls {
 			// cmdCancel
 			// 
 			this.cmdCancel.Anchor = System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right;
-			this.cmdCancel.Location = new System.Drawing.Point(437, 366);
+			this.cmdCancel.Location = new System.Drawing.Point(557, 406);
 			this.cmdCancel.Name = "cmdCancel";
 			this.cmdCancel.Size = new System.Drawing.Size(75, 25);
 			this.cmdCancel.Text = "Cancel";
@@ -305,7 +305,7 @@ namespace MelvaTec.Controls {
 			// 
 			this.cmdApply.Anchor = System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right;
 			this.cmdApply.Enabled = false;
-			this.cmdApply.Location = new System.Drawing.Point(518, 366);
+			this.cmdApply.Location = new System.Drawing.Point(638, 406);
 			this.cmdApply.Name = "cmdApply";
 			this.cmdApply.Size = new System.Drawing.Size(75, 25);
 			this.cmdApply.Text = "Apply";
@@ -315,7 +315,7 @@ namespace MelvaTec.Controls {
 			// 
 			this.AcceptButton = this.cmdOK;
 			this.CancelButton = this.cmdCancel;
-			this.ClientSize = new System.Drawing.Size(600, 400);
+			this.ClientSize = new System.Drawing.Size(720, 440);
 			this.Controls.Add(this.configControlPanel);
 			this.Controls.Add(this.panelHeader);
 			this.Controls.Add(this.cmdOK);

@@ -228,7 +228,7 @@ namespace MelvaTec.Controls {
 			this.Controls.Add(this.tspCheckFrequency);
 			this.Controls.Add(this.lblCheckFrequencyDescription);
 			this.Name = "GeneralSettingsConfiguration";
-			this.Size = new System.Drawing.Size(444, 302);
+			this.Size = new System.Drawing.Size(554, 340);
 			((System.ComponentModel.ISupportInitialize)(this.sliderDragRate)).EndInit();
 			((System.ComponentModel.ISupportInitialize)(this.sliderFontSize)).EndInit();
 			this.ResumeLayout(false);

@@ -119,16 +119,16 @@ namespace MelvaTec.Modules.Configuration
             this.lstGatherers.IntegralHeight = false;
             this.lstGatherers.Location = new System.Drawing.Point(4, 4);
             this.lstGatherers.Name = "lstGatherers";
-            this.lstGatherers.Size = new System.Drawing.Size(150, 260);
+            this.lstGatherers.Size = new System.Drawing.Size(120, 298);
             this.lstGatherers.Anchor = System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left;
             this.lstGatherers.SelectedIndexChanged += new System.EventHandler(this.lstGatherers_SelectedIndexChanged);
             // 
             // cmdAdd
             // 
             this.cmdAdd.Anchor = System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left;
-            this.cmdAdd.Location = new System.Drawing.Point(4, 272);
+            this.cmdAdd.Location = new System.Drawing.Point(4, 310);
             this.cmdAdd.Name = "cmdAdd";
-            this.cmdAdd.Size = new System.Drawing.Size(72, 25);
+            this.cmdAdd.Size = new System.Drawing.Size(58, 25);
             this.cmdAdd.Text = "&Add...";
             this.cmdAdd.Click += new System.EventHandler(this.cmdAdd_Click);
             // 
@@ -136,18 +136,18 @@ namespace MelvaTec.Modules.Configuration
             // 
             this.cmdRemove.Anchor = System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left;
             this.cmdRemove.Enabled = false;
-            this.cmdRemove.Location = new System.Drawing.Point(82, 272);
+            this.cmdRemove.Location = new System.Drawing.Point(66, 310);
             this.cmdRemove.Name = "cmdRemove";
-            this.cmdRemove.Size = new System.Drawing.Size(72, 25);
+            this.cmdRemove.Size = new System.Drawing.Size(58, 25);
             this.cmdRemove.Text = "&Remove";
             this.cmdRemove.Click += new System.EventHandler(this.cmdRemove_Click);
             // 
             // gathererPanel
             // 
             this.gathererPanel.Anchor = System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left | System.Windows.Forms.AnchorStyles.Right;
-            this.gathererPanel.Location = new System.Drawing.Point(162, 4);
+            this.gathererPanel.Location = new System.Drawing.Point(130, 4);
             this.gathererPanel.Name = "gathererPanel";
-            this.gathererPanel.Size = new System.Drawing.Size(278, 294);
+            this.gathererPanel.Size = new System.Drawing.Size(420, 332);
             // 
             // GatherersConfiguration
             // 
@@ -156,7 +156,7 @@ namespace MelvaTec.Modules.Configuration
             this.Controls.Add(this.cmdRemove);
             this.Controls.Add(this.gathererPanel);
             this.Name = "GatherersConfiguration";
-            this.Size = new System.Drawing.Size(444, 302);
+            this.Size = new System.Drawing.Size(554, 340);
             this.ResumeLayout(false);
         }
 

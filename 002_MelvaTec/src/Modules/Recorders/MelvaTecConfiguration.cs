@@ -140,7 +140,7 @@ namespace MelvaTec.Modules.Recorders
             this.Controls.Add(this.lblFileType);
             this.Controls.Add(this.cboFileType);
             this.Name = "MelvaTecConfiguration";
-            this.Size = new System.Drawing.Size(444, 302);
+            this.Size = new System.Drawing.Size(554, 340);
             this.ResumeLayout(false);
         }
 
