@@ -110,6 +110,7 @@ namespace Tests.MelvaTec {
 			DataInputModule module = DataInputModule.Current;
 			int count = module.Gatherers.Count;
 			string source = Path.Combine(Path.GetTempPath(), "guide.xml");
+			File.WriteAllText(source, "<tv />");
 			Options(typeof(GatherersConfiguration), delegate(ConfigurationDialog dialog) {
 				WhenShown<AddGathererDialog>(delegate(AddGathererDialog add) { Find<Button>(add, "cmdCancel").PerformClick(); });
 				Find<Button>(dialog, "cmdAdd").PerformClick();

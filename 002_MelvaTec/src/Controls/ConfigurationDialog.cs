@@ -198,6 +198,7 @@ namespace MelvaTec.Controls {
 					components.Dispose();
 				foreach (IConfigurationControl control in controls)
 					((Control)control).Dispose();
+				lstModules.Dispose();
 			}
 			base.Dispose(disposing);
 		}
