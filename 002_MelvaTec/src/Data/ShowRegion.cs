@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using NorveRa;
 
 namespace MelvaTec.Data {
@@ -25,6 +26,17 @@ namespace MelvaTec.Data {
 			this.isLocalChannel = isLocalChannel;
 			this.partialEnd = partialEnd;
 			this.fullEnd = fullEnd;
+		}
+
+		/// <summary>
+		/// A region for each of the channels, from startTime on, not tied to a network.
+		/// </summary>
+		public static List<ShowRegion> ForChannels(IEnumerable<Channel> channels, DateTime startTime) {
+			List<ShowRegion> regions = new List<ShowRegion>();
+			foreach (Channel channel in channels) {
+				regions.Add(new ShowRegion(null, channel, startTime, DateTime.MaxValue, false, DateTime.MaxValue, DateTime.MaxValue));
+			}
+			return regions;
 		}
 
 		public Network Network {

@@ -274,10 +274,7 @@ namespace MelvaTec.Modules.Gatherers
         public List<ShowRegion> GetRegions()
         {
             // Each channel of the grid, from the end of the data gathered so far
-            List<ShowRegion> regions = new List<ShowRegion>();
-            foreach (Channel channel in Channels)
-                regions.Add(new ShowRegion(null, channel, dataEnd, DateTime.MaxValue, false, DateTime.MaxValue, DateTime.MaxValue));
-            return regions;
+            return ShowRegion.ForChannels(Channels, dataEnd);
         }
     }
 }
