@@ -233,6 +233,7 @@ namespace MelvaTec {
 		}
 
 		private void mnuFileSetupUser_Click(object sender, EventArgs e) {
+			new SetupUserWizard().ShowDialog(this);
 		}
 
 		private void mnuFileExit_Click(object sender, EventArgs e) {

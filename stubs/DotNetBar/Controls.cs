@@ -25,7 +25,39 @@ namespace DevComponents.DotNetBar.Controls {
 		}
 	}
 
+	/// <summary>
+	/// A check box; in the RadioButton style a click only checks it, and checking it unchecks the
+	/// radio-style boxes beside it.
+	/// </summary>
 	public class CheckBoxX : CheckBox {
+		private eCheckBoxStyle checkBoxStyle;
+
+		public eCheckBoxStyle CheckBoxStyle {
+			get { return checkBoxStyle; }
+			set {
+				checkBoxStyle = value;
+				AutoCheck = value != eCheckBoxStyle.RadioButton;
+			}
+		}
+
+		protected override void OnClick(EventArgs e) {
+			if (checkBoxStyle == eCheckBoxStyle.RadioButton) {
+				Checked = true;
+			}
+			base.OnClick(e);
+		}
+
+		protected override void OnCheckedChanged(EventArgs e) {
+			if (Checked && checkBoxStyle == eCheckBoxStyle.RadioButton && Parent != null) {
+				foreach (Control sibling in Parent.Controls) {
+					CheckBoxX other = sibling as CheckBoxX;
+					if (other != null && other != this && other.checkBoxStyle == eCheckBoxStyle.RadioButton) {
+						other.Checked = false;
+					}
+				}
+			}
+			base.OnCheckedChanged(e);
+		}
 	}
 
 	public class ListViewEx : ListView {

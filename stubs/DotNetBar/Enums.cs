@@ -17,6 +17,12 @@ namespace DevComponents.DotNetBar {
 		Marquee
 	}
 
+	/// <summary>Look of a CheckBoxX: a check box, or one of a group of radio buttons.</summary>
+	public enum eCheckBoxStyle {
+		CheckBox,
+		RadioButton
+	}
+
 	/// <summary>Direction in which an ItemContainer lays out its items; Horizontal by default.</summary>
 	public enum eOrientation {
 		Horizontal,

@@ -29,7 +29,7 @@ namespace MelvaTec.Modules.Configuration {
 		}
 
 		public override void Save() {
-
+			base.Save();
 		}
 
 		public Service DefaultService {
@@ -120,6 +120,7 @@ namespace MelvaTec.Modules.Configuration {
 					}
 				}
 				FindDefaultService();
+				SetDirty(true);
 			}
 		}
 
@@ -141,6 +142,7 @@ namespace MelvaTec.Modules.Configuration {
 				UpdateDefaultServiceBox();
 			}
 			DefaultService = newDefaultChannel;
+			SetDirty(true);
 		}
 
 		/// <summary>
