@@ -323,6 +323,7 @@ namespace MelvaTec
                 scanner.SignalObtained += scanner_SignalObtained;
                 scanner.NetworkFound += scanner_NetworkFound;
                 scanner.ScanComplete += scanner_ScanComplete;
+                scanner.Feedback += scanner_Feedback;
                 if (scanner.Start(false))
                     return true;
                 scanner.Dispose();
@@ -349,7 +350,7 @@ namespace MelvaTec
 
         public void scanner_Feedback(object sender, NormelorProgressChangedEventArgs args)
         {
-            BeginInvoke(new MethodInvoker(delegate { SetProgress(expressScanProgress, args.ProgressPercentage / 100.0, args.Message); }));
+            BeginInvoke(new MethodInvoker(delegate { expressScanProgress.Text = args.Message; }));
         }
 
         public void scanner_NetworkFound(object sender, Network network)

@@ -9,9 +9,9 @@ namespace DevComponents.DotNetBar {
 	/// <summary>
 	/// Shows its WizardPages one at a time under the page's title and description, with Back, Next,
 	/// Finish and Cancel below. Next raises the page's NextButtonClick, then WizardPageChanging (whose
-	/// handler may cancel or choose another NewPage) and the new page's BeforePageDisplayed; unless
-	/// one cancels, the page changes, and the old page's AfterPageHidden and the new one's
-	/// AfterPageDisplayed follow. Finish and Cancel raise FinishButtonClick and CancelButtonClick and,
+	/// handler may cancel or choose another NewPage), the old page's AfterPageHidden (so that what it
+	/// keeps is kept before the next page reads it) and the new page's BeforePageDisplayed; unless
+	/// one cancels, the page changes and the new page's AfterPageDisplayed follows. Finish and Cancel raise FinishButtonClick and CancelButtonClick and,
 	/// unless cancelled, close the form.
 	/// </summary>
 	public class Wizard : UserControl {
@@ -99,11 +99,15 @@ namespace DevComponents.DotNetBar {
 			if (e.Cancel) {
 				return;
 			}
+			WizardPage old = selectedPage;
+			WizardPageChangeEventArgs args = new WizardPageChangeEventArgs(old, e.NewPage);
+			if (old != null) {
+				old.OnAfterPageHidden(args);
+			}
 			e.NewPage.OnBeforePageDisplayed(e);
 			if (e.Cancel) {
 				return;
 			}
-			WizardPage old = selectedPage;
 			selectedPage = e.NewPage;
 			selectedPage.Dock = DockStyle.Fill;
 			selectedPage.Wizard = this;
@@ -112,10 +116,6 @@ namespace DevComponents.DotNetBar {
 				pageArea.Controls.Remove(old);
 			}
 			UpdateButtons();
-			WizardPageChangeEventArgs args = new WizardPageChangeEventArgs(old, selectedPage);
-			if (old != null) {
-				old.OnAfterPageHidden(args);
-			}
 			selectedPage.OnAfterPageDisplayed(args);
 		}
 
