@@ -789,87 +789,87 @@ namespace MelvaTec
         /// </summary>
         private void InitializeComponent()
         {
-            this.components = new System.ComponentModel.Container();
-            this.reporter = new MelvaTec.WebServices.ErrorReporter();
-            this.wizard = new DevComponents.DotNetBar.Wizard();
-            this.introductionPage = new DevComponents.DotNetBar.WizardPage();
-            this.locationPage = new DevComponents.DotNetBar.WizardPage();
-            this.captureCardPage = new DevComponents.DotNetBar.WizardPage();
-            this.scanTypePage = new DevComponents.DotNetBar.WizardPage();
-            this.scanPage = new DevComponents.DotNetBar.WizardPage();
-            this.dataSourcePage = new DevComponents.DotNetBar.WizardPage();
-            this.customSourcePage = new DevComponents.DotNetBar.WizardPage();
-            this.autoDataSetupPage = new DevComponents.DotNetBar.WizardPage();
-            this.channelMappingsPage = new DevComponents.DotNetBar.WizardPage();
-            this.recorderPage = new DevComponents.DotNetBar.WizardPage();
-            this.finishPage = new DevComponents.DotNetBar.WizardPage();
-            this.label1 = new System.Windows.Forms.Label();
-            this.label2 = new System.Windows.Forms.Label();
-            this.label3 = new System.Windows.Forms.Label();
-            this.lblCountries = new System.Windows.Forms.Label();
-            this.cboCountries = new DevComponents.DotNetBar.Controls.ComboBoxEx();
-            this.lblRegion = new System.Windows.Forms.Label();
-            this.cboRegion = new DevComponents.DotNetBar.Controls.ComboBoxEx();
-            this.panLoading = new DevComponents.DotNetBar.PanelEx();
-            this.pictureBox1 = new System.Windows.Forms.PictureBox();
-            this.lblLoading = new System.Windows.Forms.Label();
-            this.panLoadingRegion = new DevComponents.DotNetBar.PanelEx();
-            this.pictureBox2 = new System.Windows.Forms.PictureBox();
-            this.lblLoadingRegion = new System.Windows.Forms.Label();
-            this.cardConfiguration = new CalneRixUI.TVCardConfiguration();
-            this.lblCard = new System.Windows.Forms.Label();
-            this.lstCards = new DevComponents.DotNetBar.Controls.ComboBoxEx();
-            this.radExpressScan = new DevComponents.DotNetBar.Controls.CheckBoxX();
-            this.lblExpressScan = new System.Windows.Forms.Label();
-            this.radFullScan = new DevComponents.DotNetBar.Controls.CheckBoxX();
-            this.lblFullScan = new System.Windows.Forms.Label();
-            this.radManualScan = new DevComponents.DotNetBar.Controls.CheckBoxX();
-            this.lblManualScan = new System.Windows.Forms.Label();
-            this.lblScanFrequency = new System.Windows.Forms.Label();
-            this.txtScanFrequency = new DevComponents.DotNetBar.Controls.TextBoxX();
-            this.lblBandwidth = new System.Windows.Forms.Label();
-            this.updBandwidth = new System.Windows.Forms.NumericUpDown();
-            this.radSkipScanning = new DevComponents.DotNetBar.Controls.CheckBoxX();
-            this.lblSkipScanning = new System.Windows.Forms.Label();
-            this.lblProgress = new System.Windows.Forms.Label();
-            this.expressScanProgress = new DevComponents.DotNetBar.Controls.ProgressBarX();
-            this.cmdCancelScan = new DevComponents.DotNetBar.ButtonX();
-            this.lstScanFeedback = new DevComponents.DotNetBar.Controls.ListViewEx();
-            this.panGathererChoices = new DevComponents.DotNetBar.PanelEx();
-            this.cmdChooseGatherer = new DevComponents.DotNetBar.ButtonX();
-            this.lblCustomPathHelp = new DevComponents.DotNetBar.LabelX();
-            this.lblCustomUrl = new System.Windows.Forms.Label();
-            this.txtCustomUrl = new DevComponents.DotNetBar.Controls.TextBoxX();
-            this.chkDownloadUpdates = new DevComponents.DotNetBar.Controls.CheckBoxX();
-            this.grpAuthentication = new DevComponents.DotNetBar.Controls.GroupPanel();
-            this.lblUsername = new System.Windows.Forms.Label();
-            this.txtUsername = new DevComponents.DotNetBar.Controls.TextBoxX();
-            this.lblPassword = new System.Windows.Forms.Label();
-            this.txtPassword = new DevComponents.DotNetBar.Controls.TextBoxX();
-            this.lblAutoGuideProgress = new System.Windows.Forms.Label();
-            this.autoDownloadProgress = new DevComponents.DotNetBar.Controls.ProgressBarX();
-            this.txtGathererErrorDetails = new DevComponents.DotNetBar.Controls.TextBoxX();
-            this.radUseDefaultMappings = new DevComponents.DotNetBar.Controls.CheckBoxX();
-            this.lblDefaultMappings = new System.Windows.Forms.Label();
-            this.radSpecialiseChannelMappings = new DevComponents.DotNetBar.Controls.CheckBoxX();
-            this.lblSpecialiseChannelMappings = new System.Windows.Forms.Label();
-            this.label7 = new System.Windows.Forms.Label();
-            this.label8 = new System.Windows.Forms.Label();
-            this.label9 = new System.Windows.Forms.Label();
-            this.colName = new System.Windows.Forms.ColumnHeader();
+            this.components = new Container();
+            this.reporter = new ErrorReporter();
+            this.wizard = new Wizard();
+            this.introductionPage = new WizardPage();
+            this.locationPage = new WizardPage();
+            this.captureCardPage = new WizardPage();
+            this.scanTypePage = new WizardPage();
+            this.scanPage = new WizardPage();
+            this.dataSourcePage = new WizardPage();
+            this.customSourcePage = new WizardPage();
+            this.autoDataSetupPage = new WizardPage();
+            this.channelMappingsPage = new WizardPage();
+            this.recorderPage = new WizardPage();
+            this.finishPage = new WizardPage();
+            this.label1 = new Label();
+            this.label2 = new Label();
+            this.label3 = new Label();
+            this.lblCountries = new Label();
+            this.cboCountries = new ComboBoxEx();
+            this.lblRegion = new Label();
+            this.cboRegion = new ComboBoxEx();
+            this.panLoading = new PanelEx();
+            this.pictureBox1 = new PictureBox();
+            this.lblLoading = new Label();
+            this.panLoadingRegion = new PanelEx();
+            this.pictureBox2 = new PictureBox();
+            this.lblLoadingRegion = new Label();
+            this.cardConfiguration = new TVCardConfiguration();
+            this.lblCard = new Label();
+            this.lstCards = new ComboBoxEx();
+            this.radExpressScan = new CheckBoxX();
+            this.lblExpressScan = new Label();
+            this.radFullScan = new CheckBoxX();
+            this.lblFullScan = new Label();
+            this.radManualScan = new CheckBoxX();
+            this.lblManualScan = new Label();
+            this.lblScanFrequency = new Label();
+            this.txtScanFrequency = new TextBoxX();
+            this.lblBandwidth = new Label();
+            this.updBandwidth = new NumericUpDown();
+            this.radSkipScanning = new CheckBoxX();
+            this.lblSkipScanning = new Label();
+            this.lblProgress = new Label();
+            this.expressScanProgress = new ProgressBarX();
+            this.cmdCancelScan = new ButtonX();
+            this.lstScanFeedback = new ListViewEx();
+            this.panGathererChoices = new PanelEx();
+            this.cmdChooseGatherer = new ButtonX();
+            this.lblCustomPathHelp = new LabelX();
+            this.lblCustomUrl = new Label();
+            this.txtCustomUrl = new TextBoxX();
+            this.chkDownloadUpdates = new CheckBoxX();
+            this.grpAuthentication = new GroupPanel();
+            this.lblUsername = new Label();
+            this.txtUsername = new TextBoxX();
+            this.lblPassword = new Label();
+            this.txtPassword = new TextBoxX();
+            this.lblAutoGuideProgress = new Label();
+            this.autoDownloadProgress = new ProgressBarX();
+            this.txtGathererErrorDetails = new TextBoxX();
+            this.radUseDefaultMappings = new CheckBoxX();
+            this.lblDefaultMappings = new Label();
+            this.radSpecialiseChannelMappings = new CheckBoxX();
+            this.lblSpecialiseChannelMappings = new Label();
+            this.label7 = new Label();
+            this.label8 = new Label();
+            this.label9 = new Label();
+            this.colName = new ColumnHeader();
             this.wizard.SuspendLayout();
             this.SuspendLayout();
             // 
             // reporter
             // 
-            this.reporter.GetRegionsCompleted += new MelvaTec.WebServices.GetRegionsCompletedEventHandler(this.reporter_GetRegionsCompleted);
-            this.reporter.GetRegionCompleted += new MelvaTec.WebServices.GetRegionCompletedEventHandler(this.reporter_GetRegionCompleted);
+            this.reporter.GetRegionsCompleted += new GetRegionsCompletedEventHandler(this.reporter_GetRegionsCompleted);
+            this.reporter.GetRegionCompleted += new GetRegionCompletedEventHandler(this.reporter_GetRegionCompleted);
             // 
             // wizard
             // 
-            this.wizard.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.wizard.Dock = DockStyle.Fill;
             this.wizard.Name = "wizard";
-            this.wizard.WizardPages.AddRange(new DevComponents.DotNetBar.WizardPage[] {
+            this.wizard.WizardPages.AddRange(new WizardPage[] {
                         this.introductionPage,
                         this.locationPage,
                         this.captureCardPage,
@@ -881,149 +881,90 @@ namespace MelvaTec
                         this.channelMappingsPage,
                         this.recorderPage,
                         this.finishPage});
-            this.wizard.WizardPageChanging += new DevComponents.DotNetBar.WizardCancelPageChangeEventHandler(this.wizard_WizardPageChanging);
-            this.wizard.FinishButtonClick += new System.ComponentModel.CancelEventHandler(this.wizard_FinishButtonClick);
+            this.wizard.WizardPageChanging += new WizardCancelPageChangeEventHandler(this.wizard_WizardPageChanging);
+            this.wizard.FinishButtonClick += new CancelEventHandler(this.wizard_FinishButtonClick);
             // 
             // introductionPage
             // 
-            this.introductionPage.Controls.AddRange(new System.Windows.Forms.Control[] {
+            this.introductionPage.Controls.AddRange(new Control[] {
                         this.label1,
                         this.label2,
                         this.label3});
-            this.introductionPage.Name = "introductionPage";
             this.introductionPage.PageDescription = "This wizard sets up MelvaTec for you.";
             this.introductionPage.PageTitle = "Welcome";
-            // 
-            // label1
-            // 
-            this.label1.Location = new System.Drawing.Point(12, 10);
-            this.label1.Name = "label1";
-            this.label1.Size = new System.Drawing.Size(570, 36);
+            this.label1.Location = new Point(12, 10);
+            this.label1.Size = new Size(570, 36);
             this.label1.Text = "It finds your region, your tuner cards and the channels you receive, and where the TV guide comes from.";
-            // 
-            // label2
-            // 
-            this.label2.Location = new System.Drawing.Point(12, 56);
-            this.label2.Name = "label2";
-            this.label2.Size = new System.Drawing.Size(570, 36);
+            this.label2.Location = new Point(12, 56);
+            this.label2.Size = new Size(570, 36);
             this.label2.Text = "The recording service must be running, so that your tuner cards can be used.";
-            // 
-            // label3
-            // 
-            this.label3.Location = new System.Drawing.Point(12, 102);
-            this.label3.Name = "label3";
-            this.label3.Size = new System.Drawing.Size(570, 20);
+            this.label3.Location = new Point(12, 102);
+            this.label3.Size = new Size(570, 20);
             this.label3.Text = "Click Next to begin.";
             // 
             // locationPage
             // 
-            this.locationPage.Controls.AddRange(new System.Windows.Forms.Control[] {
+            this.locationPage.Controls.AddRange(new Control[] {
                         this.lblCountries,
                         this.cboCountries,
                         this.lblRegion,
                         this.cboRegion,
                         this.panLoading,
                         this.panLoadingRegion});
-            this.locationPage.BeforePageDisplayed += new DevComponents.DotNetBar.WizardCancelPageChangeEventHandler(this.locationPage_BeforePageDisplayed);
-            this.locationPage.NextButtonClick += new System.ComponentModel.CancelEventHandler(this.locationPage_NextButtonClick);
-            this.locationPage.Name = "locationPage";
+            this.locationPage.BeforePageDisplayed += new WizardCancelPageChangeEventHandler(this.locationPage_BeforePageDisplayed);
+            this.locationPage.NextButtonClick += new CancelEventHandler(this.locationPage_NextButtonClick);
             this.locationPage.PageDescription = "Where you are tells the wizard which channels to look for.";
             this.locationPage.PageTitle = "Location";
-            // 
-            // lblCountries
-            // 
-            this.lblCountries.Location = new System.Drawing.Point(12, 14);
-            this.lblCountries.Name = "lblCountries";
-            this.lblCountries.Size = new System.Drawing.Size(90, 20);
+            this.lblCountries.Location = new Point(12, 14);
+            this.lblCountries.Size = new Size(90, 20);
             this.lblCountries.Text = "Country:";
-            // 
-            // cboCountries
-            // 
-            this.cboCountries.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
+            this.cboCountries.DropDownStyle = ComboBoxStyle.DropDownList;
             this.cboCountries.SelectedIndexChanged += new System.EventHandler(this.cboCountries_SelectedIndexChanged);
-            this.cboCountries.Location = new System.Drawing.Point(110, 10);
-            this.cboCountries.Name = "cboCountries";
-            this.cboCountries.Size = new System.Drawing.Size(250, 21);
-            // 
-            // lblRegion
-            // 
-            this.lblRegion.Location = new System.Drawing.Point(12, 48);
-            this.lblRegion.Name = "lblRegion";
-            this.lblRegion.Size = new System.Drawing.Size(90, 20);
+            this.cboCountries.Location = new Point(110, 10);
+            this.cboCountries.Size = new Size(250, 21);
+            this.lblRegion.Location = new Point(12, 48);
+            this.lblRegion.Size = new Size(90, 20);
             this.lblRegion.Text = "Region:";
-            // 
-            // cboRegion
-            // 
-            this.cboRegion.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
-            this.cboRegion.Location = new System.Drawing.Point(110, 44);
-            this.cboRegion.Name = "cboRegion";
-            this.cboRegion.Size = new System.Drawing.Size(250, 21);
-            // 
-            // panLoading
-            // 
-            this.panLoading.Controls.AddRange(new System.Windows.Forms.Control[] {
+            this.cboRegion.DropDownStyle = ComboBoxStyle.DropDownList;
+            this.cboRegion.Location = new Point(110, 44);
+            this.cboRegion.Size = new Size(250, 21);
+            this.panLoading.Controls.AddRange(new Control[] {
                         this.pictureBox1,
                         this.lblLoading});
-            this.panLoading.Location = new System.Drawing.Point(12, 90);
-            this.panLoading.Name = "panLoading";
-            this.panLoading.Size = new System.Drawing.Size(570, 40);
-            // 
-            // pictureBox1
-            // 
-            this.pictureBox1.Image = System.Drawing.SystemIcons.Information.ToBitmap();
-            this.pictureBox1.Location = new System.Drawing.Point(0, 4);
-            this.pictureBox1.Name = "pictureBox1";
-            this.pictureBox1.Size = new System.Drawing.Size(32, 32);
-            // 
-            // lblLoading
-            // 
-            this.lblLoading.Location = new System.Drawing.Point(40, 10);
-            this.lblLoading.Name = "lblLoading";
-            this.lblLoading.Size = new System.Drawing.Size(520, 20);
+            this.panLoading.Location = new Point(12, 90);
+            this.panLoading.Size = new Size(570, 40);
+            this.pictureBox1.Image = SystemIcons.Information.ToBitmap();
+            this.pictureBox1.Location = new Point(0, 4);
+            this.pictureBox1.Size = new Size(32, 32);
+            this.lblLoading.Location = new Point(40, 10);
+            this.lblLoading.Size = new Size(520, 20);
             this.lblLoading.Text = "Loading the list of regions...";
-            // 
-            // panLoadingRegion
-            // 
-            this.panLoadingRegion.Controls.AddRange(new System.Windows.Forms.Control[] {
+            this.panLoadingRegion.Controls.AddRange(new Control[] {
                         this.pictureBox2,
                         this.lblLoadingRegion});
             this.panLoadingRegion.Visible = false;
-            this.panLoadingRegion.Location = new System.Drawing.Point(12, 140);
-            this.panLoadingRegion.Name = "panLoadingRegion";
-            this.panLoadingRegion.Size = new System.Drawing.Size(570, 40);
-            // 
-            // pictureBox2
-            // 
-            this.pictureBox2.Image = System.Drawing.SystemIcons.Information.ToBitmap();
-            this.pictureBox2.Location = new System.Drawing.Point(0, 4);
-            this.pictureBox2.Name = "pictureBox2";
-            this.pictureBox2.Size = new System.Drawing.Size(32, 32);
-            // 
-            // lblLoadingRegion
-            // 
-            this.lblLoadingRegion.Location = new System.Drawing.Point(40, 10);
-            this.lblLoadingRegion.Name = "lblLoadingRegion";
-            this.lblLoadingRegion.Size = new System.Drawing.Size(520, 20);
+            this.panLoadingRegion.Location = new Point(12, 140);
+            this.panLoadingRegion.Size = new Size(570, 40);
+            this.pictureBox2.Image = SystemIcons.Information.ToBitmap();
+            this.pictureBox2.Location = new Point(0, 4);
+            this.pictureBox2.Size = new Size(32, 32);
+            this.lblLoadingRegion.Location = new Point(40, 10);
+            this.lblLoadingRegion.Size = new Size(520, 20);
             this.lblLoadingRegion.Text = "Loading the region's settings...";
             // 
             // captureCardPage
             // 
-            this.captureCardPage.Controls.AddRange(new System.Windows.Forms.Control[] {
+            this.captureCardPage.Controls.AddRange(new Control[] {
                         this.cardConfiguration});
-            this.captureCardPage.AfterPageHidden += new DevComponents.DotNetBar.WizardPageChangeEventHandler(this.captureCardPage_AfterPageHidden);
-            this.captureCardPage.Name = "captureCardPage";
+            this.captureCardPage.AfterPageHidden += new WizardPageChangeEventHandler(this.captureCardPage_AfterPageHidden);
             this.captureCardPage.PageDescription = "Choose the tuner cards to use, and their order.";
             this.captureCardPage.PageTitle = "Tuner cards";
-            // 
-            // cardConfiguration
-            // 
-            this.cardConfiguration.Location = new System.Drawing.Point(12, 10);
-            this.cardConfiguration.Name = "cardConfiguration";
-            this.cardConfiguration.Size = new System.Drawing.Size(450, 205);
+            this.cardConfiguration.Location = new Point(12, 10);
+            this.cardConfiguration.Size = new Size(450, 205);
             // 
             // scanTypePage
             // 
-            this.scanTypePage.Controls.AddRange(new System.Windows.Forms.Control[] {
+            this.scanTypePage.Controls.AddRange(new Control[] {
                         this.lblCard,
                         this.lstCards,
                         this.radExpressScan,
@@ -1038,99 +979,51 @@ namespace MelvaTec
                         this.updBandwidth,
                         this.radSkipScanning,
                         this.lblSkipScanning});
-            this.scanTypePage.BeforePageDisplayed += new DevComponents.DotNetBar.WizardCancelPageChangeEventHandler(this.scanTypePage_BeforePageDisplayed);
-            this.scanTypePage.Name = "scanTypePage";
+            this.scanTypePage.BeforePageDisplayed += new WizardCancelPageChangeEventHandler(this.scanTypePage_BeforePageDisplayed);
             this.scanTypePage.PageDescription = "How should the wizard look for the channels you receive?";
             this.scanTypePage.PageTitle = "Channel scan";
-            // 
-            // lblCard
-            // 
-            this.lblCard.Location = new System.Drawing.Point(12, 12);
-            this.lblCard.Name = "lblCard";
-            this.lblCard.Size = new System.Drawing.Size(90, 20);
+            this.lblCard.Location = new Point(12, 12);
+            this.lblCard.Size = new Size(90, 20);
             this.lblCard.Text = "Scan with:";
-            // 
-            // lstCards
-            // 
             this.lstCards.DisplayMember = "Name";
-            this.lstCards.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
-            this.lstCards.Location = new System.Drawing.Point(110, 8);
-            this.lstCards.Name = "lstCards";
-            this.lstCards.Size = new System.Drawing.Size(300, 21);
-            // 
-            // radExpressScan
-            // 
-            this.radExpressScan.CheckBoxStyle = DevComponents.DotNetBar.eCheckBoxStyle.RadioButton;
+            this.lstCards.DropDownStyle = ComboBoxStyle.DropDownList;
+            this.lstCards.Location = new Point(110, 8);
+            this.lstCards.Size = new Size(300, 21);
+            this.radExpressScan.CheckBoxStyle = eCheckBoxStyle.RadioButton;
             this.radExpressScan.CheckedChanged += new System.EventHandler(this.radScanType_CheckedChanged);
             this.radExpressScan.Checked = true;
-            this.radExpressScan.Location = new System.Drawing.Point(12, 40);
-            this.radExpressScan.Name = "radExpressScan";
-            this.radExpressScan.Size = new System.Drawing.Size(300, 20);
+            this.radExpressScan.Location = new Point(12, 40);
+            this.radExpressScan.Size = new Size(300, 20);
             this.radExpressScan.Text = "Express scan";
-            // 
-            // lblExpressScan
-            // 
-            this.lblExpressScan.Location = new System.Drawing.Point(32, 60);
-            this.lblExpressScan.Name = "lblExpressScan";
-            this.lblExpressScan.Size = new System.Drawing.Size(550, 18);
+            this.lblExpressScan.Location = new Point(32, 60);
+            this.lblExpressScan.Size = new Size(550, 18);
             this.lblExpressScan.Text = "Scans the frequencies of your region's transmitters.";
-            // 
-            // radFullScan
-            // 
-            this.radFullScan.CheckBoxStyle = DevComponents.DotNetBar.eCheckBoxStyle.RadioButton;
+            this.radFullScan.CheckBoxStyle = eCheckBoxStyle.RadioButton;
             this.radFullScan.CheckedChanged += new System.EventHandler(this.radScanType_CheckedChanged);
             this.radFullScan.Enabled = false;
-            this.radFullScan.Location = new System.Drawing.Point(12, 82);
-            this.radFullScan.Name = "radFullScan";
-            this.radFullScan.Size = new System.Drawing.Size(300, 20);
+            this.radFullScan.Location = new Point(12, 82);
+            this.radFullScan.Size = new Size(300, 20);
             this.radFullScan.Text = "Full scan";
-            // 
-            // lblFullScan
-            // 
-            this.lblFullScan.Location = new System.Drawing.Point(32, 102);
-            this.lblFullScan.Name = "lblFullScan";
-            this.lblFullScan.Size = new System.Drawing.Size(550, 18);
+            this.lblFullScan.Location = new Point(32, 102);
+            this.lblFullScan.Size = new Size(550, 18);
             this.lblFullScan.Text = "Not available: there is no table of every channel frequency.";
-            // 
-            // radManualScan
-            // 
-            this.radManualScan.CheckBoxStyle = DevComponents.DotNetBar.eCheckBoxStyle.RadioButton;
+            this.radManualScan.CheckBoxStyle = eCheckBoxStyle.RadioButton;
             this.radManualScan.CheckedChanged += new System.EventHandler(this.radScanType_CheckedChanged);
-            this.radManualScan.Location = new System.Drawing.Point(12, 124);
-            this.radManualScan.Name = "radManualScan";
-            this.radManualScan.Size = new System.Drawing.Size(300, 20);
+            this.radManualScan.Location = new Point(12, 124);
+            this.radManualScan.Size = new Size(300, 20);
             this.radManualScan.Text = "Manual scan";
-            // 
-            // lblManualScan
-            // 
-            this.lblManualScan.Location = new System.Drawing.Point(32, 144);
-            this.lblManualScan.Name = "lblManualScan";
-            this.lblManualScan.Size = new System.Drawing.Size(550, 18);
+            this.lblManualScan.Location = new Point(32, 144);
+            this.lblManualScan.Size = new Size(550, 18);
             this.lblManualScan.Text = "Scans one frequency that you know.";
-            // 
-            // lblScanFrequency
-            // 
-            this.lblScanFrequency.Location = new System.Drawing.Point(32, 168);
-            this.lblScanFrequency.Name = "lblScanFrequency";
-            this.lblScanFrequency.Size = new System.Drawing.Size(110, 20);
+            this.lblScanFrequency.Location = new Point(32, 168);
+            this.lblScanFrequency.Size = new Size(110, 20);
             this.lblScanFrequency.Text = "Frequency (kHz):";
-            // 
-            // txtScanFrequency
-            // 
-            this.txtScanFrequency.KeyPress += new System.Windows.Forms.KeyPressEventHandler(this.txtScanFrequency_KeyPress);
-            this.txtScanFrequency.Location = new System.Drawing.Point(145, 165);
-            this.txtScanFrequency.Name = "txtScanFrequency";
-            this.txtScanFrequency.Size = new System.Drawing.Size(100, 20);
-            // 
-            // lblBandwidth
-            // 
-            this.lblBandwidth.Location = new System.Drawing.Point(265, 168);
-            this.lblBandwidth.Name = "lblBandwidth";
-            this.lblBandwidth.Size = new System.Drawing.Size(115, 20);
+            this.txtScanFrequency.KeyPress += new KeyPressEventHandler(this.txtScanFrequency_KeyPress);
+            this.txtScanFrequency.Location = new Point(145, 165);
+            this.txtScanFrequency.Size = new Size(100, 20);
+            this.lblBandwidth.Location = new Point(265, 168);
+            this.lblBandwidth.Size = new Size(115, 20);
             this.lblBandwidth.Text = "Bandwidth (MHz):";
-            // 
-            // updBandwidth
-            // 
             this.updBandwidth.Maximum = new decimal(new int[] {
                         8,
                         0,
@@ -1146,68 +1039,42 @@ namespace MelvaTec
                         0,
                         0,
                         0});
-            this.updBandwidth.Location = new System.Drawing.Point(385, 165);
-            this.updBandwidth.Name = "updBandwidth";
-            this.updBandwidth.Size = new System.Drawing.Size(50, 20);
-            // 
-            // radSkipScanning
-            // 
-            this.radSkipScanning.CheckBoxStyle = DevComponents.DotNetBar.eCheckBoxStyle.RadioButton;
+            this.updBandwidth.Location = new Point(385, 165);
+            this.updBandwidth.Size = new Size(50, 20);
+            this.radSkipScanning.CheckBoxStyle = eCheckBoxStyle.RadioButton;
             this.radSkipScanning.CheckedChanged += new System.EventHandler(this.radScanType_CheckedChanged);
-            this.radSkipScanning.Location = new System.Drawing.Point(12, 196);
-            this.radSkipScanning.Name = "radSkipScanning";
-            this.radSkipScanning.Size = new System.Drawing.Size(300, 20);
+            this.radSkipScanning.Location = new Point(12, 196);
+            this.radSkipScanning.Size = new Size(300, 20);
             this.radSkipScanning.Text = "Skip scanning";
-            // 
-            // lblSkipScanning
-            // 
-            this.lblSkipScanning.Location = new System.Drawing.Point(32, 216);
-            this.lblSkipScanning.Name = "lblSkipScanning";
-            this.lblSkipScanning.Size = new System.Drawing.Size(550, 18);
+            this.lblSkipScanning.Location = new Point(32, 216);
+            this.lblSkipScanning.Size = new Size(550, 18);
             this.lblSkipScanning.Text = "Keeps the channels found before.";
             // 
             // scanPage
             // 
-            this.scanPage.Controls.AddRange(new System.Windows.Forms.Control[] {
+            this.scanPage.Controls.AddRange(new Control[] {
                         this.lblProgress,
                         this.expressScanProgress,
                         this.cmdCancelScan,
                         this.lstScanFeedback});
-            this.scanPage.AfterPageDisplayed += new DevComponents.DotNetBar.WizardPageChangeEventHandler(this.scanPage_AfterPageDisplayed);
-            this.scanPage.Name = "scanPage";
+            this.scanPage.AfterPageDisplayed += new WizardPageChangeEventHandler(this.scanPage_AfterPageDisplayed);
             this.scanPage.PageDescription = "The wizard is looking for the channels you receive.";
             this.scanPage.PageTitle = "Scanning";
-            // 
-            // lblProgress
-            // 
-            this.lblProgress.Location = new System.Drawing.Point(12, 8);
-            this.lblProgress.Name = "lblProgress";
-            this.lblProgress.Size = new System.Drawing.Size(300, 18);
+            this.lblProgress.Location = new Point(12, 8);
+            this.lblProgress.Size = new Size(300, 18);
             this.lblProgress.Text = "Progress:";
-            // 
-            // expressScanProgress
-            // 
             this.expressScanProgress.TextVisible = true;
-            this.expressScanProgress.Location = new System.Drawing.Point(12, 28);
-            this.expressScanProgress.Name = "expressScanProgress";
-            this.expressScanProgress.Size = new System.Drawing.Size(480, 23);
-            // 
-            // cmdCancelScan
-            // 
+            this.expressScanProgress.Location = new Point(12, 28);
+            this.expressScanProgress.Size = new Size(480, 23);
             this.cmdCancelScan.Click += new System.EventHandler(this.cmdCancelScan_Click);
-            this.cmdCancelScan.Location = new System.Drawing.Point(502, 28);
-            this.cmdCancelScan.Name = "cmdCancelScan";
-            this.cmdCancelScan.Size = new System.Drawing.Size(80, 23);
+            this.cmdCancelScan.Location = new Point(502, 28);
+            this.cmdCancelScan.Size = new Size(80, 23);
             this.cmdCancelScan.Text = "Stop";
-            // 
-            // lstScanFeedback
-            // 
-            this.lstScanFeedback.Columns.AddRange(new System.Windows.Forms.ColumnHeader[] {
+            this.lstScanFeedback.Columns.AddRange(new ColumnHeader[] {
                         this.colName});
-            this.lstScanFeedback.View = System.Windows.Forms.View.Details;
-            this.lstScanFeedback.Location = new System.Drawing.Point(12, 60);
-            this.lstScanFeedback.Name = "lstScanFeedback";
-            this.lstScanFeedback.Size = new System.Drawing.Size(570, 240);
+            this.lstScanFeedback.View = View.Details;
+            this.lstScanFeedback.Location = new Point(12, 60);
+            this.lstScanFeedback.Size = new Size(570, 240);
             // 
             // colName
             // 
@@ -1216,113 +1083,67 @@ namespace MelvaTec
             // 
             // dataSourcePage
             // 
-            this.dataSourcePage.Controls.AddRange(new System.Windows.Forms.Control[] {
+            this.dataSourcePage.Controls.AddRange(new Control[] {
                         this.panGathererChoices});
-            this.dataSourcePage.BeforePageDisplayed += new DevComponents.DotNetBar.WizardCancelPageChangeEventHandler(this.dataSourcePage_BeforePageDisplayed);
-            this.dataSourcePage.NextButtonEnabled = DevComponents.DotNetBar.eWizardButtonState.False;
-            this.dataSourcePage.Name = "dataSourcePage";
+            this.dataSourcePage.BeforePageDisplayed += new WizardCancelPageChangeEventHandler(this.dataSourcePage_BeforePageDisplayed);
+            this.dataSourcePage.NextButtonEnabled = eWizardButtonState.False;
             this.dataSourcePage.PageDescription = "Where should the TV guide come from?";
             this.dataSourcePage.PageTitle = "Guide data";
-            // 
-            // panGathererChoices
-            // 
             this.panGathererChoices.AutoScroll = true;
-            this.panGathererChoices.Location = new System.Drawing.Point(12, 10);
-            this.panGathererChoices.Name = "panGathererChoices";
-            this.panGathererChoices.Size = new System.Drawing.Size(570, 290);
-            // 
-            // cmdChooseGatherer
-            // 
+            this.panGathererChoices.Location = new Point(12, 10);
+            this.panGathererChoices.Size = new Size(570, 290);
             this.cmdChooseGatherer.Click += new System.EventHandler(this.cmdGathererChoice_Click);
-            this.cmdChooseGatherer.Location = new System.Drawing.Point(0, 0);
-            this.cmdChooseGatherer.Name = "cmdChooseGatherer";
-            this.cmdChooseGatherer.Size = new System.Drawing.Size(570, 48);
-            this.cmdChooseGatherer.Text = "Another XMLTV source" + System.Environment.NewLine + "A guide file or URL of your own";
+            this.cmdChooseGatherer.Location = new Point(0, 0);
+            this.cmdChooseGatherer.Size = new Size(570, 48);
+            this.cmdChooseGatherer.Text = "Another XMLTV source" + Environment.NewLine + "A guide file or URL of your own";
             // 
             // customSourcePage
             // 
-            this.customSourcePage.Controls.AddRange(new System.Windows.Forms.Control[] {
+            this.customSourcePage.Controls.AddRange(new Control[] {
                         this.lblCustomPathHelp,
                         this.lblCustomUrl,
                         this.txtCustomUrl,
                         this.chkDownloadUpdates,
                         this.grpAuthentication});
-            this.customSourcePage.NextButtonEnabled = DevComponents.DotNetBar.eWizardButtonState.False;
-            this.customSourcePage.Name = "customSourcePage";
+            this.customSourcePage.NextButtonEnabled = eWizardButtonState.False;
             this.customSourcePage.PageDescription = "Where is your XMLTV guide?";
             this.customSourcePage.PageTitle = "Guide source";
-            // 
-            // lblCustomPathHelp
-            // 
-            this.lblCustomPathHelp.Location = new System.Drawing.Point(12, 8);
-            this.lblCustomPathHelp.Name = "lblCustomPathHelp";
-            this.lblCustomPathHelp.Size = new System.Drawing.Size(570, 36);
+            this.lblCustomPathHelp.Location = new Point(12, 8);
+            this.lblCustomPathHelp.Size = new Size(570, 36);
             this.lblCustomPathHelp.Text = "Enter the URL or the path of an XMLTV guide file (.xml, .gz or .zip).";
-            // 
-            // lblCustomUrl
-            // 
-            this.lblCustomUrl.Location = new System.Drawing.Point(12, 54);
-            this.lblCustomUrl.Name = "lblCustomUrl";
-            this.lblCustomUrl.Size = new System.Drawing.Size(95, 20);
+            this.lblCustomUrl.Location = new Point(12, 54);
+            this.lblCustomUrl.Size = new Size(95, 20);
             this.lblCustomUrl.Text = "URL or file:";
-            // 
-            // txtCustomUrl
-            // 
             this.txtCustomUrl.TextChanged += new System.EventHandler(this.txtCustomUrl_TextChanged);
-            this.txtCustomUrl.Location = new System.Drawing.Point(110, 51);
-            this.txtCustomUrl.Name = "txtCustomUrl";
-            this.txtCustomUrl.Size = new System.Drawing.Size(470, 20);
-            // 
-            // chkDownloadUpdates
-            // 
+            this.txtCustomUrl.Location = new Point(110, 51);
+            this.txtCustomUrl.Size = new Size(470, 20);
             this.chkDownloadUpdates.Checked = true;
-            this.chkDownloadUpdates.Location = new System.Drawing.Point(110, 80);
-            this.chkDownloadUpdates.Name = "chkDownloadUpdates";
-            this.chkDownloadUpdates.Size = new System.Drawing.Size(400, 20);
+            this.chkDownloadUpdates.Location = new Point(110, 80);
+            this.chkDownloadUpdates.Size = new Size(400, 20);
             this.chkDownloadUpdates.Text = "Download updates automatically";
-            // 
-            // grpAuthentication
-            // 
-            this.grpAuthentication.Controls.AddRange(new System.Windows.Forms.Control[] {
+            this.grpAuthentication.Controls.AddRange(new Control[] {
                         this.lblUsername,
                         this.txtUsername,
                         this.lblPassword,
                         this.txtPassword});
-            this.grpAuthentication.Location = new System.Drawing.Point(12, 112);
-            this.grpAuthentication.Name = "grpAuthentication";
-            this.grpAuthentication.Size = new System.Drawing.Size(400, 100);
+            this.grpAuthentication.Location = new Point(12, 112);
+            this.grpAuthentication.Size = new Size(400, 100);
             this.grpAuthentication.Text = "Login, if the source asks for one";
-            // 
-            // lblUsername
-            // 
-            this.lblUsername.Location = new System.Drawing.Point(10, 32);
-            this.lblUsername.Name = "lblUsername";
-            this.lblUsername.Size = new System.Drawing.Size(85, 20);
+            this.lblUsername.Location = new Point(10, 32);
+            this.lblUsername.Size = new Size(85, 20);
             this.lblUsername.Text = "User name:";
-            // 
-            // txtUsername
-            // 
-            this.txtUsername.Location = new System.Drawing.Point(100, 29);
-            this.txtUsername.Name = "txtUsername";
-            this.txtUsername.Size = new System.Drawing.Size(200, 20);
-            // 
-            // lblPassword
-            // 
-            this.lblPassword.Location = new System.Drawing.Point(10, 62);
-            this.lblPassword.Name = "lblPassword";
-            this.lblPassword.Size = new System.Drawing.Size(85, 20);
+            this.txtUsername.Location = new Point(100, 29);
+            this.txtUsername.Size = new Size(200, 20);
+            this.lblPassword.Location = new Point(10, 62);
+            this.lblPassword.Size = new Size(85, 20);
             this.lblPassword.Text = "Password:";
-            // 
-            // txtPassword
-            // 
             this.txtPassword.UseSystemPasswordChar = true;
-            this.txtPassword.Location = new System.Drawing.Point(100, 59);
-            this.txtPassword.Name = "txtPassword";
-            this.txtPassword.Size = new System.Drawing.Size(200, 20);
+            this.txtPassword.Location = new Point(100, 59);
+            this.txtPassword.Size = new Size(200, 20);
             // 
             // autoDataSetupPage
             // 
-            this.autoDataSetupPage.Controls.AddRange(new System.Windows.Forms.Control[] {
+            this.autoDataSetupPage.Controls.AddRange(new Control[] {
                         this.lblAutoGuideProgress,
                         this.autoDownloadProgress,
                         this.txtGathererErrorDetails,
@@ -1330,124 +1151,80 @@ namespace MelvaTec
                         this.lblDefaultMappings,
                         this.radSpecialiseChannelMappings,
                         this.lblSpecialiseChannelMappings});
-            this.autoDataSetupPage.AfterPageDisplayed += new DevComponents.DotNetBar.WizardPageChangeEventHandler(this.autoDataSetupPage_AfterPageDisplayed);
-            this.autoDataSetupPage.NextButtonClick += new System.ComponentModel.CancelEventHandler(this.autoDataSetupPage_NextButtonClick);
-            this.autoDataSetupPage.Name = "autoDataSetupPage";
+            this.autoDataSetupPage.AfterPageDisplayed += new WizardPageChangeEventHandler(this.autoDataSetupPage_AfterPageDisplayed);
+            this.autoDataSetupPage.NextButtonClick += new CancelEventHandler(this.autoDataSetupPage_NextButtonClick);
             this.autoDataSetupPage.PageDescription = "The wizard is finding the guide's channels.";
             this.autoDataSetupPage.PageTitle = "Guide channels";
-            // 
-            // lblAutoGuideProgress
-            // 
-            this.lblAutoGuideProgress.Location = new System.Drawing.Point(12, 8);
-            this.lblAutoGuideProgress.Name = "lblAutoGuideProgress";
-            this.lblAutoGuideProgress.Size = new System.Drawing.Size(300, 18);
+            this.lblAutoGuideProgress.Location = new Point(12, 8);
+            this.lblAutoGuideProgress.Size = new Size(300, 18);
             this.lblAutoGuideProgress.Text = "Progress:";
-            // 
-            // autoDownloadProgress
-            // 
             this.autoDownloadProgress.TextVisible = true;
-            this.autoDownloadProgress.Location = new System.Drawing.Point(12, 28);
-            this.autoDownloadProgress.Name = "autoDownloadProgress";
-            this.autoDownloadProgress.Size = new System.Drawing.Size(570, 23);
-            // 
-            // txtGathererErrorDetails
-            // 
+            this.autoDownloadProgress.Location = new Point(12, 28);
+            this.autoDownloadProgress.Size = new Size(570, 23);
             this.txtGathererErrorDetails.Multiline = true;
             this.txtGathererErrorDetails.ReadOnly = true;
             this.txtGathererErrorDetails.Visible = false;
-            this.txtGathererErrorDetails.Location = new System.Drawing.Point(12, 58);
-            this.txtGathererErrorDetails.Name = "txtGathererErrorDetails";
-            this.txtGathererErrorDetails.Size = new System.Drawing.Size(570, 60);
-            // 
-            // radUseDefaultMappings
-            // 
-            this.radUseDefaultMappings.CheckBoxStyle = DevComponents.DotNetBar.eCheckBoxStyle.RadioButton;
+            this.txtGathererErrorDetails.Location = new Point(12, 58);
+            this.txtGathererErrorDetails.Size = new Size(570, 60);
+            this.radUseDefaultMappings.CheckBoxStyle = eCheckBoxStyle.RadioButton;
             this.radUseDefaultMappings.Checked = true;
-            this.radUseDefaultMappings.Location = new System.Drawing.Point(12, 130);
-            this.radUseDefaultMappings.Name = "radUseDefaultMappings";
-            this.radUseDefaultMappings.Size = new System.Drawing.Size(400, 20);
+            this.radUseDefaultMappings.Location = new Point(12, 130);
+            this.radUseDefaultMappings.Size = new Size(400, 20);
             this.radUseDefaultMappings.Text = "Use the default channel mappings";
-            // 
-            // lblDefaultMappings
-            // 
-            this.lblDefaultMappings.Location = new System.Drawing.Point(32, 150);
-            this.lblDefaultMappings.Name = "lblDefaultMappings";
-            this.lblDefaultMappings.Size = new System.Drawing.Size(550, 18);
+            this.lblDefaultMappings.Location = new Point(32, 150);
+            this.lblDefaultMappings.Size = new Size(550, 18);
             this.lblDefaultMappings.Text = "Each guide channel gets the broadcast channels of its name or number.";
-            // 
-            // radSpecialiseChannelMappings
-            // 
-            this.radSpecialiseChannelMappings.CheckBoxStyle = DevComponents.DotNetBar.eCheckBoxStyle.RadioButton;
-            this.radSpecialiseChannelMappings.Location = new System.Drawing.Point(12, 176);
-            this.radSpecialiseChannelMappings.Name = "radSpecialiseChannelMappings";
-            this.radSpecialiseChannelMappings.Size = new System.Drawing.Size(400, 20);
+            this.radSpecialiseChannelMappings.CheckBoxStyle = eCheckBoxStyle.RadioButton;
+            this.radSpecialiseChannelMappings.Location = new Point(12, 176);
+            this.radSpecialiseChannelMappings.Size = new Size(400, 20);
             this.radSpecialiseChannelMappings.Text = "Choose the mappings myself";
-            // 
-            // lblSpecialiseChannelMappings
-            // 
-            this.lblSpecialiseChannelMappings.Location = new System.Drawing.Point(32, 196);
-            this.lblSpecialiseChannelMappings.Name = "lblSpecialiseChannelMappings";
-            this.lblSpecialiseChannelMappings.Size = new System.Drawing.Size(550, 18);
+            this.lblSpecialiseChannelMappings.Location = new Point(32, 196);
+            this.lblSpecialiseChannelMappings.Size = new Size(550, 18);
             this.lblSpecialiseChannelMappings.Text = "The next page lets you pick the broadcast channels of each guide channel.";
             // 
             // channelMappingsPage
             // 
-            this.channelMappingsPage.Controls.AddRange(new System.Windows.Forms.Control[] {
+            this.channelMappingsPage.Controls.AddRange(new Control[] {
                         });
-            this.channelMappingsPage.BeforePageDisplayed += new DevComponents.DotNetBar.WizardCancelPageChangeEventHandler(this.channelMappingsPage_BeforePageDisplayed);
-            this.channelMappingsPage.Name = "channelMappingsPage";
+            this.channelMappingsPage.BeforePageDisplayed += new WizardCancelPageChangeEventHandler(this.channelMappingsPage_BeforePageDisplayed);
             this.channelMappingsPage.PageDescription = "Choose the broadcast channels that each guide channel is shown on.";
             this.channelMappingsPage.PageTitle = "Channel mappings";
             // 
             // recorderPage
             // 
-            this.recorderPage.Controls.AddRange(new System.Windows.Forms.Control[] {
+            this.recorderPage.Controls.AddRange(new Control[] {
                         });
-            this.recorderPage.BeforePageDisplayed += new DevComponents.DotNetBar.WizardCancelPageChangeEventHandler(this.recorderPage_BeforePageDisplayed);
-            this.recorderPage.Name = "recorderPage";
+            this.recorderPage.BeforePageDisplayed += new WizardCancelPageChangeEventHandler(this.recorderPage_BeforePageDisplayed);
             this.recorderPage.PageDescription = "How should your recordings be made?";
             this.recorderPage.PageTitle = "Recordings";
             // 
             // finishPage
             // 
-            this.finishPage.Controls.AddRange(new System.Windows.Forms.Control[] {
+            this.finishPage.Controls.AddRange(new Control[] {
                         this.label7,
                         this.label8,
                         this.label9});
-            this.finishPage.Name = "finishPage";
             this.finishPage.PageDescription = "MelvaTec is set up.";
             this.finishPage.PageTitle = "Finished";
-            // 
-            // label7
-            // 
-            this.label7.Location = new System.Drawing.Point(12, 10);
-            this.label7.Name = "label7";
-            this.label7.Size = new System.Drawing.Size(570, 36);
+            this.label7.Location = new Point(12, 10);
+            this.label7.Size = new Size(570, 36);
             this.label7.Text = "Click Finish to keep your settings.";
-            // 
-            // label8
-            // 
-            this.label8.Location = new System.Drawing.Point(12, 56);
-            this.label8.Name = "label8";
-            this.label8.Size = new System.Drawing.Size(570, 36);
+            this.label8.Location = new Point(12, 56);
+            this.label8.Size = new Size(570, 36);
             this.label8.Text = "The guide data is then gathered for the first time; the guide shows it when it is done.";
-            // 
-            // label9
-            // 
-            this.label9.Location = new System.Drawing.Point(12, 102);
-            this.label9.Name = "label9";
-            this.label9.Size = new System.Drawing.Size(570, 36);
+            this.label9.Location = new Point(12, 102);
+            this.label9.Size = new Size(570, 36);
             this.label9.Text = "You can run this wizard again from File > Setup User.";
             // 
             // SetupUserWizard
             // 
             this.ClientSize = new System.Drawing.Size(620, 440);
             this.Controls.Add(this.wizard);
-            this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedDialog;
+            this.FormBorderStyle = FormBorderStyle.FixedDialog;
             this.MaximizeBox = false;
             this.MinimizeBox = false;
             this.Name = "SetupUserWizard";
-            this.StartPosition = System.Windows.Forms.FormStartPosition.CenterParent;
+            this.StartPosition = FormStartPosition.CenterParent;
             this.Text = "Setup User";
             this.wizard.ResumeLayout(false);
             this.ResumeLayout(false);
