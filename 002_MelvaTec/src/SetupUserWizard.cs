@@ -661,6 +661,7 @@ namespace MelvaTec
                 if (channelsConfiguration != null)
                     channelsConfiguration.Save();
                 settings.Channels = channels;
+                DataInputModule.Current.AutomaticGathering = chkDownloadUpdates.Checked;
                 DataInputModule.Current.AddGatherer(gatherer);
                 scrapeDataOnExit = true;
             }
