@@ -29,7 +29,8 @@ namespace Tests.MelvaTec {
 
 		/// <summary>
 		/// Completions of asynchronous calls come back through a control of this thread: Mono's own
-		/// WinForms context posts to the first thread that made a control, the splash screen's.
+		/// WinForms context posts through the first thread that made one, which here may be another
+		/// fixture's and ended.
 		/// </summary>
 		private class ControlContext : SynchronizationContext {
 			private readonly Control control = new Control();
