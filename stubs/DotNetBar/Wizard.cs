@@ -11,8 +11,8 @@ namespace DevComponents.DotNetBar {
 	/// Finish and Cancel below. Next raises the page's NextButtonClick, then WizardPageChanging (whose
 	/// handler may cancel or choose another NewPage), the old page's AfterPageHidden (so that what it
 	/// keeps is kept before the next page reads it) and the new page's BeforePageDisplayed; unless
-	/// one cancels, the page changes and the new page's AfterPageDisplayed follows. Finish and Cancel raise FinishButtonClick and CancelButtonClick and,
-	/// unless cancelled, close the form.
+	/// one cancels, the page changes and the new page's AfterPageDisplayed follows. Finish raises
+	/// FinishButtonClick and, unless cancelled, closes the form; Cancel closes it.
 	/// </summary>
 	public class Wizard : UserControl {
 		private readonly List<WizardPage> wizardPages = new List<WizardPage>();
@@ -47,7 +47,7 @@ namespace DevComponents.DotNetBar {
 			backButton.Click += delegate { NavigateBack(); };
 			nextButton.Click += delegate { NavigateNext(); };
 			finishButton.Click += delegate { Close(FinishButtonClick, DialogResult.OK); };
-			cancelButton.Click += delegate { Close(CancelButtonClick, DialogResult.Cancel); };
+			cancelButton.Click += delegate { Close(null, DialogResult.Cancel); };
 			pageArea.Dock = DockStyle.Fill;
 			pageArea.Padding = new Padding(8);
 			Controls.AddRange(new Control[] { pageArea, buttons, header });
@@ -65,8 +65,6 @@ namespace DevComponents.DotNetBar {
 		public event WizardCancelPageChangeEventHandler WizardPageChanging;
 
 		public event CancelEventHandler FinishButtonClick;
-
-		public event CancelEventHandler CancelButtonClick;
 
 		public void NavigateNext() {
 			CancelEventArgs e = new CancelEventArgs();

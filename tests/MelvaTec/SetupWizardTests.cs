@@ -51,8 +51,12 @@ namespace Tests.MelvaTec {
 			}
 			ProcessStartInfo info = new ProcessStartInfo("mono", "\"" + Path.Combine(TestContext.CurrentContext.TestDirectory, "CalneRix.exe") + "\"");
 			info.UseShellExecute = false;
+			// Read here, so that no card helper of the service holds the runner's output open.
+			info.RedirectStandardOutput = true;
 			info.EnvironmentVariables[Utility.DataFolderVariable] = Utility.DataFolder;
 			service = Process.Start(info);
+			service.OutputDataReceived += delegate { };
+			service.BeginOutputReadLine();
 			Assert.IsTrue(WaitUntil(() => Manager.IsManagerAvailable, 30000), "service started");
 			web = new WebServerProcess();
 			oldContext = SynchronizationContext.Current;
@@ -65,6 +69,8 @@ namespace Tests.MelvaTec {
 			SynchronizationContext.SetSynchronizationContext(oldContext);
 			WindowsFormsSynchronizationContext.AutoInstall = true;
 			web.Dispose();
+			// A scan's card helper at times does not exit after its reservation is disposed; it ends with the service.
+			Process.Start("pkill", "-TERM -P " + service.Id).WaitForExit();
 			Process.Start("kill", "-TERM " + service.Id).WaitForExit();
 			service.WaitForExit(30000);
 			if (form != null) {
