@@ -244,6 +244,7 @@ namespace MelvaTec {
 		}
 
 		private void mnuFileSetupUser_Click(object sender, EventArgs e) {
+			new SetupUserWizard().ShowDialog(this);
 		}
 
 		private void mnuFileExit_Click(object sender, EventArgs e) {
