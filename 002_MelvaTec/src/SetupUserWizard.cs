@@ -611,7 +611,7 @@ namespace MelvaTec
         {
             if (recorderConfiguration != null)
                 return;
-            recorderConfiguration = new RecordingConfiguration(new Recording());
+            recorderConfiguration = (RecordingConfiguration)RecordingModule.Current.GetConfig();
             recorderConfiguration.Dock = DockStyle.Fill;
             recorderPage.Controls.Add(recorderConfiguration);
         }

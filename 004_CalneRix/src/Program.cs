@@ -1,4 +1,5 @@
 using System;
+using System.Runtime.Remoting.Channels;
 using System.Threading;
 using MelvaTec;
 using NorveRa;
@@ -75,6 +76,10 @@ namespace CalneRix
 				CardReservation reservation = new CardReservation(cardManager, card, tuningInfo, lockCard);
 				cardManager.Register(reservation, card, tuningInfo);
 				reservation.WaitForDisposal();
+				// The channel that reaches the service listens on a thread that would keep the helper alive.
+				foreach (IChannel channel in ChannelServices.RegisteredChannels)
+					if (channel is IChannelReceiver)
+						((IChannelReceiver)channel).StopListening(null);
 				return 0;
 			}
 			catch (Exception e)

@@ -46,6 +46,8 @@ namespace Tests.MelvaTec {
 
 		[OneTimeTearDown]
 		public void StopWebServer() {
+			// Their sources go with the web stand-in: a later user's gathering would show their errors.
+			DataInputModule.Current.Gatherers.Clear();
 			web.Dispose();
 			form.Hide();
 		}

@@ -1,6 +1,7 @@
 using System;
 using System.Windows.Forms;
 using MelvaTec.Controls;
+using MelvaTec.Utilities;
 using MelvaTec.Data;
 using NorveRa;
 using CalneRix;
@@ -10,6 +11,7 @@ namespace MelvaTec.Modules
 	/// <summary>
 	/// Edits the settings of the one Recording passed to the constructor.
 	/// </summary>
+	[Name("Recording")]
 	public class RecordingConfiguration : ConfigurationUserControl
     {
         #region Fields

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using MelvaTec.Controls;
+using MelvaTec.Utilities;
 using MelvaTec.Data;
 using NorveRa;
 
@@ -10,6 +11,7 @@ namespace MelvaTec.Modules.Configuration
     /// <summary>
     /// The user's channels and the broadcast services each is mapped to
     /// </summary>
+    [Name("Channels")]
     public class ChannelsConfiguration : ConfigurationUserControl
     {
         private readonly List<Channel> channels;

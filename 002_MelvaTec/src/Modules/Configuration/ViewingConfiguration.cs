@@ -1,11 +1,13 @@
 using System.Windows.Forms;
 using MelvaTec.Controls;
+using MelvaTec.Utilities;
 
 namespace MelvaTec.Modules.Configuration
 {
     /// <summary>
     /// The viewing module's options page: the channels
     /// </summary>
+    [Name("Viewing")]
     public class ViewingConfiguration : ConfigurationUserControl
     {
         /// <summary>
