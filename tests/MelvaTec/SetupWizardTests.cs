@@ -69,9 +69,6 @@ namespace Tests.MelvaTec {
 			SynchronizationContext.SetSynchronizationContext(oldContext);
 			WindowsFormsSynchronizationContext.AutoInstall = true;
 			web.Dispose();
-			// A scan's card helper at times does not exit after its reservation is disposed; it ends with
-			// the service.
-			Process.Start("pkill", "-TERM -P " + service.Id).WaitForExit();
 			Process.Start("kill", "-TERM " + service.Id).WaitForExit();
 			service.WaitForExit(30000);
 			if (form != null) {
