@@ -76,7 +76,7 @@ namespace Tests.CalneRix {
 			}
 		}
 
-		private static Process StartService(string tuners) {
+		internal static Process StartService(string tuners) {
 			ProcessStartInfo info = new ProcessStartInfo("mono", "--debug \"" + Path.Combine(TestContext.CurrentContext.TestDirectory, "CalneRix.exe") + "\"");
 			info.UseShellExecute = false;
 			info.RedirectStandardOutput = true;

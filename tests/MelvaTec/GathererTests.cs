@@ -41,7 +41,7 @@ namespace Tests.MelvaTec {
 			form = ModuleManager.Current.IsInitialised ? new MainForm() : Program.Start();
 			form.Show();
 			updateData = (ButtonItem)Field(DataInputModule.Current, "cmdUpdateData");
-			Pump(300);
+			FrontEndTests.Pump(300);
 		}
 
 		[OneTimeTearDown]
@@ -103,12 +103,11 @@ namespace Tests.MelvaTec {
 			Gather(new[] { one }, delegate(string text) { message = text; }, gatherer);
 			StringAssert.StartsWith("The recording service is not running", message);
 
-			MethodInfo start = typeof(ServiceTests).GetMethod("StartService", BindingFlags.Static | BindingFlags.NonPublic);
-			using (Process service = (Process)start.Invoke(null, new object[] { Path.Combine(TestContext.CurrentContext.TestDirectory, "tuners.xml") })) {
+			using (Process service = ServiceTests.StartService(Path.Combine(TestContext.CurrentContext.TestDirectory, "tuners.xml"))) {
 				try {
 					Stopwatch watch = Stopwatch.StartNew();
 					while (!CalneRixManagerUp() && watch.Elapsed < TimeSpan.FromSeconds(30)) {
-						Pump(250);
+						FrontEndTests.Pump(250);
 					}
 					Gather(new[] { one }, null, gatherer);
 				} finally {
@@ -197,7 +196,7 @@ namespace Tests.MelvaTec {
 			timer.Tick += delegate {
 				foreach (Form open in Application.OpenForms) {
 					if (open != form && open.Modal) {
-						string text = MessageText(open);
+						string text = FrontEndTests.MessageText(open);
 						open.Close();
 						if (shown == null) {
 							Assert.Fail(text);
@@ -216,9 +215,9 @@ namespace Tests.MelvaTec {
 		private void WaitForGathering() {
 			Stopwatch watch = Stopwatch.StartNew();
 			do {
-				Pump(200);
+				FrontEndTests.Pump(200);
 			} while ((!updateData.Enabled || ThreadPool.IsAnyThreadWorking) && watch.Elapsed < TimeSpan.FromMinutes(3));
-			Pump(300);
+			FrontEndTests.Pump(300);
 		}
 
 		/// <summary>
@@ -241,14 +240,6 @@ namespace Tests.MelvaTec {
 		/// <summary>
 		/// The text of a shown message box: its only string field besides its caption.
 		/// </summary>
-		private static string MessageText(Form box) {
-			foreach (FieldInfo field in box.GetType().GetFields(BindingFlags.Instance | BindingFlags.NonPublic)) {
-				if (field.FieldType == typeof(string) && field.GetValue(box) != null && (string)field.GetValue(box) != box.Text) {
-					return (string)field.GetValue(box);
-				}
-			}
-			return null;
-		}
 
 		private static object Field(object target, string name) {
 			return target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(target);
@@ -256,14 +247,6 @@ namespace Tests.MelvaTec {
 
 		private static void Invoke(object target, string method, params object[] args) {
 			target.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(target, args);
-		}
-
-		private static void Pump(int milliseconds) {
-			Stopwatch watch = Stopwatch.StartNew();
-			do {
-				Application.DoEvents();
-				Thread.Sleep(10);
-			} while (watch.ElapsedMilliseconds < milliseconds);
 		}
 	}
 }

@@ -37,7 +37,7 @@ namespace Tests.MelvaTec {
 			Thread.Sleep(1500);
 			form = ModuleManager.Current.IsInitialised ? new MainForm() : Program.Start();
 			form.Show();
-			Pump(300);
+			FrontEndTests.Pump(300);
 		}
 
 		[OneTimeTearDown]
@@ -79,11 +79,11 @@ namespace Tests.MelvaTec {
 				Find<Button>(dialog, "cmdOK").PerformClick();
 			});
 			form.WindowState = FormWindowState.Minimized;
-			Pump(500);
+			FrontEndTests.Pump(500);
 			Assert.AreEqual(FormWindowState.Minimized, form.WindowState);
 			Assert.IsTrue(form.Visible, "not hidden to the tray");
 			form.WindowState = FormWindowState.Normal;
-			Pump(300);
+			FrontEndTests.Pump(300);
 
 			bool shown = true;
 			Options(delegate(ConfigurationDialog dialog) {
@@ -170,7 +170,7 @@ namespace Tests.MelvaTec {
 			failure = null;
 			WhenShown(step);
 			typeof(BaseItem).GetMethod("OnClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(typeof(MainForm).GetField("mnuOptions", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(form), null);
-			Pump(100);
+			FrontEndTests.Pump(100);
 			if (failure != null) {
 				throw failure;
 			}
@@ -221,14 +221,6 @@ namespace Tests.MelvaTec {
 
 		private static object Call(object target, string method, params object[] args) {
 			return target.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(target, args);
-		}
-
-		private static void Pump(int milliseconds) {
-			Stopwatch watch = Stopwatch.StartNew();
-			do {
-				Application.DoEvents();
-				Thread.Sleep(10);
-			} while (watch.ElapsedMilliseconds < milliseconds);
 		}
 	}
 }

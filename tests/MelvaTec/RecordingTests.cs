@@ -62,11 +62,7 @@ namespace Tests.MelvaTec {
 			}
 			form.Show();
 			File.WriteAllText(Path.Combine(folder, "tuners.xml"), TunerFile);
-			ProcessStartInfo info = new ProcessStartInfo("mono", "\"" + Path.Combine(TestContext.CurrentContext.TestDirectory, "CalneRix.exe") + "\"");
-			info.UseShellExecute = false;
-			info.EnvironmentVariables["DIRECTSHOW_TUNER_FILE"] = Path.Combine(folder, "tuners.xml");
-			info.EnvironmentVariables[Utility.DataFolderVariable] = folder;
-			service = Process.Start(info);
+			service = ServiceTests.StartService(Path.Combine(folder, "tuners.xml"));
 			manager = Manager.GetManager();
 			Assert.That(WaitUntil(() => {
 				try {
@@ -208,7 +204,7 @@ namespace Tests.MelvaTec {
 			Assert.IsFalse(record.Enabled);
 			StringAssert.Contains("not running", record.Text);
 			Assert.IsFalse(Find(ContextModule.Current.GenerateMenu(channels["One"]), "Record now").Enabled);
-			Pump(2500);
+			FrontEndTests.Pump(2500);
 		}
 
 		private Show GuideShow(string channel, DateTime start, int seconds, string title) {
@@ -243,7 +239,7 @@ namespace Tests.MelvaTec {
 			foreach (ToolStripItem item in items) {
 				if (item.Text == text) {
 					item.PerformClick();
-					Pump(100);
+					FrontEndTests.Pump(100);
 					return;
 				}
 			}
@@ -267,17 +263,9 @@ namespace Tests.MelvaTec {
 				if (watch.Elapsed > TimeSpan.FromSeconds(seconds)) {
 					return false;
 				}
-				Pump(250);
+				FrontEndTests.Pump(250);
 			}
 			return true;
-		}
-
-		private static void Pump(int milliseconds) {
-			Stopwatch watch = Stopwatch.StartNew();
-			do {
-				Application.DoEvents();
-				Thread.Sleep(10);
-			} while (watch.ElapsedMilliseconds < milliseconds);
 		}
 	}
 }

@@ -13,6 +13,7 @@ using MelvaTec.Modules;
 using MelvaTec.Modules.Gatherers;
 using MelvaTec.WebServices;
 using NUnit.Framework;
+using Tests.CalneRix;
 
 namespace Tests.MelvaTec {
 	/// <summary>
@@ -49,14 +50,7 @@ namespace Tests.MelvaTec {
 			if (!ModuleManager.Current.IsInitialised) {
 				form = global::MelvaTec.Program.Start();
 			}
-			ProcessStartInfo info = new ProcessStartInfo("mono", "\"" + Path.Combine(TestContext.CurrentContext.TestDirectory, "CalneRix.exe") + "\"");
-			info.UseShellExecute = false;
-			// Read here, so that no card helper of the service holds the runner's output open.
-			info.RedirectStandardOutput = true;
-			info.EnvironmentVariables[Utility.DataFolderVariable] = Utility.DataFolder;
-			service = Process.Start(info);
-			service.OutputDataReceived += delegate { };
-			service.BeginOutputReadLine();
+			service = ServiceTests.StartService(Path.Combine(TestContext.CurrentContext.TestDirectory, "tuners.xml"));
 			Assert.IsTrue(WaitUntil(() => Manager.IsManagerAvailable, 30000), "service started");
 			web = new WebServerProcess();
 			oldContext = SynchronizationContext.Current;
@@ -158,7 +152,7 @@ namespace Tests.MelvaTec {
 			wizard = new SetupUserWizard();
 			Find<ErrorReporter>("reporter").Url = web.BaseUrl + "MelvaTec/Service.asmx";
 			wizard.Show();
-			Pump(200);
+			FrontEndTests.Pump(200);
 		}
 
 		private Wizard Wizard {
@@ -192,7 +186,7 @@ namespace Tests.MelvaTec {
 		private void Next(string page) {
 			Wizard.NavigateNext();
 			Assert.IsTrue(WaitUntil(() => Wizard.SelectedPage == Page(page), 20000), page);
-			Pump(200);
+			FrontEndTests.Pump(200);
 		}
 
 		private static bool WaitUntil(Func<bool> condition, int milliseconds) {
@@ -201,17 +195,9 @@ namespace Tests.MelvaTec {
 				if (watch.ElapsedMilliseconds > milliseconds) {
 					return false;
 				}
-				Pump(50);
+				FrontEndTests.Pump(50);
 			}
 			return true;
-		}
-
-		private static void Pump(int milliseconds) {
-			Stopwatch watch = Stopwatch.StartNew();
-			do {
-				Application.DoEvents();
-				Thread.Sleep(10);
-			} while (watch.ElapsedMilliseconds < milliseconds);
 		}
 	}
 }
