@@ -27,11 +27,7 @@ namespace Tests.MelvaTec {
 		/// </summary>
 		[OneTimeSetUp]
 		public void StartProgram() {
-			ProcessStartInfo info = new ProcessStartInfo("openbox");
-			info.UseShellExecute = false;
-			info.RedirectStandardError = true;
-			windowManager = Process.Start(info);
-			Thread.Sleep(1500);
+			windowManager = StartWindowManager();
 			form = RunningProgram.Form;
 			form.Show();
 			Pump(300);
@@ -265,6 +261,18 @@ namespace Tests.MelvaTec {
 				}
 			}
 			return text;
+		}
+
+		/// <summary>
+		/// Starts openbox on the X display, for the fixtures that minimise the window.
+		/// </summary>
+		internal static Process StartWindowManager() {
+			ProcessStartInfo info = new ProcessStartInfo("openbox");
+			info.UseShellExecute = false;
+			info.RedirectStandardError = true;
+			Process process = Process.Start(info);
+			Thread.Sleep(1500);
+			return process;
 		}
 
 		internal static void Pump(int milliseconds) {

@@ -30,11 +30,7 @@ namespace Tests.MelvaTec {
 		/// </summary>
 		[OneTimeSetUp]
 		public void OpenMainWindow() {
-			ProcessStartInfo info = new ProcessStartInfo("openbox");
-			info.UseShellExecute = false;
-			info.RedirectStandardError = true;
-			windowManager = Process.Start(info);
-			Thread.Sleep(1500);
+			windowManager = FrontEndTests.StartWindowManager();
 			form = ModuleManager.Current.IsInitialised ? new MainForm() : Program.Start();
 			form.Show();
 			FrontEndTests.Pump(300);
