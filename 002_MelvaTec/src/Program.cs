@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Reflection;
 using System.Runtime.Remoting;
 using System.Runtime.Remoting.Channels;
@@ -142,13 +141,6 @@ namespace MelvaTec {
 
 		public static DebugLevel DebugLevel {
 			get { return DebugLevel.None; }
-		}
-
-		/// <summary>
-		/// The folder of the program.
-		/// </summary>
-		public static string ApplicationPath {
-			get { return Path.GetDirectoryName(typeof(Program).Assembly.Location); }
 		}
 
 		/// <summary>

@@ -167,7 +167,7 @@ namespace MelvaTec.Controls {
 			/// <value>A <see cref="String"/> that represents the textual content of the item.</value>
 			public string Text {
 				get { return text; }
-                set { text = value; }
+				set { text = value; }
 			}
 
 			/// <summary>
@@ -176,7 +176,7 @@ namespace MelvaTec.Controls {
 			/// <value>A <see cref="String"/> that represents the textual description of the item.</value>
 			public string Description {
 				get { return description; }
-                set { description = value; }
+				set { description = value; }
 			}
 
 			/// <summary>
@@ -239,7 +239,7 @@ namespace MelvaTec.Controls {
 			/// <value>The type represented by the item.</value>
 			public Type Type {
 				get { return type; }
-                set { type = value; }
+				set { type = value; }
 			}
 
 			/// <summary>
@@ -248,7 +248,7 @@ namespace MelvaTec.Controls {
 			/// <value>The value represented by the item.</value>
 			public object Value {
 				get { return _value; }
-                set { _value = value; }
+				set { _value = value; }
 			}
 		}
 		#endregion

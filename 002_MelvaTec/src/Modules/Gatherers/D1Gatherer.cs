@@ -156,9 +156,9 @@ namespace MelvaTec.Modules.Gatherers
 						if (partialCode)
 							title = title.Substring(0, title.IndexOf(" : "));
                         
-						// Shows are keyed by start time and channel. The same title at the same time is
-						// merged as an extra channel and flagged as having an uncertain start
-						// time, while a different title replaces the earlier show.
+						// Shows are keyed by start time and channel. The same title again on that channel
+						// at that time is kept as the one show, its start flagged as uncertain, while a
+						// different title replaces the earlier show.
 						if (showLookup.ContainsKey(key))
 						{
 							Show existing = showLookup[key];
