@@ -384,15 +384,6 @@ namespace MelvaTec {
 		/// </summary>
 		public void CheckException(Exception e) {
 			Log.WriteLine("{0}: {1}", e.GetType().Name, e.Message);
-			// The end of a gathering: the guide reads its shows again
-			MainForm form = MainForm.Current;
-			if (e is Modules.AutoInputModuleException && form != null && form.IsHandleCreated && !form.IsDisposed) {
-				form.BeginInvoke(new System.Windows.Forms.MethodInvoker(delegate {
-					if (!form.IsDisposed) {
-						form.Schedule.JumpTo(form.Schedule.CurrentTime);
-					}
-				}));
-			}
 		}
 
 		protected void OnModuleAdded(IModule module) {

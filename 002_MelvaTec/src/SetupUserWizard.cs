@@ -364,12 +364,7 @@ namespace MelvaTec
         private void CancelScan()
         {
             scanFrequencies.Clear();
-            if (scanner != null)
-            {
-                scanner.Dispose();
-                scanner = null;
-                ScanNextFrequency();
-            }
+            OnScanComplete();
         }
 
         SignalStatistics currentStats;

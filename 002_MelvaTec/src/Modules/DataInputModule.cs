@@ -520,10 +520,11 @@ namespace MelvaTec.Modules
         }
 		private void SaveGatherers()
 		{
-			Program.ProgramRegistry.CreateSubKey("Gatherers").SetValue("ComEnd", Path.Combine(Utility.DataFolder, GatherersFileName));
+			string path = Path.Combine(Utility.DataFolder, GatherersFileName);
+			Program.ProgramRegistry.CreateSubKey("Gatherers").SetValue("ComEnd", path);
 			datagatherers.ComputerEnd ce = new datagatherers.ComputerEnd();
 			ce.Services = gatherers.ToArray();
-			ce.Save(Path.Combine(Utility.DataFolder, GatherersFileName));
+			ce.Save(path);
 		}
 
 		private void toolStrip_ScrapeData(Object state, EventArgs args)
@@ -643,6 +644,14 @@ namespace MelvaTec.Modules
 			finally
 			{
 				Program.ModuleManager.CheckException(new AutoInputModuleException());
+				// The guide reads its shows again
+				MainForm form = MainForm.Current;
+				if (form != null && form.IsHandleCreated && !form.IsDisposed)
+					form.BeginInvoke(new MethodInvoker(delegate
+					{
+						if (!form.IsDisposed)
+							form.Schedule.JumpTo(form.Schedule.CurrentTime);
+					}));
 			}
 		}
 

@@ -216,7 +216,7 @@ namespace MelvaTec.Modules
         /// <summary>
         /// Shows a page in a window with OK; OK saves it.
         /// </summary>
-        private static bool ShowDialog(string text, ConfigurationUserControl page)
+        private static void ShowDialog(string text, ConfigurationUserControl page)
         {
             using (Form form = new Form())
             {
@@ -231,12 +231,10 @@ namespace MelvaTec.Modules
                 form.Controls.Add(ok);
                 form.StartPosition = FormStartPosition.CenterParent;
                 form.Text = text;
-                if (form.ShowDialog(MainForm.Current) != DialogResult.OK)
+                if (form.ShowDialog(MainForm.Current) == DialogResult.OK)
                 {
-                    return false;
+                    page.Save();
                 }
-                page.Save();
-                return true;
             }
         }
 

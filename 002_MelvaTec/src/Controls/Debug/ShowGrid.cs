@@ -13,7 +13,6 @@ namespace MelvaTec.Controls.Debug {
 	/// </summary>
 	public partial class ShowGrid : DevComponents.DotNetBar.Office2007Form {
 		private readonly ListBox channels;
-		private readonly List<Network> networks;
 		private readonly GetShowsHandler getShows;
 
 		/// <summary>
@@ -22,7 +21,6 @@ namespace MelvaTec.Controls.Debug {
 		public ShowGrid(ListBox channels, List<Network> networks, GetShowsHandler getShows) {
 			InitializeComponent();
 			this.channels = channels;
-			this.networks = networks;
 			this.getShows = getShows;
 		}
 

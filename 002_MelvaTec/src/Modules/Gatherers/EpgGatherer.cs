@@ -71,7 +71,7 @@ namespace MelvaTec.Modules.Gatherers
 
         public string Name
         {
-            get { return "DVB-T Gatherer"; }
+            get { return NameAttribute.GetName(GetType()); }
         }
 
         public bool HasConfiguration

@@ -96,13 +96,13 @@ namespace MelvaTec.Modules.Gatherers
                 lastError = XmlTvErrorCode.InvalidFile;
             }
             if (shows == null && userInitiated)
-                DisplayErrorMessageBox(lastError, lastErrorHttpStatus, !string.IsNullOrEmpty(username) || !string.IsNullOrEmpty(password));
+                DisplayErrorMessageBox(lastError, lastErrorHttpStatus, CredentialsSpecified);
             return shows ?? new List<Show>();
         }
 
         public string Name
         {
-            get { return "XmlTV Gatherer"; }
+            get { return NameAttribute.GetName(GetType()); }
         }
 
         public bool HasConfiguration
@@ -134,6 +134,14 @@ namespace MelvaTec.Modules.Gatherers
             set { password = value; }
         }
 
+        /// <summary>
+        /// Whether a user name or password is given
+        /// </summary>
+        private bool CredentialsSpecified
+        {
+            get { return !string.IsNullOrEmpty(username) || !string.IsNullOrEmpty(password); }
+        }
+
         public XmlTvErrorCode LastError
         {
             get { return lastError; }
@@ -161,7 +169,7 @@ namespace MelvaTec.Modules.Gatherers
                 if (Uri.TryCreate(source, UriKind.Absolute, out uri) && !uri.IsFile)
                     using (WebClient client = new WebClient())
                     {
-                        if (!string.IsNullOrEmpty(username) || !string.IsNullOrEmpty(password))
+                        if (CredentialsSpecified)
                             client.Credentials = new NetworkCredential(username, password);
                         client.DownloadFile(uri, download);
                     }
@@ -224,7 +232,7 @@ namespace MelvaTec.Modules.Gatherers
             bool fetched = ((Func<string, bool, bool>)state[0]).EndInvoke(ar);
             AsyncOperation operation = (AsyncOperation)state[1];
             object[] handler = (object[])operation.UserSuppliedState;
-            Exception error = fetched ? null : new WebException(ErrorMessage(lastError, lastErrorHttpStatus, !string.IsNullOrEmpty(username) || !string.IsNullOrEmpty(password)));
+            Exception error = fetched ? null : new WebException(ErrorMessage(lastError, lastErrorHttpStatus, CredentialsSpecified));
             operation.PostOperationCompleted(delegate {
                 ((AsyncCompletedEventHandler)handler[0])(this, new AsyncCompletedEventArgs(error, false, handler[1])); }, null);
         }
@@ -253,13 +261,14 @@ namespace MelvaTec.Modules.Gatherers
 
         private List<Show> ParseFile(string path, List<ShowRegion> regions)
         {
-            channels = LoadChannels(path);
+            XmlDocument document = Load(path);
+            channels = LoadChannels(document);
             Dictionary<string, Channel> byId = new Dictionary<string, Channel>();
             foreach (Channel channel in channels)
                 byId[channel.Name] = channel;
 
             List<Show> shows = new List<Show>();
-            foreach (XmlElement element in Load(path).SelectNodes("/tv/programme"))
+            foreach (XmlElement element in document.SelectNodes("/tv/programme"))
             {
                 Channel channel;
                 if (!byId.TryGetValue(element.GetAttribute("channel"), out channel))
@@ -366,8 +375,13 @@ namespace MelvaTec.Modules.Gatherers
 
         private List<Channel> LoadChannels(string path)
         {
+            return LoadChannels(Load(path));
+        }
+
+        private static List<Channel> LoadChannels(XmlDocument document)
+        {
             List<Channel> loaded = new List<Channel>();
-            foreach (XmlElement element in Load(path).SelectNodes("/tv/channel"))
+            foreach (XmlElement element in document.SelectNodes("/tv/channel"))
                 loaded.Add(new Channel(element.GetAttribute("id"), Text(element, "display-name")));
             return loaded;
         }
