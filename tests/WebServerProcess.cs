@@ -24,18 +24,12 @@ namespace Tests {
 		/// </summary>
 		public string ReportsFolder { get; private set; }
 
-		/// <param name="tunerFile">The tuner file the guide pages are made from; null for the one beside the server.</param>
-		public WebServerProcess(string tunerFile = null) {
-			TcpListener free = new TcpListener(IPAddress.Loopback, 0);
-			free.Start();
-			int port = ((IPEndPoint)free.LocalEndpoint).Port;
-			free.Stop();
+		public WebServerProcess() {
+			int port = FreePort();
 			ProcessStartInfo info = new ProcessStartInfo("mono", "--debug \"" + Path.Combine(TestContext.CurrentContext.TestDirectory, "WebServer.exe") + "\" " + port);
 			info.UseShellExecute = false;
 			info.RedirectStandardOutput = true;
 			info.EnvironmentVariables[Utility.DataFolderVariable] = Utility.DataFolder;
-			if (tunerFile != null)
-				info.EnvironmentVariables["DIRECTSHOW_TUNER_FILE"] = tunerFile;
 			process = Process.Start(info);
 			// "Tuner file: …", "Web stand-in: <url>", "Error reports: <folder>"; the server listens once it prints them.
 			ManualResetEvent started = new ManualResetEvent(false);
@@ -50,6 +44,17 @@ namespace Tests {
 			process.BeginOutputReadLine();
 			if (!started.WaitOne(30000) || ReportsFolder == null)
 				throw new InvalidOperationException("The web stand-in did not start");
+		}
+
+		/// <summary>
+		/// A port on the loopback address that nothing listens on.
+		/// </summary>
+		internal static int FreePort() {
+			TcpListener free = new TcpListener(IPAddress.Loopback, 0);
+			free.Start();
+			int port = ((IPEndPoint)free.LocalEndpoint).Port;
+			free.Stop();
+			return port;
 		}
 
 		public void Dispose() {

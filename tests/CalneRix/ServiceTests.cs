@@ -88,6 +88,14 @@ namespace Tests.CalneRix {
 			return process;
 		}
 
+		/// <summary>
+		/// Ends the service as the system does (SIGTERM); false when it has not exited in 30 s.
+		/// </summary>
+		internal static bool StopService(Process service) {
+			Process.Start("kill", "-TERM " + service.Id).WaitForExit();
+			return service.WaitForExit(30000);
+		}
+
 		private static bool WaitUntil(Func<bool> condition, int seconds) {
 			DateTime stop = DateTime.Now.AddSeconds(seconds);
 			while (!condition()) {
@@ -162,7 +170,7 @@ namespace Tests.CalneRix {
 		/// <summary>
 		/// The service holds its lock before it listens, so it is up once a call gets through.
 		/// </summary>
-		private bool Reachable() {
+		internal static bool Reachable(Manager manager) {
 			try {
 				return manager.CardManager != null;
 			} catch (System.Runtime.Remoting.RemotingException) {
@@ -188,7 +196,7 @@ namespace Tests.CalneRix {
 
 			service = StartService(Path.Combine(folder, "tuners.xml"));
 			manager = Manager.GetManager();
-			Assert.That(WaitUntil(() => service.HasExited || Reachable(), 30) && !service.HasExited, "service started");
+			Assert.That(WaitUntil(() => service.HasExited || Reachable(manager), 30) && !service.HasExited, "service started");
 			sink = new EventSink();
 			manager.RecordingStarted += sink.OnStarted;
 			manager.RecordingStopped += sink.OnStopped;
@@ -354,8 +362,7 @@ namespace Tests.CalneRix {
 			Assert.That(WaitUntil(() => IsRecording(plan), 20), "recording started");
 			List<int> helpers = Helpers();
 
-			Process.Start("kill", "-TERM " + service.Id).WaitForExit();
-			Assert.That(service.WaitForExit(30000), Is.True);
+			Assert.That(StopService(service), Is.True);
 			Assert.That(service.ExitCode, Is.Zero);
 			Assert.That(sink.Stopped, Has.Member(plan.Target));
 			Assert.That(WaitUntil(() => helpers.TrueForAll(h => !Directory.Exists("/proc/" + h)), 10), "helpers ended");

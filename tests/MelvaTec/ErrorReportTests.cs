@@ -1,10 +1,8 @@
 using System;
 using System.Collections.Generic;
-using System.Collections.Specialized;
 using System.IO;
 using System.Linq;
 using System.Net;
-using System.Net.Sockets;
 using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
@@ -46,7 +44,7 @@ namespace Tests.MelvaTec {
 		[Test]
 		public void ReportErrorsSendsTheErrorsTheLogsAndTheUsersWords() {
 			using (WebServerProcess web = new WebServerProcess()) {
-				UseService(web.BaseUrl + "MelvaTec/Service.asmx");
+				RunningProgram.SetAppSetting("WebServiceUrl", web.BaseUrl + "MelvaTec/Service.asmx");
 				List<string> shown = RunningProgram.Click(MenuItem("Report errors"), Answer, delegate { return Count() == ""; });
 				CollectionAssert.IsEmpty(shown);
 				Assert.AreEqual("", Count());
@@ -65,10 +63,7 @@ namespace Tests.MelvaTec {
 
 		[Test]
 		public void AReportTheServiceDoesNotGetKeepsTheErrors() {
-			TcpListener free = new TcpListener(IPAddress.Loopback, 0);
-			free.Start();
-			UseService("http://localhost:" + ((IPEndPoint)free.LocalEndpoint).Port + "/MelvaTec/Service.asmx");
-			free.Stop();
+			RunningProgram.SetAppSetting("WebServiceUrl", "http://localhost:" + WebServerProcess.FreePort() + "/MelvaTec/Service.asmx");
 			List<string> shown = RunningProgram.Click(MenuItem("Report errors"), Answer, null);
 			StringAssert.StartsWith("The error report could not be sent", shown.Single());
 			FrontEndTests.Pump(300);
@@ -97,16 +92,6 @@ namespace Tests.MelvaTec {
 				}
 			}
 			return null;
-		}
-
-		/// <summary>
-		/// Points the program's WebServiceUrl setting (MelvaTec.exe.config) at url.
-		/// </summary>
-		private static void UseService(string url) {
-			Type manager = Type.GetType("System.Configuration.ConfigurationManager, System.Configuration, Version=4.0.0.0, Culture=neutral, PublicKeyToken=b03f5f7f11d50a3a");
-			NameValueCollection settings = (NameValueCollection)manager.GetProperty("AppSettings").GetValue(null, null);
-			typeof(NameObjectCollectionBase).GetProperty("IsReadOnly", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(settings, false, null);
-			settings["WebServiceUrl"] = url;
 		}
 	}
 }

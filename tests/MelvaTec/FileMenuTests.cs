@@ -69,11 +69,10 @@ namespace Tests.MelvaTec {
 		[Test]
 		public void ExitEndsTheProcessAndANewStartWorks() {
 			string data = Path.Combine(Path.GetTempPath(), "TalteRelExit" + Guid.NewGuid().ToString("N"));
-			using (Process windowManager = Start("openbox", "", null)) {
-				Thread.Sleep(1500);
+			using (Process windowManager = FrontEndTests.StartWindowManager()) {
 				string[] running = Xdotool("search --name ^MelvaTec$").Split('\n');
 				for (int start = 0; start < 2; start++) {
-					using (Process program = Start("mono", "\"" + typeof(Program).Assembly.Location + "\"", data)) {
+					using (Process program = Start(data)) {
 						string window = "";
 						Stopwatch watch = Stopwatch.StartNew();
 						while (window == "" && watch.Elapsed < TimeSpan.FromSeconds(60)) {
@@ -115,13 +114,14 @@ namespace Tests.MelvaTec {
 			ShowCacheModule.Current.AddShow(show);
 		}
 
-		private static Process Start(string file, string arguments, string data) {
-			ProcessStartInfo info = new ProcessStartInfo(file, arguments);
+		/// <summary>
+		/// MelvaTec.exe in a process of its own, on the data folder.
+		/// </summary>
+		private static Process Start(string data) {
+			ProcessStartInfo info = new ProcessStartInfo("mono", "\"" + typeof(Program).Assembly.Location + "\"");
 			info.UseShellExecute = false;
 			info.RedirectStandardError = true;
-			if (data != null) {
-				info.EnvironmentVariables[Utility.DataFolderVariable] = data;
-			}
+			info.EnvironmentVariables[Utility.DataFolderVariable] = data;
 			return Process.Start(info);
 		}
 

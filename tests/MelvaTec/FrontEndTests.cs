@@ -275,6 +275,20 @@ namespace Tests.MelvaTec {
 			return process;
 		}
 
+		/// <summary>
+		/// Pumps the window's messages (and so its timers) until the condition holds, or false after seconds.
+		/// </summary>
+		internal static bool WaitUntil(Func<bool> condition, int seconds) {
+			Stopwatch watch = Stopwatch.StartNew();
+			while (!condition()) {
+				if (watch.Elapsed > TimeSpan.FromSeconds(seconds)) {
+					return false;
+				}
+				Pump(50);
+			}
+			return true;
+		}
+
 		internal static void Pump(int milliseconds) {
 			Stopwatch watch = Stopwatch.StartNew();
 			do {

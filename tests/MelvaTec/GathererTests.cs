@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Collections.Specialized;
 using System.Diagnostics;
 using System.IO;
 using System.IO.Compression;
@@ -83,7 +82,7 @@ namespace Tests.MelvaTec {
 
 		[Test]
 		public void UpdateDataWithTheD1GridGivesEachShowItsChannelAndEnd() {
-			SetAppSetting("D1GridUrl", web.BaseUrl + "XMLTVGrid_noIMDB.html");
+			RunningProgram.SetAppSetting("D1GridUrl", web.BaseUrl + "XMLTVGrid_noIMDB.html");
 			Channel one = new Channel("Test Stand-in One", null);
 			Gather(new[] { one }, null, new D1Gatherer());
 
@@ -105,14 +104,10 @@ namespace Tests.MelvaTec {
 
 			using (Process service = ServiceTests.StartService(Path.Combine(TestContext.CurrentContext.TestDirectory, "tuners.xml"))) {
 				try {
-					Stopwatch watch = Stopwatch.StartNew();
-					while (!CalneRixManagerUp() && watch.Elapsed < TimeSpan.FromSeconds(30)) {
-						FrontEndTests.Pump(250);
-					}
+					FrontEndTests.WaitUntil(() => global::CalneRix.Manager.IsManagerAvailable && ServiceTests.Reachable(global::CalneRix.Manager.GetManager()), 30);
 					Gather(new[] { one }, null, gatherer);
 				} finally {
-					Process.Start("kill", "-TERM " + service.Id).WaitForExit();
-					service.WaitForExit(30000);
+					ServiceTests.StopService(service);
 				}
 			}
 			Assert.That(ShowCacheModule.Current.GetShows(one, DateTime.Now, DateTime.Now.AddHours(3)).Exists(s => s.Title == "Garden Hour"));
@@ -152,35 +147,6 @@ namespace Tests.MelvaTec {
 			File.Delete(file);
 		}
 
-		/// <summary>
-		/// Sets a setting of the front end in this test process's configuration, as Mono keeps it:
-		/// System.Web's configuration hands out one collection, Mono's own makes a new one from its
-		/// cached configuration on each read.
-		/// </summary>
-		private static void SetAppSetting(string key, string value) {
-			Type manager = Type.GetType("System.Configuration.ConfigurationManager, System.Configuration, Version=4.0.0.0, Culture=neutral, PublicKeyToken=b03f5f7f11d50a3a");
-			PropertyInfo appSettings = manager.GetProperty("AppSettings");
-			NameValueCollection settings = (NameValueCollection)appSettings.GetValue(null, null);
-			if (settings == appSettings.GetValue(null, null)) {
-				typeof(NameObjectCollectionBase).GetProperty("IsReadOnly", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(settings, false, null);
-				settings[key] = value;
-				return;
-			}
-			object system = manager.GetField("configSystem", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
-			object configuration = system.GetType().GetProperty("Configuration", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(system, null);
-			object section = configuration.GetType().GetProperty("AppSettings").GetValue(configuration, null);
-			object collection = section.GetType().GetProperty("Settings").GetValue(section, null);
-			collection.GetType().GetMethod("Remove", new[] { typeof(string) }).Invoke(collection, new object[] { key });
-			collection.GetType().GetMethod("Add", new[] { typeof(string), typeof(string) }).Invoke(collection, new object[] { key, value });
-		}
-
-		private static bool CalneRixManagerUp() {
-			try {
-				return global::CalneRix.Manager.IsManagerAvailable && global::CalneRix.Manager.GetManager().CardManager != null;
-			} catch (System.Runtime.Remoting.RemotingException) {
-				return false;
-			}
-		}
 
 		/// <summary>
 		/// Update Data with only these gatherers and these channels as the user's; a message box shown
@@ -236,10 +202,6 @@ namespace Tests.MelvaTec {
 				Assert.AreEqual(next.Id, show == null ? Guid.Empty : show.Id, channels[row].Name);
 			}
 		}
-
-		/// <summary>
-		/// The text of a shown message box: its only string field besides its caption.
-		/// </summary>
 
 		private static object Field(object target, string name) {
 			return target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(target);

@@ -64,13 +64,7 @@ namespace Tests.MelvaTec {
 			File.WriteAllText(Path.Combine(folder, "tuners.xml"), TunerFile);
 			service = ServiceTests.StartService(Path.Combine(folder, "tuners.xml"));
 			manager = Manager.GetManager();
-			Assert.That(WaitUntil(() => {
-				try {
-					return manager.CardManager != null;
-				} catch (System.Runtime.Remoting.RemotingException) {
-					return false;
-				}
-			}, 30), "service started");
+			Assert.That(FrontEndTests.WaitUntil(() => ServiceTests.Reachable(manager), 30), "service started");
 
 			// The networks from a scan through the service, each channel mapped to its service.
 			List<Channel> mapped = new List<Channel>();
@@ -104,8 +98,7 @@ namespace Tests.MelvaTec {
 		[OneTimeTearDown]
 		public void StopServiceAndProgram() {
 			if (!service.HasExited) {
-				Process.Start("kill", "-TERM " + service.Id).WaitForExit();
-				service.WaitForExit(30000);
+				ServiceTests.StopService(service);
 			}
 			RecordingModule.Current.Shutdown();
 			form.Hide();
@@ -130,7 +123,7 @@ namespace Tests.MelvaTec {
 			Assert.AreNotEqual(show.Id, again.Id);
 			Assert.IsNotNull(Find(Menu(again), "recording"));
 
-			Assert.That(WaitUntil(() => recording.Status == RecordingStatus.Success, 40), "recorded");
+			Assert.That(FrontEndTests.WaitUntil(() => recording.Status == RecordingStatus.Success, 40), "recorded");
 			byte[] data = File.ReadAllBytes(recording.Target);
 			Assert.That(data.Length, Is.GreaterThan(188 * 100));
 			Assert.AreEqual(0x47, data[0]);
@@ -145,11 +138,11 @@ namespace Tests.MelvaTec {
 			ToolStripMenuItem recordNow = (ToolStripMenuItem)Find(menu, "Record now");
 			Assert.AreEqual(new[] { "30 minutes", "1 hour", "2 hours" }, Texts(recordNow.DropDownItems));
 			Click(recordNow.DropDownItems, "30 minutes");
-			Assert.That(WaitUntil(() => manager.RunningRecordings.Exists(r => r.PlannedRecording.ExtensionProperties["Channel"] == "Films"), 20), "recording");
+			Assert.That(FrontEndTests.WaitUntil(() => manager.RunningRecordings.Exists(r => r.PlannedRecording.ExtensionProperties["Channel"] == "Films"), 20), "recording");
 			var running = manager.RunningRecordings.Find(r => r.PlannedRecording.ExtensionProperties["Channel"] == "Films");
 			Assert.That(running.PlannedRecording.StopTime - running.PlannedRecording.StartTime, Is.EqualTo(TimeSpan.FromMinutes(30)));
 			running.Recording.Cancel();
-			Assert.That(WaitUntil(() => manager.RunningRecordings.Count == 0, 20), "cancelled");
+			Assert.That(FrontEndTests.WaitUntil(() => manager.RunningRecordings.Count == 0, 20), "cancelled");
 		}
 
 		[Test, Order(3)]
@@ -171,9 +164,9 @@ namespace Tests.MelvaTec {
 			Show now = GuideShow("Films", DateTime.Now.AddSeconds(-30), 120, "Running");
 			Click(Menu(now), "Record");
 			RecordingModule.Current.TryGetRecording(now, out recording);
-			Assert.That(WaitUntil(() => recording.Status == RecordingStatus.New, 20), "recording");
+			Assert.That(FrontEndTests.WaitUntil(() => recording.Status == RecordingStatus.New, 20), "recording");
 			Click(Menu(now), "Stop recording");
-			Assert.That(WaitUntil(() => recording.Status == RecordingStatus.Success && manager.RunningRecordings.Count == 0, 20), "stopped");
+			Assert.That(FrontEndTests.WaitUntil(() => recording.Status == RecordingStatus.Success && manager.RunningRecordings.Count == 0, 20), "stopped");
 			Assert.That(new FileInfo(recording.Target).Length, Is.GreaterThan(0));
 		}
 
@@ -197,8 +190,7 @@ namespace Tests.MelvaTec {
 
 		[Test, Order(5)]
 		public void WithoutTheServiceTheMenusSayItCannotRecord() {
-			Process.Start("kill", "-TERM " + service.Id).WaitForExit();
-			Assert.IsTrue(service.WaitForExit(30000));
+			Assert.IsTrue(ServiceTests.StopService(service));
 			Show show = GuideShow("One", DateTime.Now.AddHours(3), 30, "Nobody records");
 			ToolStripItem record = Find(Menu(show), "Record");
 			Assert.IsFalse(record.Enabled);
@@ -252,20 +244,6 @@ namespace Tests.MelvaTec {
 				texts.Add(item.Text);
 			}
 			return texts.ToArray();
-		}
-
-		/// <summary>
-		/// Waits while the window's timers run (the recording module reads the status on its timer).
-		/// </summary>
-		private static bool WaitUntil(Func<bool> condition, int seconds) {
-			Stopwatch watch = Stopwatch.StartNew();
-			while (!condition()) {
-				if (watch.Elapsed > TimeSpan.FromSeconds(seconds)) {
-					return false;
-				}
-				FrontEndTests.Pump(250);
-			}
-			return true;
 		}
 	}
 }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Collections.Specialized;
 using System.Diagnostics;
 using System.Reflection;
 using System.Windows.Forms;
@@ -57,6 +58,28 @@ namespace Tests.MelvaTec {
 			}
 			timer.Dispose();
 			return messages;
+		}
+
+		/// <summary>
+		/// Sets a setting of the front end in this test process's configuration, as Mono keeps it:
+		/// System.Web's configuration hands out one collection, Mono's own makes a new one from its
+		/// cached configuration on each read.
+		/// </summary>
+		public static void SetAppSetting(string key, string value) {
+			Type manager = Type.GetType("System.Configuration.ConfigurationManager, System.Configuration, Version=4.0.0.0, Culture=neutral, PublicKeyToken=b03f5f7f11d50a3a");
+			PropertyInfo appSettings = manager.GetProperty("AppSettings");
+			NameValueCollection settings = (NameValueCollection)appSettings.GetValue(null, null);
+			if (settings == appSettings.GetValue(null, null)) {
+				typeof(NameObjectCollectionBase).GetProperty("IsReadOnly", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(settings, false, null);
+				settings[key] = value;
+				return;
+			}
+			object system = manager.GetField("configSystem", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+			object configuration = system.GetType().GetProperty("Configuration", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(system, null);
+			object section = configuration.GetType().GetProperty("AppSettings").GetValue(configuration, null);
+			object collection = section.GetType().GetProperty("Settings").GetValue(section, null);
+			collection.GetType().GetMethod("Remove", new[] { typeof(string) }).Invoke(collection, new object[] { key });
+			collection.GetType().GetMethod("Add", new[] { typeof(string), typeof(string) }).Invoke(collection, new object[] { key, value });
 		}
 	}
 }

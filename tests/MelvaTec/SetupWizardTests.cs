@@ -51,7 +51,7 @@ namespace Tests.MelvaTec {
 				form = global::MelvaTec.Program.Start();
 			}
 			service = ServiceTests.StartService(Path.Combine(TestContext.CurrentContext.TestDirectory, "tuners.xml"));
-			Assert.IsTrue(WaitUntil(() => Manager.IsManagerAvailable, 30000), "service started");
+			Assert.IsTrue(FrontEndTests.WaitUntil(() => Manager.IsManagerAvailable, 30), "service started");
 			web = new WebServerProcess();
 			oldContext = SynchronizationContext.Current;
 			WindowsFormsSynchronizationContext.AutoInstall = false;
@@ -63,8 +63,7 @@ namespace Tests.MelvaTec {
 			SynchronizationContext.SetSynchronizationContext(oldContext);
 			WindowsFormsSynchronizationContext.AutoInstall = true;
 			web.Dispose();
-			Process.Start("kill", "-TERM " + service.Id).WaitForExit();
-			service.WaitForExit(30000);
+			ServiceTests.StopService(service);
 			if (form != null) {
 				form.Close();
 			}
@@ -81,13 +80,13 @@ namespace Tests.MelvaTec {
 		public void SetupUserFindsRegionCardsNetworksAndGuideChannels() {
 			Open();
 			Next("locationPage");
-			Assert.IsTrue(WaitUntil(() => Find<ComboBox>("cboRegion").Items.Count > 0, 20000), "regions listed");
+			Assert.IsTrue(FrontEndTests.WaitUntil(() => Find<ComboBox>("cboRegion").Items.Count > 0, 20), "regions listed");
 			Next("captureCardPage");
 			Assert.AreEqual(2, ((ListView)Find<Control>("cardConfiguration").Controls["lstCards"]).Items.Count, "cards");
 			Next("scanTypePage");
 			Assert.IsTrue(Find<CheckBox>("radExpressScan").Checked);
 			Next("scanPage");
-			Assert.IsTrue(WaitUntil(() => Page("scanPage").NextButtonEnabled != eWizardButtonState.False, 90000), "scan done");
+			Assert.IsTrue(FrontEndTests.WaitUntil(() => Page("scanPage").NextButtonEnabled != eWizardButtonState.False, 90), "scan done");
 			List<string> found = new List<string>();
 			foreach (ListViewItem item in Find<ListView>("lstScanFeedback").Items) {
 				found.Add(item.Text);
@@ -104,7 +103,7 @@ namespace Tests.MelvaTec {
 			}
 			xmlTv.PerformClick();
 			Assert.AreSame(Page("autoDataSetupPage"), Wizard.SelectedPage);
-			Assert.IsTrue(WaitUntil(() => Page("autoDataSetupPage").NextButtonEnabled != eWizardButtonState.False, 30000), "guide channels found");
+			Assert.IsTrue(FrontEndTests.WaitUntil(() => Page("autoDataSetupPage").NextButtonEnabled != eWizardButtonState.False, 30), "guide channels found");
 			Find<CheckBox>("radSpecialiseChannelMappings").Checked = true;
 			Next("channelMappingsPage");
 			Next("recorderPage");
@@ -125,7 +124,7 @@ namespace Tests.MelvaTec {
 		public void AManualScanNeedsAFrequency() {
 			Open();
 			Next("locationPage");
-			Assert.IsTrue(WaitUntil(() => Find<ComboBox>("cboRegion").Items.Count > 0, 20000), "regions listed");
+			Assert.IsTrue(FrontEndTests.WaitUntil(() => Find<ComboBox>("cboRegion").Items.Count > 0, 20), "regions listed");
 			Next("captureCardPage");
 			Next("scanTypePage");
 			Find<CheckBox>("radManualScan").Checked = true;
@@ -185,19 +184,8 @@ namespace Tests.MelvaTec {
 		/// </summary>
 		private void Next(string page) {
 			Wizard.NavigateNext();
-			Assert.IsTrue(WaitUntil(() => Wizard.SelectedPage == Page(page), 20000), page);
+			Assert.IsTrue(FrontEndTests.WaitUntil(() => Wizard.SelectedPage == Page(page), 20), page);
 			FrontEndTests.Pump(200);
-		}
-
-		private static bool WaitUntil(Func<bool> condition, int milliseconds) {
-			Stopwatch watch = Stopwatch.StartNew();
-			while (!condition()) {
-				if (watch.ElapsedMilliseconds > milliseconds) {
-					return false;
-				}
-				FrontEndTests.Pump(50);
-			}
-			return true;
 		}
 	}
 }
