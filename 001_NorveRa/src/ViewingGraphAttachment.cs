@@ -72,8 +72,8 @@ namespace NorveRa
             }
             else
             {
-                // This branch runs only when videoPins is empty, yet it writes index 0.
-                videoPins[0] = CreateDemuxOutputPin(Stream.GetVideoMediaType(), "Video 0", true) as IMPEG2PIDMap;
+                // With no video streams kept, the video pin is still made and the graph renders it.
+                CreateDemuxOutputPin(Stream.GetVideoMediaType(), "Video 0", true);
             }
 
             for (int i = 1; i < videoPins.Length; i++)

@@ -165,11 +165,12 @@ namespace MelvaTec {
 		}
 
 		/// <summary>
-		/// While paused, new work is kept in pausedThreadItems instead of reaching the pool.
+		/// While paused, new work is kept in pausedThreadItems instead of reaching the pool; work
+		/// held by an earlier pause stays held.
 		/// </summary>
 		public void PauseThreadPool(string reason) {
 			threadPoolPaused = true;
-			pausedThreadItems = new Queue<ThreadPoolItem>();
+			pausedThreadItems = pausedThreadItems ?? new Queue<ThreadPoolItem>();
 		}
 
 		/// <summary>
@@ -203,20 +204,23 @@ namespace MelvaTec {
 		}
 
 		/// <summary>
-		/// Blocks until the callback has returned or thrown. With a paused or not yet started pool
-		/// it waits until the work runs. With progressInfo the dialog is shown first.
+		/// Blocks until the callback has returned or thrown, or the work was cancelled before it
+		/// started. With a paused or not yet started pool it waits until the work runs. With
+		/// progressInfo the dialog is shown first. What the callback threw, or the cancellation, is
+		/// thrown here by the work item's GetResult.
 		/// </summary>
 		public void RunInBackground(EventHandler callback, ProgressInfo progressInfo) {
 			using (AutoResetEvent e = new AutoResetEvent(false)) {
+				IWorkItemResult result = null;
 				QueueWorkItem(delegate(object state) {
-					try {
-						callback(state, EventArgs.Empty);
-					} finally {
-						e.Set();
-					}
+					callback(state, EventArgs.Empty);
 					return null;
-				}, progressInfo, null, CallToPostExecute.Never, progressInfo);
+				}, progressInfo, delegate(IWorkItemResult ended) {
+					result = ended;
+					e.Set();
+				}, CallToPostExecute.Always, progressInfo);
 				e.WaitOne();
+				result.GetResult();
 			}
 		}
 
@@ -286,10 +290,17 @@ namespace MelvaTec {
 			return sortedModules;
 		}
 
-		private void OrderedAddModule(List<IModule> targetList, IEnumerable<IModule> sourceList, IModule module) {
+		/// <summary>
+		/// Each module is taken from sourceList when it is first reached, so a dependency on a
+		/// module already being added (a cycle) is not followed again.
+		/// </summary>
+		private void OrderedAddModule(List<IModule> targetList, IList<IModule> sourceList, IModule module) {
+			if (!sourceList.Remove(module)) {
+				return;
+			}
 			if (GetDependsOn(module) != null) {
 				foreach (Type childModuleType in GetDependsOn(module)) {
-					// Only a module listing itself is skipped here.
+					// A module listing itself is skipped here; others already reached are not found.
 					if (childModuleType == module.GetType()) {
 						continue; // Avoid infinite loop.
 					}

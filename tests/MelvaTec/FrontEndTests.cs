@@ -75,6 +75,22 @@ namespace Tests.MelvaTec {
 			}
 		}
 
+		[Test]
+		public void HeldBackgroundWorkRunsOnResumeAndAFailureReachesItsCaller() {
+			ModuleManager manager = new ModuleManager();
+			manager.Pool.Start();
+			int ran = 0;
+			manager.PauseThreadPool("first");
+			manager.QueueWorkItem(delegate { return Interlocked.Increment(ref ran); }, null);
+			manager.PauseThreadPool("second");
+			manager.QueueWorkItem(delegate { return Interlocked.Increment(ref ran); }, null);
+			manager.ResumeThreadPool();
+			Assert.IsTrue(WaitUntil(() => ran == 2, 5), "work held by both pauses runs");
+
+			Exception thrown = Assert.Catch(delegate { manager.RunInBackground(delegate { throw new IOException("disk full"); }, null); });
+			Assert.IsInstanceOf<IOException>(thrown.InnerException);
+		}
+
 		[Test, Order(3)]
 		public void BrowseTheGuide() {
 			Channel one = new Channel("one", "Channel One");

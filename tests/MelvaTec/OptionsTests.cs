@@ -12,6 +12,7 @@ using MelvaTec.Modules;
 using MelvaTec.Modules.Configuration;
 using MelvaTec.Modules.Gatherers;
 using MelvaTec.Modules.Recorders;
+using NorveRa;
 using NUnit.Framework;
 
 namespace Tests.MelvaTec {
@@ -157,6 +158,27 @@ namespace Tests.MelvaTec {
 			Assert.IsTrue(plugins.ContainsKey("recording module"));
 			Assert.AreEqual("Uses the MelvaTec recording service to record shows.", plugins["MelvaTec Recorder"]);
 			Assert.AreEqual("Gathers data from xmltv files.", plugins["XmlTV Gatherer"]);
+		}
+
+		[Test]
+		public void ChannelMappingChecksTheSelectedServicesAndOffersEveryCheckedOneAsDefault() {
+			Network network = new Network(Guid.NewGuid(), "Stand-in", new TuningInfo(506000, 8));
+			foreach (string name in new[] { "One", "Two" }) {
+				Service service = new DVBTService(Guid.NewGuid());
+				typeof(Service).GetProperty("Name").SetValue(service, name, null);
+				network.Services.Add(service);
+			}
+			using (AdvancedChannelMapping mapping = new AdvancedChannelMapping()) {
+				mapping.SelectedServices = new List<Service> { network.Services[0] };
+				mapping.AvailableNetworks = new List<Network> { network };
+				CheckedListBox services = Find<CheckedListBox>(mapping, "lstBroadcastChannels");
+				CollectionAssert.AreEqual(new[] { "One" }, services.CheckedItems);
+
+				services.SetItemChecked(1, true);
+				ComboBox defaults = Find<ComboBox>(mapping, "cboDefaultChannel");
+				CollectionAssert.AreEqual(new[] { "One", "Two" }, defaults.Items);
+				Assert.AreEqual("One", defaults.SelectedItem);
+			}
 		}
 
 		/// <summary>

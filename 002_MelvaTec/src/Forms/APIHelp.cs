@@ -11,7 +11,7 @@ namespace MelvaTec.Forms {
 		/// UpdateLayeredWindow works on it.
 		/// </summary>
 		public const int WS_EX_LAYERED = 0x80000;
-		public const int WS_BORDER = 0x400000;
+		public const int WS_BORDER = 0x800000;
 		public const int WS_DLGFRAME = 0x400000;
 		public const int HTCAPTION = 2;
 		public const int WM_NCHITTEST = 0x84;

@@ -56,10 +56,13 @@ namespace MelvaTec.Forms {
 		}
 
 		/// <summary>
-		/// Close is marshalled to the splash thread, which ends its Application.Run. If the form
-		/// has no handle yet nothing is closed, but the fields are still cleared.
+		/// Close is marshalled to the splash thread, which ends its Application.Run. A splash that
+		/// is still starting is waited for until it is shown, so that it is closed too.
 		/// </summary>
 		public static void HideSplash() {
+			if (thread != null) {
+				drawn.WaitOne();
+			}
 			if (form != null && form.IsHandleCreated) {
 				form.Invoke(new EventHandler(delegate {
 					form.Close();

@@ -63,8 +63,9 @@ namespace MelvaTec.Modules
                 config.lstChannels,
                 ViewingModule.Current.Networks,
                 ShowCacheModule.Current.GetCallback());
-            // Modal: the click handler stays here until the grid closes.
+            // Modal: the click handler stays here until the grid closes, then the grid is released.
             showGrid.ShowDialog(Program.RibbonMenu);
+            showGrid.Dispose();
         }
 
         private void mnuShowStatistics_Click(Object sender, EventArgs args)

@@ -76,8 +76,8 @@ namespace MelvaTec.Modules.Configuration {
 		}
 
 		/// <summary>
-		/// Appends only services whose Attributes equal IsVisible exactly. SelectedServices must
-		/// already be set when there is no default, since FindDefaultService reads it.
+		/// Appends only services whose Attributes equal IsVisible exactly, checking those in
+		/// SelectedServices, which must already be set.
 		/// </summary>
 		public List<Network> AvailableNetworks {
 			get { return availableNetworks; }
@@ -91,6 +91,7 @@ namespace MelvaTec.Modules.Configuration {
 							}
 						}
 					}
+					SelectedServices = selectedServices;
 
 					if (DefaultService == null) {
 						FindDefaultService();
@@ -120,6 +121,7 @@ namespace MelvaTec.Modules.Configuration {
 					}
 				}
 				FindDefaultService();
+				UpdateDefaultServiceBox();
 				SetDirty(true);
 			}
 		}
