@@ -90,6 +90,16 @@ namespace Tests.MelvaTec {
 			Assert.That(shows.Count, Is.GreaterThan(1));
 			Assert.That(shows.TrueForAll(s => s.Channel.Equals(one) && s.EndTime > s.StartTime), "channel and end");
 			AssertInTheGuide(one);
+
+			// A column of no channel before the channels', two channels at one time, and a row with an empty time continuing the row above
+			string grid = Path.Combine(Utility.DataFolder, "grid.html");
+			string row = "<tr><td>{0}</td><td>Radio show</td><td>{1}</td><td>Film drama</td><td>{0}</td></tr><tr><td>{0}</td><td>Radio talk</td><td>About {1}</td><td>About the film</td></tr>\n";
+			File.WriteAllText(grid, "<html>\n<table>\n<tr><td>Time</td><td>Radio</td><td>Test A</td><td>Test B</td></tr>\n" + string.Format(row, "08:00:00 PM", "News : Local")
+				+ "<tr><td></td><td></td><td></td><td></td><td></td></tr>\n" + string.Format(row, "09:00:00 PM", "Quiz : Final") + "</table>");
+			RunningProgram.SetAppSetting("D1GridUrl", grid);
+			shows = new D1Gatherer().GatherShows(null, false, null);
+			CollectionAssert.AreEquivalent(new[] { "Test A 20 News : Local", "Test A 21 Quiz : Final", "Test B 20 Film drama" },
+				shows.ConvertAll(s => s.Channel.Name + " " + s.StartTime.Hour + " " + s.Title));
 		}
 
 		[Test]
@@ -138,6 +148,20 @@ namespace Tests.MelvaTec {
 			Assert.IsNotEmpty(DataInputModule.Current.Gatherers[0].GetRegions());
 			Invoke(DataInputModule.Current, "timer_Tick", timer, EventArgs.Empty);
 			Assert.That(timer.Interval, Is.GreaterThan(60000));
+			// ... and when the guide's data ended longer ago than the gather period
+			TimeSpan period = DataInputModule.Current.GatherPeriod;
+			DataInputModule.Current.GatherPeriod = DateTime.Now - ViewingModule.Current.LastViewed - TimeSpan.FromDays(1);
+			Invoke(DataInputModule.Current, "timer_Tick", timer, EventArgs.Empty);
+			DataInputModule.Current.GatherPeriod = period;
+			Assert.That(timer.Interval, Is.GreaterThan(60000));
+
+			// Update Data once a full refresh is due, with automatic gathering off: one gathering, the user's
+			FetchCounting counting = new FetchCounting { Source = web.BaseUrl + "xmltv.xml" };
+			DataInputModule.Current.AutomaticGathering = false;
+			DataInputModule.Current.LastCheck = DateTime.Now.AddDays(-2);
+			Gather(new Channel[0], null, counting);
+			DataInputModule.Current.AutomaticGathering = true;
+			CollectionAssert.AreEqual(new[] { true }, counting.Fetches);
 
 			// A bad gatherers file is logged and leaves no gatherers
 			string file = Path.Combine(Utility.DataFolder, DataInputModule.GatherersFileName);
@@ -200,6 +224,20 @@ namespace Tests.MelvaTec {
 				Channel channel;
 				Assert.IsTrue(grid.HitTest(new System.Drawing.Point(EpgGridControl.ChannelWidth + (int)(hours * EpgGridControl.HourWidth) + 3, EpgGridControl.HeaderHeight + row * EpgGridControl.RowHeight + 3), out show, out channel));
 				Assert.AreEqual(next.Id, show == null ? Guid.Empty : show.Id, channels[row].Name);
+			}
+		}
+
+		/// <summary>
+		/// An XMLTV gatherer that notes each fetch's forceLoad: true when the user asked
+		/// </summary>
+		public class FetchCounting : XmlTvGatherer {
+			public readonly List<bool> Fetches = new List<bool>();
+
+			protected override bool GetFile(string path, bool forceLoad) {
+				lock (Fetches) {
+					Fetches.Add(forceLoad);
+				}
+				return base.GetFile(path, forceLoad);
 			}
 		}
 

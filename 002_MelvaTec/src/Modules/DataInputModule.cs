@@ -473,8 +473,9 @@ namespace MelvaTec.Modules
 
             TimeSpan difference = nextRegions[0].StartTime - DateTime.Now;
 
-			if (timer.Interval != (int)Math.Min(TimeSpan.FromMinutes(15).TotalMilliseconds, ((TimeSpan)gatherPeriod - (DateTime.Now - ViewingModule.Current.LastViewed)).TotalMilliseconds))
-			    timer.Interval = (int)Math.Min(TimeSpan.FromMinutes(15).TotalMilliseconds, ((TimeSpan)gatherPeriod - (DateTime.Now - ViewingModule.Current.LastViewed)).TotalMilliseconds);
+			// The time to the end of the gather period after the guide's data, or since it once passed; at most 15 minutes
+			if (timer.Interval != (int)Math.Min(TimeSpan.FromMinutes(15).TotalMilliseconds, ((TimeSpan)gatherPeriod - (DateTime.Now - ViewingModule.Current.LastViewed)).Duration().TotalMilliseconds))
+			    timer.Interval = (int)Math.Min(TimeSpan.FromMinutes(15).TotalMilliseconds, ((TimeSpan)gatherPeriod - (DateTime.Now - ViewingModule.Current.LastViewed)).Duration().TotalMilliseconds);
 			timer.Interval += 100;
 			if (difference < TimeSpan.FromMinutes(2) &&
 				((!bestDiff.HasValue) || (((DateTime.Now - ViewingModule.Current.LastViewed).Duration()) >= bestDiff.Value)))
@@ -571,7 +572,7 @@ namespace MelvaTec.Modules
 			if ((DateTime.Now - LastCheck) > FullRefreshRate)
 			{
 				LastCheck = DateTime.Now;
-				CheckExtraChannels();
+				checkExtraChannels = true;
 			}
 
 			if (gatherers.Count == 0)
@@ -792,7 +793,7 @@ namespace MelvaTec.Modules
                 getFrom2.RemoveAll(new Predicate<ShowRegion>(delegate(ShowRegion region)
                 {
                     if (region.Network != null)
-                        return (getFrom.Contains(region.Network));
+                        return (!getFrom.Contains(region.Network));
                     return false;
                 }));
 
@@ -804,6 +805,9 @@ namespace MelvaTec.Modules
 				}
 				catch (Exception)
 				{ continue; }
+				foreach (Show show in shows)
+					ShowCacheModule.Current.AddShow(show);
+				found += shows.Count;
 			}
 
 			return found;
@@ -951,11 +955,8 @@ namespace MelvaTec.Modules
                     foundShows[region].Add(show);
                 }
 
-                if (++found >= 200)
-                {
+                if (++found % 200 == 0)
                     Program.IndexLog.InfoFormat("{0} has been running for {1} seconds.", gatherer.Name, (DateTime.Now - start).Duration().TotalSeconds);
-                    break;
-                }
             }
             
             timer.Stop();

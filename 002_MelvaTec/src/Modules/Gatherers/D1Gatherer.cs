@@ -82,8 +82,7 @@ namespace MelvaTec.Modules.Gatherers
 				{
 					if (!head.StartsWith("Test"))
 						continue;
-					// Only columns starting with "Test" become channels, so channels[i - 1] lines
-					// up with header[i] only while every column before it also starts with "Test".
+					// Only columns starting with "Test" become channels, in the order of the header
 					Channel channel = new Channel(head, head);
 					channel.Fta = true;
 					this.channels.Add(channel);
@@ -109,9 +108,10 @@ namespace MelvaTec.Modules.Gatherers
                     {
                         next = j;
                         // A time cell that does not start with '0' and is shorter than 10
-                        // characters continues an earlier programme. The nearest row above with a
-                        // time in it is taken, and this row's text is appended to it.
-                        if ((times[i][0] != '0') && (times[i].Length < 10))
+                        // characters (an empty one too) continues an earlier programme. The nearest
+                        // row above with a time in it is taken, with its time, and this row's text is
+                        // appended to it.
+                        if ((!times[i].StartsWith("0")) && (times[i].Length < 10))
                         {
                             while ((--next) >= 3)
                             {
@@ -121,7 +121,7 @@ namespace MelvaTec.Modules.Gatherers
                             }
                             // If no row above had a time, splitLines[i] is left null here and this
                             // throws.
-                            splitLines[i][0] = times[i];
+                            times[i] = splitLines[i][0];
                             splitLines[i][i + 1] += "\n" + lines[j];
 
                             partialCode = true;
@@ -143,17 +143,17 @@ namespace MelvaTec.Modules.Gatherers
 
                     DateTime startTime = DateTimeTokeniser.Tokenise(times[0], baseDate, DateTimeFlags.TimeOnly);
 
-					for (int i = 1; i < header.Length; ++i)
+					for (int i = 1, column = 0; i < header.Length; ++i)
 					{
 						if (!header[i].StartsWith("Test"))
 							continue;
 
+						Channel channel = channels[column++];
 						String title = splitLines[i - 1][i];
-						KeyValuePair<DateTime, Channel> key = new KeyValuePair<DateTime, Channel>(startTime, channels[i - 1]);
+						KeyValuePair<DateTime, Channel> key = new KeyValuePair<DateTime, Channel>(startTime, channel);
 
-						// A title from a continued cell is cut at " : ", and it throws when that
-						// separator is missing.
-						if (partialCode)
+						// A title from a continued cell is cut at " : ", where it has one
+						if (partialCode && title.Contains(" : "))
 							title = title.Substring(0, title.IndexOf(" : "));
                         
 						// Shows are keyed by start time and channel. The same title again on that channel
@@ -166,7 +166,7 @@ namespace MelvaTec.Modules.Gatherers
 							foreach (Programme existingProgramme in existing.Programmes)
 								if (existingProgramme.Title == title)
 								{
-									existing.AdditionalChannels.Add(channels[i - 1]);
+									existing.AdditionalChannels.Add(channel);
 									existing.StartTimeError = true;
 									merged = true;
 									break;
@@ -182,8 +182,8 @@ namespace MelvaTec.Modules.Gatherers
                         // the same split line.
                         programme.Description = splitLines[i - 1][i + header.Length];
 						show.Programmes.Add(programme);
-						show.AdditionalChannels.Add(channels[i - 1]);
-						show.Channel = channels[i - 1];
+						show.AdditionalChannels.Add(channel);
+						show.Channel = channel;
 						showLookup[key] = show;
 					}
                 }
