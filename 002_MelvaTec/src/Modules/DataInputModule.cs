@@ -473,7 +473,7 @@ namespace MelvaTec.Modules
 
             TimeSpan difference = nextRegions[0].StartTime - DateTime.Now;
 
-			// The time to the end of the gather period after the guide's data, or since it once passed; at most 15 minutes
+			// The time left of the gather period since the guide was last viewed, or since it ran out; at most 15 minutes
 			if (timer.Interval != (int)Math.Min(TimeSpan.FromMinutes(15).TotalMilliseconds, ((TimeSpan)gatherPeriod - (DateTime.Now - ViewingModule.Current.LastViewed)).Duration().TotalMilliseconds))
 			    timer.Interval = (int)Math.Min(TimeSpan.FromMinutes(15).TotalMilliseconds, ((TimeSpan)gatherPeriod - (DateTime.Now - ViewingModule.Current.LastViewed)).Duration().TotalMilliseconds);
 			timer.Interval += 100;
