@@ -42,8 +42,8 @@ namespace CalneRix
 		Dictionary<TuningInfo, CardReservationProxy> reservations = new Dictionary<TuningInfo, CardReservationProxy>();
 		Dictionary<TuningInfo, Process> reservationProcesses = new Dictionary<TuningInfo, Process>();
 		/// <summary>
-		/// A ready event exists only between CreateReservation and Register. Register sets it and
-		/// removes it.
+		/// A ready event exists only between CreateReservation and Register. Register, or the exit
+		/// of a helper that never registered, sets it and removes it.
 		/// </summary>
 		Dictionary<TuningInfo, AutoResetEvent> reservationReadyEvents = new Dictionary<TuningInfo, AutoResetEvent>();
 
@@ -92,7 +92,7 @@ namespace CalneRix
 			// Viewers and EPG scanners do not lock, so their cards can be reclaimed through
 			// RequestRelease.
 			CardReservationProxy reservation = this.GetCard(tuningInfo, false, null);
-			return reservation.GetViewer(filename, tuningInfo, pmtPid);
+			return reservation == null ? null : reservation.GetViewer(filename, tuningInfo, pmtPid);
 		}
 
 		public CardObjects.EpgScannerProxy GetEpgScanner(TVCard card, TuningInfo tuningInfo)
@@ -133,6 +133,9 @@ namespace CalneRix
 			// find an existing card that's tuned at the specified channel
 			lock (this)
 			{
+				// A reservation on the same tuning info that is still starting is waited for, then shared.
+				while (this.reservationReadyEvents.ContainsKey(tuningInfo))
+					Monitor.Wait(this);
 				CardReservationProxy existingReservation = this.GetByTuningInfo(tuningInfo);
 
 				if (existingReservation != null)
@@ -154,7 +157,10 @@ namespace CalneRix
 			if (newReservation == null)
 			{
 				// Locked reservations are never asked to give up their card.
-				IEnumerable<CardReservationProxy> unlockedCards = Utility.Filter<CardReservationProxy>(this.reservations.Values, r => !r.IsLocked);
+				List<CardReservationProxy> current;
+				lock (this)
+					current = new List<CardReservationProxy>(this.reservations.Values);
+				IEnumerable<CardReservationProxy> unlockedCards = Utility.Filter<CardReservationProxy>(current, r => !r.IsLocked);
 				foreach (CardReservationProxy reservation in unlockedCards)
 				{
 					Log.WriteLine("Attempting to retrieve reservation from {0}", reservation.Card.Name);
@@ -195,8 +201,7 @@ namespace CalneRix
 						{
 							AutoResetEvent resetEvent = this.CreateReservation(requestedCard, tuningInfo, lockCard);
 							Monitor.Exit(this);
-							// There is no timeout. This returns only after Register sets the
-							// event.
+							// Returns once Register sets the event or the helper exits.
 							resetEvent.WaitOne();
 							Monitor.Enter(this);
 							// Null if the helper did not register under this tuning info.
@@ -238,6 +243,22 @@ namespace CalneRix
 			// the serialised tuning info.
 			Process process = Process.Start(exe, string.Format("card \"{0}\" {1} {2}", card.DevicePath, lockCard, tuningInfo.SerialiseToString()));
 			this.reservationProcesses.Add(tuningInfo, process);
+			// A helper that exits without registering leaves nothing pending, and its waiter goes on.
+			process.EnableRaisingEvents = true;
+			process.Exited += delegate
+			{
+				lock (this)
+				{
+					AutoResetEvent pending;
+					if (this.reservationReadyEvents.TryGetValue(tuningInfo, out pending) && pending == resetEvent)
+					{
+						this.reservationReadyEvents.Remove(tuningInfo);
+						this.reservationProcesses.Remove(tuningInfo);
+					}
+					Monitor.PulseAll(this);
+				}
+				resetEvent.Set();
+			};
 
 			return resetEvent;
 		}
@@ -259,6 +280,7 @@ namespace CalneRix
 					resetEvent.Set();
 
 				this.reservationReadyEvents.Remove(tuningInfo);
+				Monitor.PulseAll(this);
 			}
 		}
 
@@ -271,7 +293,7 @@ namespace CalneRix
 				foreach (KeyValuePair<TuningInfo, CardReservationProxy> pair in this.reservations)
 				{
 					Process process = pair.Value.Process;
-					if (process.HasExited)
+					if (process != null && process.HasExited)
 					{
 						Log.WriteLine("Detected reservation process died - {0}", pair.Key.ToString());
 						foreach (CardObjects.CardObjectProxy obj in pair.Value.Objects)
@@ -319,11 +341,13 @@ namespace CalneRix
 		}
 		public void Dispose(bool disposing)
 		{
+			this.timer.Dispose();
 			this.reservations.Clear();
 			// Iterates a copy of the process list, then clears the dictionary.
 			foreach (Process process in new List<Process>(this.reservationProcesses.Values))
 			{
-				process.Kill();
+				if (!process.HasExited)
+					process.Kill();
 			}
 			this.reservationProcesses.Clear();
 

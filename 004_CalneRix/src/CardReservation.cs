@@ -242,9 +242,12 @@ namespace CalneRix {
 			// creation is abandoned.
 			if (!p.WaitForExit(120000)) {
 				Log.WriteLine("Card reset timed out");
+				p.Kill();
+				p.Dispose();
 				throw new Exception("Unable to reset card as required");
 			}
 			Log.WriteLine("Reset result: " + p.StandardOutput.ReadToEnd());
+			p.Dispose();
 			// Graph creation is held back 4 s after every driver reset.
 			Thread.Sleep(4000);
 		}
@@ -327,9 +330,7 @@ namespace CalneRix {
 			lock (this) {
 				// The nested Release takes the same lock again on this thread.
 				Release(wasLocked);
-				if (referenceCount == 0) {
-					cardObjects.RemoveAll(delegate(CardObjects.CardObjectProxy p) { return p.ID == id; });
-				}
+				cardObjects.RemoveAll(delegate(CardObjects.CardObjectProxy p) { return p.ID == id; });
 			}
 		}
 

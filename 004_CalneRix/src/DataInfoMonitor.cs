@@ -85,9 +85,8 @@ namespace CalneRix
           for (int i = monitors.Count - 1; i >= 0; i--) // Going backwards to account for possible automatic removal of items from the list during the loop.
           {
             // If a callback fired from Check removed monitors, the list may have shrunk below i;
-            // stepping back once keeps the index in range, though a larger shrink is not covered
-            // by this single step.
-            if (i >= monitors.Count) i--; // Account for removal of items.
+            // the index moves back to the last monitor left.
+            if (i >= monitors.Count) i = monitors.Count - 1; // Account for removal of items.
             if (i >= 0)
             {
               monitors[i].Check();
@@ -166,6 +165,7 @@ namespace CalneRix
         {
           Log.WriteError(e, "Error in data monitor");
           // Any failure from the COM call ends monitoring and reports the recording as lapsed.
+          stopping = true;
           RemoveMonitor(this);
           Fire(lapsedEvent);
         }
@@ -194,10 +194,20 @@ namespace CalneRix
         // Fire this outside the lock in case the event handler method performs a lengthy operation,
         // or could possibly cause re-entrant calls.
         Monitor.Exit(typeof(DataInfoMonitor));
-        handler(this, null);
-        // The lock is re-taken here so the caller's lock block still holds it when it exits; Fire
-        // must only be called while the lock is held, or Monitor.Exit throws.
-        Monitor.Enter(typeof(DataInfoMonitor));
+        try
+        {
+          handler(this, null);
+        }
+        catch (Exception e)
+        {
+          Log.WriteError(e, "Error in data monitor event");
+        }
+        finally
+        {
+          // The lock is re-taken here so the caller's lock block still holds it when it exits;
+          // Fire must only be called while the lock is held, or Monitor.Exit throws.
+          Monitor.Enter(typeof(DataInfoMonitor));
+        }
       }
     }
   }

@@ -55,7 +55,17 @@ namespace CalneRix
                 return null;
             }
 
-            Manager mgr = new Manager(mutex);
+            Manager mgr;
+            try
+            {
+                mgr = new Manager(mutex);
+            }
+            catch (Exception)
+            {
+                // A failed start leaves the mutex free for the next one.
+                mutex.Dispose();
+                throw;
+            }
             // Published under the mutex name with object name "Manager", the same pair GetManager
             // uses. The channel is kept so Dispose can stop listening.
             mgr.Channel = MelvaTec.AppMutex.MarshalServerObject(mgr, Manager.MutexName, "Manager");
@@ -247,6 +257,7 @@ namespace CalneRix
                 if (!viewer.Start())
                 {
                     viewer.Dispose();
+                    viewer = null;
                 }            
             }
             return viewer;
@@ -285,7 +296,7 @@ namespace CalneRix
                         recording.StopTime > DateTime.Now
                         )
                     {
-                        if (nextRecording == null || GetRecordingStartTime(recording) < nextRecording.StartTime)
+                        if (nextRecording == null || GetRecordingStartTime(recording) < GetRecordingStartTime(nextRecording))
                         {
                             nextRecording = recording;
                         }
@@ -387,9 +398,15 @@ namespace CalneRix
                             {
                                 Log.WriteLine("Error in OnRecordingStarted event - {0}", ex);
                             }
-                            // CleanupDatabase rethrows, so a database error here propagates out of
-                            // timer_Tick.
-                            CleanupDatabase();
+                            // CleanupDatabase logs and rethrows a database error; the recording has
+                            // started, so the tick goes on to the other plans and re-arms the timer.
+                            try
+                            {
+                                CleanupDatabase();
+                            }
+                            catch (Exception)
+                            {
+                            }
                         }
                     }
                     else
@@ -477,9 +494,17 @@ namespace CalneRix
         private void Dispose(bool disposing)
         {
             // Runs from the finalizer too, with disposing false. Dirty plans are saved and ended
-            // ones purged before the resources are released.
-            this.Save();
-            CleanupDatabase();
+            // ones purged before the resources are released; a database error is logged and the
+            // resources are released all the same.
+            try
+            {
+                this.Save();
+                CleanupDatabase();
+            }
+            catch (Exception ex)
+            {
+                Log.WriteError(ex);
+            }
 						
             Log.WriteLine("Disposing Manager including mutex");
             if (mutex != null)

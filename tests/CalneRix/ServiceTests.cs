@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Threading;
+using System.Threading.Tasks;
 using CalneRix;
 using CalneRix.CardObjects;
 using MelvaTec;
@@ -96,12 +97,12 @@ namespace Tests.CalneRix {
 			return service.WaitForExit(30000);
 		}
 
-		private static bool WaitUntil(Func<bool> condition, int seconds) {
+		private static bool WaitUntil(Func<bool> condition, int seconds, int interval = 250) {
 			DateTime stop = DateTime.Now.AddSeconds(seconds);
 			while (!condition()) {
 				if (DateTime.Now > stop)
 					return false;
-				Thread.Sleep(250);
+				Thread.Sleep(interval);
 			}
 			return true;
 		}
@@ -290,6 +291,7 @@ namespace Tests.CalneRix {
 			Assert.That(WaitUntil(() => IsRecording(first), 20), "first recording");
 			Assert.That(manager.CanRecord(MuxA, DateTime.Now, DateTime.Now.AddSeconds(5)), Is.True);
 			Assert.That(manager.CanRecord(MuxB, DateTime.Now, DateTime.Now.AddSeconds(5)), Is.False);
+			Assert.That(manager.GetViewer(Path.Combine(folder, "busy.ts"), MuxB, 4301), Is.Null);
 
 			PlannedRecording second = Plan(MuxB, 4301, 120, "second");
 			manager.AddRecording(second);
@@ -319,13 +321,46 @@ namespace Tests.CalneRix {
 			Assert.That(WaitUntil(() => Helpers().Count == 0, 15), "helper ended");
 		}
 
+		/// <summary>
+		/// Two viewers asked for at once share one helper; a frequency without signal gives none.
+		/// </summary>
 		[Test, Order(7)]
 		public void AViewerWritesTheServiceToItsFile() {
 			string file = Path.Combine(folder, "view.ts");
+			Task<ViewerProxy> other = Task.Run(() => manager.GetViewer(Path.Combine(folder, "other.ts"), MuxB, 4301));
 			ViewerProxy viewer = manager.GetViewer(file, MuxB, 4301);
+			Assert.That(other.Wait(20000) && other.Result != null, "second viewer");
+			Assert.That(Helpers().Count, Is.EqualTo(1));
 			Assert.That(WaitUntil(() => File.Exists(file) && new FileInfo(file).Length > 188 * 1000, 20), "viewer writing");
 			viewer.Dispose();
+			other.Result.Dispose();
 			Assert.That(Pids(file), Is.SupersetOf(new[] { 0, 4301, 701, 702 }));
+			Assert.That(WaitUntil(() => Helpers().Count == 0, 15), "helper ended");
+
+			Assert.That(manager.GetViewer(Path.Combine(folder, "silent.ts"), new TuningInfo(578000, 8), 4401), Is.Null);
+			Assert.That(WaitUntil(() => Helpers().Count == 0, 15), "silent helper ended");
+		}
+
+		/// <summary>
+		/// A viewer gives its card up to a recording on another multiplex (at once or on its retry),
+		/// also once a recording that shared the card with it has stopped.
+		/// </summary>
+		[Test, Order(7)]
+		public void AViewerGivesItsCardToARecording() {
+			ViewerProxy viewer = manager.GetViewer(Path.Combine(folder, "yield.ts"), MuxB, 4301);
+			PlannedRecording shared = Plan(MuxB, 4301, 120, "shared");
+			manager.AddRecording(shared);
+			Assert.That(WaitUntil(() => IsRecording(shared), 20), "shared recording");
+			Running(shared).Recording.UserStop();
+			Assert.That(WaitUntil(() => sink.Stopped.Contains(shared.Target), 15), "shared stopped");
+			int helper = Helpers()[0];
+
+			PlannedRecording taker = Plan(MuxA, 4164, 120, "taker");
+			manager.AddRecording(taker);
+			Assert.That(WaitUntil(() => !Helpers().Contains(helper), 10), "card given up");
+			Assert.That(WaitUntil(() => IsRecording(taker), 45), "taker recording");
+			Running(taker).Recording.Cancel();
+			viewer.Dispose();
 			Assert.That(WaitUntil(() => Helpers().Count == 0, 15), "helper ended");
 		}
 
@@ -353,6 +388,20 @@ namespace Tests.CalneRix {
 			Assert.That(WaitUntil(() => sink.Started.FindAll(t => t == plan.Target).Count == 2, 20), "restarted");
 			Running(plan).Recording.Cancel();
 			Assert.That(WaitUntil(() => Helpers().Count == 0, 15), "helper ended");
+
+			// A helper that dies before it registers leaves its request without a card, not waiting.
+			Task<ViewerProxy> lost = Task.Run(() => manager.GetViewer(Path.Combine(folder, "lost.ts"), MuxB, 4301));
+			Assert.That(WaitUntil(() => Helpers().Count == 1, 10, 10), "helper started");
+			Process.GetProcessById(Helpers()[0]).Kill();
+			Assert.That(lost.Wait(15000) && lost.Result == null, "request answered");
+
+			// A reservation whose helper the service did not start is left to that helper.
+			TVCard card = manager.CardManager.Cards[0];
+			CardReservation own = new CardReservation(manager.CardManager, card, MuxA, false);
+			manager.CardManager.Register(own, card, MuxA);
+			Thread.Sleep(6000);
+			Assert.That(service.HasExited, Is.False);
+			Assert.That(own.RequestRelease(), Is.True);
 		}
 
 		[Test, Order(9)]
