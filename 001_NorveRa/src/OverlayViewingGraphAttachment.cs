@@ -41,7 +41,7 @@ namespace NorveRa
 
             // Connect the mixer output to the video renderer input
             IPin overlayPin = DsFindPin.ByDirection((IBaseFilter)videoRenderer, PinDirection.Input, 0);
-            FilterGraphTools.ConnectFilters((IGraphBuilder)Graph.GraphBuilder, mixerOutput, overlayPin, false);
+            FilterGraphTools.ConnectFilters(Graph.GraphBuilder, mixerOutput, overlayPin, false);
 
             // Return the first input pin of the mixer
             return DsFindPin.ByDirection((IBaseFilter)overlayMixer, PinDirection.Input, 0);

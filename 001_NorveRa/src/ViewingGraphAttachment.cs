@@ -68,7 +68,7 @@ namespace NorveRa
                 // Create the first output pin, and connect it to the video renderer
                 videoPins[0] = CreateDemuxOutputPin(Stream.GetVideoMediaType(), "Video 0", false) as IMPEG2PIDMap;
                 // The renderer input pin comes from AddVideoRenderer in the subclass.
-                FilterGraphTools.ConnectFilters((IGraphBuilder)Graph.GraphBuilder, (IPin)videoPins[0], videoInPin, true);
+                FilterGraphTools.ConnectFilters(Graph.GraphBuilder, (IPin)videoPins[0], videoInPin, true);
             }
             else
             {
