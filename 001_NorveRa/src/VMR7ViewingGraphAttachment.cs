@@ -19,7 +19,7 @@ namespace NorveRa
         }
 
         /// <summary>
-        /// Unlike the VMR9 version, this never calls ConfigureVMR9. So videoMixer stays null and
+        /// Unlike the VMR9 version, this never calls ConfigureVMR7. So videoMixer stays null and
         /// the windowed IVideoWindow path in OnPreRun is used instead.
         /// </summary>
         protected override IPin AddVideoRenderer()
@@ -41,7 +41,7 @@ namespace NorveRa
             DsError.ThrowExceptionForHR(iVideoWindow.SetWindowPosition(0, 0, host.Width, host.Height));
         }
 
-        private void ConfigureVMR9()
+        private void ConfigureVMR7()
         {
             IVMRFilterConfig filterConfig = videoRenderer as IVMRFilterConfig;
             DsError.ThrowExceptionForHR(filterConfig.SetRenderingMode(VMRMode.Windowless));
@@ -68,8 +68,8 @@ namespace NorveRa
         }
 
         /// <summary>
-        /// The Paint, Resize and Move handlers are attached only from ConfigureVMR9, and
-        /// ConfigureVMR9 is never called.
+        /// The Paint, Resize and Move handlers are attached only from ConfigureVMR7, and
+        /// ConfigureVMR7 is never called.
         /// </summary>
         private void AddWMHandlers()
         {
