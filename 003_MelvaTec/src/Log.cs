@@ -27,8 +27,7 @@ namespace MelvaTec {
 		private const int logFileCount = 4;
 		
 		static Log() {
-			string binDir = Utility.DataFolder;
-			Utility.CheckFolderSecurity(binDir);
+			Utility.CheckFolderSecurity(Utility.DataFolder);
 
 			// With no entry assembly, as under a test runner, logs go to NUnit_N.log.
 			if (Assembly.GetEntryAssembly() == null)
@@ -38,8 +37,7 @@ namespace MelvaTec {
 		}
 		
 		public static void SetBasePath(string baseFileName) {
-			string binDir = Utility.DataFolder;
-			basePath = Path.Combine(binDir, baseFileName);
+			basePath = Path.Combine(Utility.DataFolder, baseFileName);
 		}
 
 		public static void SaveLog(string user, string log) {
