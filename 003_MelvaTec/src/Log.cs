@@ -446,12 +446,12 @@ namespace MelvaTec {
 		/// exists.
 		/// </summary>
 		public static string GetLatestLog(string baseName) {
-			string binDir = Utility.DataFolder;
+			string dataFolder = Utility.DataFolder;
 			
 			int fileNum = 0;
 			DateTime latest = DateTime.MinValue;
 			for (int i = 0; i < logFileCount; i++) {
-				string path = Path.Combine(binDir, string.Format("{0}_{1}.log", baseName, i));
+				string path = Path.Combine(dataFolder, string.Format("{0}_{1}.log", baseName, i));
 				DateTime d;
 				if (File.Exists(path))
 					d = File.GetLastWriteTimeUtc(path);
@@ -464,7 +464,7 @@ namespace MelvaTec {
 				}
 			}
 
-			string logPath = Path.Combine(binDir, string.Format("{0}_{1}.log", baseName, fileNum));
+			string logPath = Path.Combine(dataFolder, string.Format("{0}_{1}.log", baseName, fileNum));
 			if (File.Exists(logPath))
 				return logPath;
 			else
