@@ -241,7 +241,7 @@ namespace MelvaTec {
 
 				DB db = new DB();
 				using (LockedDbConnection connection = db.CreateConnection())
-				using (System.Data.Common.DbDataReader reader = db.ExecuteReader(connection, "SELECT " + Fields + " FROM Logs ORDER BY DateAdded DESC", true)) {
+				using (System.Data.Common.DbDataReader reader = db.ExecuteReader(connection, "SELECT " + Fields + " FROM Logs ORDER BY DateAdded DESC")) {
 					while (reader.Read()) {
 						try {
 							result.Add(new UserLog(reader));
