@@ -27,8 +27,7 @@ namespace MelvaTec {
 		private const int logFileCount = 4;
 		
 		static Log() {
-			string binDir = Utility.DataFolder;
-			Utility.CheckFolderSecurity(binDir);
+			Utility.CheckFolderSecurity(Utility.DataFolder);
 
 			// With no entry assembly, as under a test runner, logs go to NUnit_N.log.
 			if (Assembly.GetEntryAssembly() == null)
@@ -38,8 +37,7 @@ namespace MelvaTec {
 		}
 		
 		public static void SetBasePath(string baseFileName) {
-			string binDir = Utility.DataFolder;
-			basePath = Path.Combine(binDir, baseFileName);
+			basePath = Path.Combine(Utility.DataFolder, baseFileName);
 		}
 
 		public static void SaveLog(string user, string log) {
@@ -243,7 +241,7 @@ namespace MelvaTec {
 
 				DB db = new DB();
 				using (LockedDbConnection connection = db.CreateConnection())
-				using (System.Data.Common.DbDataReader reader = db.ExecuteReader(connection, "SELECT " + Fields + " FROM Logs ORDER BY DateAdded DESC", true)) {
+				using (System.Data.Common.DbDataReader reader = db.ExecuteReader(connection, "SELECT " + Fields + " FROM Logs ORDER BY DateAdded DESC")) {
 					while (reader.Read()) {
 						try {
 							result.Add(new UserLog(reader));
@@ -448,12 +446,12 @@ namespace MelvaTec {
 		/// exists.
 		/// </summary>
 		public static string GetLatestLog(string baseName) {
-			string binDir = Utility.DataFolder;
+			string dataFolder = Utility.DataFolder;
 			
 			int fileNum = 0;
 			DateTime latest = DateTime.MinValue;
 			for (int i = 0; i < logFileCount; i++) {
-				string path = Path.Combine(binDir, string.Format("{0}_{1}.log", baseName, i));
+				string path = Path.Combine(dataFolder, string.Format("{0}_{1}.log", baseName, i));
 				DateTime d;
 				if (File.Exists(path))
 					d = File.GetLastWriteTimeUtc(path);
@@ -466,7 +464,7 @@ namespace MelvaTec {
 				}
 			}
 
-			string logPath = Path.Combine(binDir, string.Format("{0}_{1}.log", baseName, fileNum));
+			string logPath = Path.Combine(dataFolder, string.Format("{0}_{1}.log", baseName, fileNum));
 			if (File.Exists(logPath))
 				return logPath;
 			else
