@@ -265,16 +265,12 @@ namespace CalneRix
 
         public EpgScannerProxy GetEpgScanner(TVCard card, TuningInfo tuningInfo)
         {
-            EpgScannerProxy scanner = this.CardManager.GetEpgScanner(card, tuningInfo);
-            
-            return scanner;
+            return this.CardManager.GetEpgScanner(card, tuningInfo);
         }
 
         public EpgScannerProxy GetEpgScanner(TuningInfo tuningInfo)
         {
-            EpgScannerProxy scanner = this.CardManager.GetEpgScanner(tuningInfo);
-
-            return scanner;
+            return this.CardManager.GetEpgScanner(tuningInfo);
         }
 
         
