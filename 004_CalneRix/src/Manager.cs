@@ -287,7 +287,7 @@ namespace CalneRix
                     // filter, and the two must stay in step.
                     if (
                         recording.Status != RecordingStatus.Success && 
-                        recording.StartAttempts < 3 &&
+                        recording.StartAttempts < ActiveRecording.MaxStartAttempts &&
                         !recording.IsCancelled &&
                         recording.StopTime > DateTime.Now
                         )
@@ -332,7 +332,7 @@ namespace CalneRix
                     recording.Status != RecordingStatus.Success &&
                     GetRecordingStartTime(recording) <= DateTime.Now &&
                     recording.StopTime > DateTime.Now &&
-                    recording.StartAttempts < 3
+                    recording.StartAttempts < ActiveRecording.MaxStartAttempts
                     )
                 {
                     StartRecording(recording);
@@ -367,7 +367,7 @@ namespace CalneRix
                 ActiveRecordingProxy activeRecording;
 
                 // Recordings past 3 attempts are never started again.
-                if (recording.StartAttempts < 3)
+                if (recording.StartAttempts < ActiveRecording.MaxStartAttempts)
                 {
                     activeRecording = this.cardManager.GetRecording(this, recording);
 
@@ -560,7 +560,7 @@ namespace CalneRix
 
                 // The bounds are inclusive, so a plan ending exactly at start counts as
                 // overlapping. Plans with 3 or more attempts are ignored.
-                foreach (PlannedRecording r in this.recordings.FindAll(delegate(PlannedRecording a) { return a.StartTime <= stop && a.StopTime >= start && !a.IsCancelled && a.StartAttempts < 3; }))
+                foreach (PlannedRecording r in this.recordings.FindAll(delegate(PlannedRecording a) { return a.StartTime <= stop && a.StopTime >= start && !a.IsCancelled && a.StartAttempts < ActiveRecording.MaxStartAttempts; }))
                 {
                     TuningInfo ti = r.TuningInfo;
                     if (tuningInfo.Equals(ti) == true)
