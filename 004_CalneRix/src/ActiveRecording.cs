@@ -221,7 +221,7 @@ namespace CalneRix
 			OnRecordingFinished();
 
 			// Shutdown the machine if required
-			if (status.HasValue && status.Value == 0)
+			if (status.HasValue && status.Value == RecordingStatus.Normal)
 			{
 				// Update statistics
 				try

@@ -6,8 +6,8 @@ namespace CalneRix
 	public enum RecordingStatus : byte
 	{
 		/// <summary>
-		/// The recording ended at its stop time. It must stay 0: only this status leads to the
-		/// statistics and the planned shutdown when a recording ends.
+		/// The recording ended at its stop time. Only this status leads to the statistics and the
+		/// planned shutdown when a recording ends.
 		/// </summary>
 		Normal = 0,
 		/// <summary>
