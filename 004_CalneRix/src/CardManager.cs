@@ -296,10 +296,10 @@ namespace CalneRix
 					if (process != null && process.HasExited)
 					{
 						Log.WriteLine("Detected reservation process died - {0}", pair.Key.ToString());
-						foreach (CardObjects.CardObjectProxy obj in pair.Value.Objects)
+						foreach (CardObjects.CardObjectProxy cardObject in pair.Value.Objects)
 						{
-							if (obj is CardObjects.ActiveRecordingProxy)
-								manager.RunningRecordings.Remove(obj as CardObjects.ActiveRecordingProxy);
+							if (cardObject is CardObjects.ActiveRecordingProxy)
+								manager.RunningRecordings.Remove(cardObject as CardObjects.ActiveRecordingProxy);
 						}
 						this.reservations.Remove(pair.Key);
 						this.reservationProcesses.Remove(pair.Key);
