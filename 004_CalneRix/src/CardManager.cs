@@ -56,7 +56,7 @@ namespace CalneRix
 		}
 		public Manager Manager { get { return this.manager; } }
 		public List<TVCard> Cards { get { this.cards = this.cards ?? GetDefaultCards(); return this.cards; } }
-		public int EnabledCardCount { get { return Utility.Reduce<int, TVCard>(this.cards, 0, (a, card) => (card.Enabled ? a + 1 : a)); } }
+		public int EnabledCardCount { get { return Utility.Reduce<int, TVCard>(this.cards, 0, (count, card) => (card.Enabled ? count + 1 : count)); } }
 
 		public CardObjects.ActiveRecordingProxy GetRecording(Manager manager, PlannedRecording plannedRecording)
 		{
