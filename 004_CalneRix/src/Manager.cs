@@ -560,7 +560,7 @@ namespace CalneRix
 
                 // The bounds are inclusive, so a plan ending exactly at start counts as
                 // overlapping. Plans with 3 or more attempts are ignored.
-                foreach (PlannedRecording r in this.recordings.FindAll(delegate(PlannedRecording a) { return a.StartTime <= stop && a.StopTime >= start && !a.IsCancelled && a.StartAttempts < ActiveRecording.MaxStartAttempts; }))
+                foreach (PlannedRecording r in this.recordings.FindAll(delegate(PlannedRecording plan) { return plan.StartTime <= stop && plan.StopTime >= start && !plan.IsCancelled && plan.StartAttempts < ActiveRecording.MaxStartAttempts; }))
                 {
                     TuningInfo ti = r.TuningInfo;
                     if (tuningInfo.Equals(ti) == true)
@@ -592,7 +592,7 @@ namespace CalneRix
 
         public void UpdateRecording(PlannedRecording recording)
         {
-            PlannedRecording found = this.Recordings.Find(delegate(PlannedRecording a) { return a.Id == recording.Id; });
+            PlannedRecording found = this.Recordings.Find(delegate(PlannedRecording plan) { return plan.Id == recording.Id; });
 
             if (found != null && found.HasChanged(recording))
             {
@@ -621,7 +621,7 @@ namespace CalneRix
 
         public void UpdateRecordingEvenIfRunning(PlannedRecording recording)
         {
-            PlannedRecording found = this.Recordings.Find(delegate(PlannedRecording a) { return a.Id == recording.Id; });
+            PlannedRecording found = this.Recordings.Find(delegate(PlannedRecording plan) { return plan.Id == recording.Id; });
 
             if (found != null && found.HasChanged(recording))
             {
