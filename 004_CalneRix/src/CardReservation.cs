@@ -109,11 +109,11 @@ namespace CalneRix {
 		/// <summary>
 		/// Adds a card object to be locked until explicitly released
 		/// </summary>
-		/// <param name="o">CardObject</param>
+		/// <param name="cardObject">CardObject</param>
 		/// <param name="id">New ID</param>
-		public void AddCardObject(CardObject o, Guid id) {
+		public void AddCardObject(CardObject cardObject, Guid id) {
 			lock (this) {
-				cardObjects.Add(new CardObjects.CardObjectProxy(o, id));
+				cardObjects.Add(new CardObjects.CardObjectProxy(cardObject, id));
 			}
 		}
 

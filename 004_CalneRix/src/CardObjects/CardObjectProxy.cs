@@ -14,9 +14,9 @@ namespace CalneRix.CardObjects
 		private readonly CardObject cardObject;
 		private readonly Guid id;
 
-		public CardObjectProxy(CardObject o, Guid id)
+		public CardObjectProxy(CardObject cardObject, Guid id)
 		{
-			this.cardObject = o;
+			this.cardObject = cardObject;
 			this.id = id;
 		}
 
