@@ -56,7 +56,7 @@ namespace CalneRix
 		}
 		public Manager Manager { get { return this.manager; } }
 		public List<TVCard> Cards { get { this.cards = this.cards ?? GetDefaultCards(); return this.cards; } }
-		public int EnabledCardCount { get { return Utility.Reduce<int, TVCard>(this.cards, 0, (a, card) => (card.Enabled ? a + 1 : a)); } }
+		public int EnabledCardCount { get { return Utility.Reduce<int, TVCard>(this.cards, 0, (count, card) => (card.Enabled ? count + 1 : count)); } }
 
 		public CardObjects.ActiveRecordingProxy GetRecording(Manager manager, PlannedRecording plannedRecording)
 		{
@@ -296,10 +296,10 @@ namespace CalneRix
 					if (process != null && process.HasExited)
 					{
 						Log.WriteLine("Detected reservation process died - {0}", pair.Key.ToString());
-						foreach (CardObjects.CardObjectProxy obj in pair.Value.Objects)
+						foreach (CardObjects.CardObjectProxy cardObject in pair.Value.Objects)
 						{
-							if (obj is CardObjects.ActiveRecordingProxy)
-								manager.RunningRecordings.Remove(obj as CardObjects.ActiveRecordingProxy);
+							if (cardObject is CardObjects.ActiveRecordingProxy)
+								manager.RunningRecordings.Remove(cardObject as CardObjects.ActiveRecordingProxy);
 						}
 						this.reservations.Remove(pair.Key);
 						this.reservationProcesses.Remove(pair.Key);

@@ -265,16 +265,12 @@ namespace CalneRix
 
         public EpgScannerProxy GetEpgScanner(TVCard card, TuningInfo tuningInfo)
         {
-            EpgScannerProxy scanner = this.CardManager.GetEpgScanner(card, tuningInfo);
-            
-            return scanner;
+            return this.CardManager.GetEpgScanner(card, tuningInfo);
         }
 
         public EpgScannerProxy GetEpgScanner(TuningInfo tuningInfo)
         {
-            EpgScannerProxy scanner = this.CardManager.GetEpgScanner(tuningInfo);
-
-            return scanner;
+            return this.CardManager.GetEpgScanner(tuningInfo);
         }
 
         
@@ -291,7 +287,7 @@ namespace CalneRix
                     // filter, and the two must stay in step.
                     if (
                         recording.Status != RecordingStatus.Success && 
-                        recording.StartAttempts < 3 &&
+                        recording.StartAttempts < ActiveRecording.MaxStartAttempts &&
                         !recording.IsCancelled &&
                         recording.StopTime > DateTime.Now
                         )
@@ -336,7 +332,7 @@ namespace CalneRix
                     recording.Status != RecordingStatus.Success &&
                     GetRecordingStartTime(recording) <= DateTime.Now &&
                     recording.StopTime > DateTime.Now &&
-                    recording.StartAttempts < 3
+                    recording.StartAttempts < ActiveRecording.MaxStartAttempts
                     )
                 {
                     StartRecording(recording);
@@ -371,7 +367,7 @@ namespace CalneRix
                 ActiveRecordingProxy activeRecording;
 
                 // Recordings past 3 attempts are never started again.
-                if (recording.StartAttempts < 3)
+                if (recording.StartAttempts < ActiveRecording.MaxStartAttempts)
                 {
                     activeRecording = this.cardManager.GetRecording(this, recording);
 
@@ -564,7 +560,7 @@ namespace CalneRix
 
                 // The bounds are inclusive, so a plan ending exactly at start counts as
                 // overlapping. Plans with 3 or more attempts are ignored.
-                foreach (PlannedRecording r in this.recordings.FindAll(delegate(PlannedRecording a) { return a.StartTime <= stop && a.StopTime >= start && !a.IsCancelled && a.StartAttempts < 3; }))
+                foreach (PlannedRecording r in this.recordings.FindAll(delegate(PlannedRecording plan) { return plan.StartTime <= stop && plan.StopTime >= start && !plan.IsCancelled && plan.StartAttempts < ActiveRecording.MaxStartAttempts; }))
                 {
                     TuningInfo ti = r.TuningInfo;
                     if (tuningInfo.Equals(ti) == true)
@@ -596,7 +592,7 @@ namespace CalneRix
 
         public void UpdateRecording(PlannedRecording recording)
         {
-            PlannedRecording found = this.Recordings.Find(delegate(PlannedRecording a) { return a.Id == recording.Id; });
+            PlannedRecording found = this.Recordings.Find(delegate(PlannedRecording plan) { return plan.Id == recording.Id; });
 
             if (found != null && found.HasChanged(recording))
             {
@@ -625,7 +621,7 @@ namespace CalneRix
 
         public void UpdateRecordingEvenIfRunning(PlannedRecording recording)
         {
-            PlannedRecording found = this.Recordings.Find(delegate(PlannedRecording a) { return a.Id == recording.Id; });
+            PlannedRecording found = this.Recordings.Find(delegate(PlannedRecording plan) { return plan.Id == recording.Id; });
 
             if (found != null && found.HasChanged(recording))
             {
