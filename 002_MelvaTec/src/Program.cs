@@ -157,7 +157,7 @@ namespace MelvaTec {
 		/// <summary>
 		/// The type of that full name in the loaded assemblies, or null.
 		/// </summary>
-		public static Type InstantiateObject(string typeName) {
+		public static Type FindType(string typeName) {
 			return MelvaTecCommon.SystemInformation.FindType(typeName);
 		}
 	}

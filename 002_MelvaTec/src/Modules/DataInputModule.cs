@@ -360,7 +360,7 @@ namespace MelvaTec.Modules
 						if (!reader.MoveToAttribute("gatherer"))
 							throw new ImportException("Attribute \"gatherer\" not specified.");
 
-						Type gathererType = Program.InstantiateObject(reader.Value);
+						Type gathererType = Program.FindType(reader.Value);
 						reader.MoveToElement();
 						// The gatherer is the element inside <items>
 						if (gathererType == null || reader.IsEmptyElement || !reader.ReadToDescendant(gathererType.Name))

@@ -29,7 +29,7 @@ namespace datagatherers {
 			document.Load(xmlPath);
 			List<IDataGatherer> loaded = new List<IDataGatherer>();
 			foreach (XmlElement element in document.DocumentElement.SelectNodes("gatherer")) {
-				Type type = Program.InstantiateObject(element.GetAttribute("type"));
+				Type type = Program.FindType(element.GetAttribute("type"));
 				XmlElement data = element.FirstChild as XmlElement;
 				if (type == null || data == null) {
 					continue;
