@@ -55,7 +55,7 @@ namespace MelvaTec {
 			recentItems = new List<ButtonItem>();
 			// Polls every 500 ms and stops itself once the form is visible. AddTimer enables it at
 			// once.
-			trayVisibleTimer = AddTimer(500, trayTimer_Click);
+			trayVisibleTimer = AddTimer(500, trayVisibleTimer_Tick);
 		}
 
 		/// <summary>
@@ -425,7 +425,7 @@ namespace MelvaTec {
 			return null;
 		}
 
-		private void trayTimer_Click(object sender, EventArgs args) {
+		private void trayVisibleTimer_Tick(object sender, EventArgs args) {
 			if (Visible) {
 				trayVisibleTimer.Stop();
 			}
