@@ -381,7 +381,7 @@ namespace MelvaTec {
 			tab.Checked = false;
 
 			GroupPanel groupPanel = new GroupPanel();
-			groupPanel.CanvasColor = System.Drawing.Color.FromArgb(((int)(((byte)(250)))), ((int)(((byte)(244)))), ((int)(((byte)(220)))));
+			groupPanel.CanvasColor = System.Drawing.Color.FromArgb(250, 244, 220);
 			groupPanel.ColorSchemeStyle = eDotNetBarStyle.Office2007;
 			groupPanel.Dock = DockStyle.Fill;
 			groupPanel.Name = "HomePanel";
