@@ -342,11 +342,11 @@ namespace MelvaTec {
 			};
 
 			// Create and load the modules.
-			foreach (Type module in SystemInformation.GetPlugInList(typeof(IModule), moduleTypes)) {
+			foreach (Type moduleType in SystemInformation.GetPlugInList(typeof(IModule), moduleTypes)) {
 				// Each plug-in type needs a public parameterless constructor. A type listed twice
 				// makes Add throw.
-				IModule mod = (IModule)Activator.CreateInstance(module);
-				modules.Add(module, mod);
+				IModule module = (IModule)Activator.CreateInstance(moduleType);
+				modules.Add(moduleType, module);
 			}
 
 			// Order the modules
