@@ -100,13 +100,12 @@ namespace MelvaTec.Utilities
         /// </summary>
         /// <typeparam name="TKey">Type of dictionary keys</typeparam>
         /// <typeparam name="TValue">Type of dictionary values</typeparam>
-        /// <param name="f"></param>
+        /// <param name="folder"></param>
         /// <param name="filename">Filename</param>
         /// <returns>Deserialized dictionary</returns>
-        public static Dictionary<TKey, TValue> LoadDictionaryBinary<TKey, TValue>(string f, string filename)
+        public static Dictionary<TKey, TValue> LoadDictionaryBinary<TKey, TValue>(string folder, string filename)
         {
-            Dictionary<TKey, TValue> dictionary = LoadBinary<Dictionary<TKey, TValue>>(f, filename);
-            return dictionary;
+            return LoadBinary<Dictionary<TKey, TValue>>(folder, filename);
         }
 
         /// <summary>
@@ -177,12 +176,12 @@ namespace MelvaTec.Utilities
         /// </summary>
         /// <typeparam name="TKey">Type of dictionary keys</typeparam>
         /// <typeparam name="TValue">Type of dictionary values</typeparam>
-        /// <param name="f"></param>
+        /// <param name="folder"></param>
         /// <param name="filename">Filename</param>
         /// <param name="o">Dictionary to serialize</param>
-        public static void SaveDictionaryBinary<TKey, TValue>(string f, string filename, Dictionary<TKey, TValue> o)
+        public static void SaveDictionaryBinary<TKey, TValue>(string folder, string filename, Dictionary<TKey, TValue> o)
         {
-            SaveBinary(f, filename, o);
+            SaveBinary(folder, filename, o);
         }
 
         /// <summary>
