@@ -11,13 +11,11 @@ namespace MelvaTec.Utilities
 
         #region GetNodeString
         /// <summary>
-        /// Returns a string. The local starts as empty text, not null.
+        /// Returns a string: empty text, not null.
         /// </summary>
         public static string GetNodeString(XmlNode rootNode, string name)
         {
-            string text = "";
-
-            return text;
+            return "";
         }
         #endregion
 
@@ -44,29 +42,25 @@ namespace MelvaTec.Utilities
 
         #region GetNodeList
         /// <summary>
-        /// The local list starts as null.
+        /// Returns null.
         /// </summary>
         public static List<string> GetNodeList(XmlNode rootNode, string nodePath)
         {
-            List<string> names = null;
-
-            return names;
+            return null;
         }
         #endregion
 
         #region GetAttribute
         public static string GetAttribute(XmlNode rootNode, string name)
         {
-            string text = "";
-            return text;
+            return "";
         }
         #endregion
 
         #region GetAttributeAdvanced
         public static string GetAttributeAdvanced(XmlNode rootNode, string nodePath, string name)
         {
-            string text = "";
-            return text;
+            return "";
         }
         #endregion
 
@@ -78,13 +72,11 @@ namespace MelvaTec.Utilities
 
         #region NodeExists
         /// <summary>
-        /// exists starts true.
+        /// Returns true.
         /// </summary>
         public static bool NodeExists(XmlNode rootNode, string nodePath)
         {
-            bool exists = true;
-            
-            return exists;
+            return true;
         }
         #endregion
     }
