@@ -55,7 +55,7 @@ namespace MelvaTec {
 			recentItems = new List<ButtonItem>();
 			// Polls every 500 ms and stops itself once the form is visible. AddTimer enables it at
 			// once.
-			trayVisibleTimer = AddTimer(500, trayTimer_Click);
+			trayVisibleTimer = AddTimer(500, trayVisibleTimer_Tick);
 		}
 
 		/// <summary>
@@ -381,7 +381,7 @@ namespace MelvaTec {
 			tab.Checked = false;
 
 			GroupPanel groupPanel = new GroupPanel();
-			groupPanel.CanvasColor = System.Drawing.Color.FromArgb(((int)(((byte)(250)))), ((int)(((byte)(244)))), ((int)(((byte)(220)))));
+			groupPanel.CanvasColor = System.Drawing.Color.FromArgb(250, 244, 220);
 			groupPanel.ColorSchemeStyle = eDotNetBarStyle.Office2007;
 			groupPanel.Dock = DockStyle.Fill;
 			groupPanel.Name = "HomePanel";
@@ -425,7 +425,7 @@ namespace MelvaTec {
 			return null;
 		}
 
-		private void trayTimer_Click(object sender, EventArgs args) {
+		private void trayVisibleTimer_Tick(object sender, EventArgs args) {
 			if (Visible) {
 				trayVisibleTimer.Stop();
 			}
