@@ -704,9 +704,9 @@ namespace MelvaTec.Modules
 				Stopwatch timer = Stopwatch.StartNew();
 
 				// Determine networks we want to access
-				List<NorveRa.Network> getFrom = new List<NorveRa.Network>(ViewingModule.Current.Networks);
+				List<NorveRa.Network> networks = new List<NorveRa.Network>(ViewingModule.Current.Networks);
                 List<ShowRegion> badRegionsl = showCache.BadRegions;
-                getFrom.RemoveAll(new Predicate<NorveRa.Network>(delegate(NorveRa.Network network)
+                networks.RemoveAll(new Predicate<NorveRa.Network>(delegate(NorveRa.Network network)
                 {
                     return badRegionsl.Exists(delegate(ShowRegion region)
                     {
@@ -715,12 +715,12 @@ namespace MelvaTec.Modules
                 }));
 
                 // Determine regions we don't want to return
-                List<ShowRegion> getFrom2 = gatherer.GetRegions();
+                List<ShowRegion> regions = gatherer.GetRegions();
                 List<ShowRegion> badRegions = showCache.BadRegions;
-				getFrom2.RemoveAll(new Predicate<ShowRegion>(delegate(ShowRegion region)
+				regions.RemoveAll(new Predicate<ShowRegion>(delegate(ShowRegion region)
                 {
                     if (region.Network != null)
-                        return (!getFrom.Contains(region.Network));
+                        return (!networks.Contains(region.Network));
 
                     return badRegions.Exists(delegate(ShowRegion region2)
                     {
@@ -732,7 +732,7 @@ namespace MelvaTec.Modules
 				List<Show> shows;
 				try
 				{
-					shows = gatherer.GatherShows(getFrom2, userInitiated, progressInfocp);
+					shows = gatherer.GatherShows(regions, userInitiated, progressInfocp);
 				}
 				catch (Exception e)
 				{
@@ -786,14 +786,14 @@ namespace MelvaTec.Modules
 			foreach (IDataGatherer gatherer in onlyBest)
 			{
 				// Determine networks we want to access
-				List<NorveRa.Network> getFrom = new List<NorveRa.Network>(ViewingModule.Current.Networks);
+				List<NorveRa.Network> networks = new List<NorveRa.Network>(ViewingModule.Current.Networks);
 
                 // Determine regions we don't want to return
-                List<ShowRegion> getFrom2 = gatherer.GetRegions();
-                getFrom2.RemoveAll(new Predicate<ShowRegion>(delegate(ShowRegion region)
+                List<ShowRegion> regions = gatherer.GetRegions();
+                regions.RemoveAll(new Predicate<ShowRegion>(delegate(ShowRegion region)
                 {
                     if (region.Network != null)
-                        return (!getFrom.Contains(region.Network));
+                        return (!networks.Contains(region.Network));
                     return false;
                 }));
 
@@ -801,7 +801,7 @@ namespace MelvaTec.Modules
 				List<Show> shows;
 				try
 				{
-					shows = gatherer.GatherShows(getFrom2, userInitiated, progressInfo);
+					shows = gatherer.GatherShows(regions, userInitiated, progressInfo);
 				}
 				catch (Exception)
 				{ continue; }
@@ -865,14 +865,14 @@ namespace MelvaTec.Modules
         private List<ShowRegion> ValidRegions(IDataGatherer gatherer, bool oldShows, int minutes)
         {
             ShowCacheModule showCache = ShowCacheModule.Current;
-            List<NorveRa.Network> getFrom = new List<NorveRa.Network>(ViewingModule.Current.Networks);
+            List<NorveRa.Network> networks = new List<NorveRa.Network>(ViewingModule.Current.Networks);
 
-            List<ShowRegion> getFrom2 = new List<ShowRegion>(gatherer.GetRegions());
+            List<ShowRegion> regions = new List<ShowRegion>(gatherer.GetRegions());
 
-            getFrom2.RemoveAll(new Predicate<ShowRegion>(
+            regions.RemoveAll(new Predicate<ShowRegion>(
                     delegate(ShowRegion region)
                     {
-                        if (!((region.Network == null) || getFrom.Contains(region.Network)))
+                        if (!((region.Network == null) || networks.Contains(region.Network)))
                             return true;
                         List<ShowRegion> badRegions = showCache.BadRegions;
                         return badRegions.Exists(
@@ -885,7 +885,7 @@ namespace MelvaTec.Modules
 
             MelvaTec.Util.TvUtil.ChannelsChange datesChange = new MelvaTec.Util.TvUtil.ChannelsChange(DateTime.Now.AddDays(10), DateTime.MinValue, null);
 
-            List<ShowRegion> needed = ReallyValidRegions(getFrom2, oldShows).ToList();
+            List<ShowRegion> needed = ReallyValidRegions(regions, oldShows).ToList();
             needed.RemoveAll(
                 delegate(ShowRegion need)
                 {
@@ -920,7 +920,7 @@ namespace MelvaTec.Modules
             timer.Start();
 
             // Determine regions we don't want to return
-            List<ShowRegion> getFrom2 = ValidRegions(gatherer, false, MelvaTec.Util.TvUtil.TechDescriptionTime * 4);
+            List<ShowRegion> regions = ValidRegions(gatherer, false, MelvaTec.Util.TvUtil.TechDescriptionTime * 4);
 
             timer.Stop();
                 Program.IndexLog.InfoFormat("{0} has got regions for {1} seconds.", gatherer.Name, timer.ElapsedMilliseconds / 1000.0);
@@ -928,11 +928,11 @@ namespace MelvaTec.Modules
 
             // Scrape the data
             List<Show> shows;
-            if ((getFrom2 == null) || (getFrom2.Count == 0))
+            if ((regions == null) || (regions.Count == 0))
                 return 0;
             try
             {
-                shows = gatherer.GatherShows(getFrom2, userInitiated, progressInfocp);
+                shows = gatherer.GatherShows(regions, userInitiated, progressInfocp);
             }
             catch (Exception e)
             {
