@@ -705,10 +705,9 @@ namespace MelvaTec.Modules
 
 				// Determine networks we want to access
 				List<NorveRa.Network> networks = new List<NorveRa.Network>(ViewingModule.Current.Networks);
-                List<ShowRegion> badRegionsl = showCache.BadRegions;
                 networks.RemoveAll(new Predicate<NorveRa.Network>(delegate(NorveRa.Network network)
                 {
-                    return badRegionsl.Exists(delegate(ShowRegion region)
+                    return showCache.BadRegions.Exists(delegate(ShowRegion region)
                     {
                         return (region.Network == network) && (!region.IsCheckable);
                     });
