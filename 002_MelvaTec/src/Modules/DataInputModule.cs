@@ -696,8 +696,8 @@ namespace MelvaTec.Modules
 			foreach (IDataGatherer gatherer in always)
 			{
 				DateTime start = DateTime.Now;
-                ProgressInfo progressInfocp = progressInfo.Copy();
-				progressInfocp.StartImage = gatherer.Image;
+                ProgressInfo gathererProgress = progressInfo.Copy();
+				gathererProgress.StartImage = gatherer.Image;
 
 				ShowCacheModule showCache = ShowCacheModule.Current;
 
@@ -731,7 +731,7 @@ namespace MelvaTec.Modules
 				List<Show> shows;
 				try
 				{
-					shows = gatherer.GatherShows(regions, userInitiated, progressInfocp);
+					shows = gatherer.GatherShows(regions, userInitiated, gathererProgress);
 				}
 				catch (Exception e)
 				{
@@ -760,17 +760,17 @@ namespace MelvaTec.Modules
                     Program.IndexLog.InfoFormat("{0} has been parsing for {1} seconds.", gatherer.Name, timer.ElapsedMilliseconds / 1000.0);
                 timer.Reset();
 
-                progressInfocp.FinishImage = gatherer.Image;
+                gathererProgress.FinishImage = gatherer.Image;
                 index = 0;
 
                 foreach (ExpandedRegion region in foundShows.Keys)
                 {
-                    progressInfocp.Value++;
+                    gathererProgress.Value++;
 
                     index += foundShows[region].Count;
                     while (index >= 10)
                     {
-                        progressInfocp.FinishImage = gatherer.Image;
+                        gathererProgress.FinishImage = gatherer.Image;
                         index -= 10;
                     }
 
@@ -911,8 +911,7 @@ namespace MelvaTec.Modules
 
             DateTime start = DateTime.Now;
             
-            ProgressInfo progressInfocp = progressInfo;
-            progressInfocp.StartImage = gatherer.Image;
+            progressInfo.StartImage = gatherer.Image;
 
             ShowCacheModule showCache = ShowCacheModule.Current;
 
@@ -931,7 +930,7 @@ namespace MelvaTec.Modules
                 return 0;
             try
             {
-                shows = gatherer.GatherShows(regions, userInitiated, progressInfocp);
+                shows = gatherer.GatherShows(regions, userInitiated, progressInfo);
             }
             catch (Exception e)
             {
@@ -962,17 +961,17 @@ namespace MelvaTec.Modules
                 Program.IndexLog.InfoFormat("{0} has been parsing for {1} seconds.", gatherer.Name, timer.ElapsedMilliseconds / 1000.0);
             timer.Reset();
 
-            progressInfocp.FinishImage = gatherer.Image;
+            progressInfo.FinishImage = gatherer.Image;
             index = 0;
 
             foreach (ExpandedRegion region in foundShows.Keys)
             {
-                progressInfocp.Value++;
+                progressInfo.Value++;
 
                 index += foundShows[region].Count;
                 while (index >= 10)
                 {
-                    progressInfocp.FinishImage = gatherer.Image;
+                    progressInfo.FinishImage = gatherer.Image;
                     index -= 10;
                 }
                 
