@@ -721,9 +721,9 @@ namespace MelvaTec.Modules
                     if (region.Network != null)
                         return (!networks.Contains(region.Network));
 
-                    return badRegions.Exists(delegate(ShowRegion region2)
+                    return badRegions.Exists(delegate(ShowRegion badRegion)
                     {
-                        return (region2.Network == null) && (!region2.IsCheckable) && (ExpandedRegion.Equals(region2, region));
+                        return (badRegion.Network == null) && (!badRegion.IsCheckable) && (ExpandedRegion.Equals(badRegion, region));
                     });
                 }));
                                 
@@ -825,22 +825,22 @@ namespace MelvaTec.Modules
 				{
 					// Firstly, we're only interested in shows with more then x minutes left
 					DateTime startTime = DateTime.Now + TimeSpan.FromMinutes(5);
-					DateTime startTime2 = DateTime.MaxValue;
+					DateTime endTime = DateTime.MaxValue;
 
-					foreach (ShowRegion region2 in others)
+					foreach (ShowRegion other in others)
 					{
-						if (region2.Channel == null)
+						if (other.Channel == null)
 							continue;
 						if (!oldShows)
 						{
-							if ((region2.PartialEnd > startTime) && (region2.PartialEnd < startTime2))
-								startTime2 = region2.PartialEnd;
-							if ((region2.FullEnd > startTime) && (region2.FullEnd < startTime2))
-								startTime2 = region2.FullEnd;
+							if ((other.PartialEnd > startTime) && (other.PartialEnd < endTime))
+								endTime = other.PartialEnd;
+							if ((other.FullEnd > startTime) && (other.FullEnd < endTime))
+								endTime = other.FullEnd;
 						}
 					}
 
-					yield return new ShowRegion(region.Network, region.Channel, region.StartTime, startTime2, region.IsLocalChannel, DateTime.MaxValue, DateTime.MaxValue);
+					yield return new ShowRegion(region.Network, region.Channel, region.StartTime, endTime, region.IsLocalChannel, DateTime.MaxValue, DateTime.MaxValue);
 				}
 			}
 		}
@@ -875,10 +875,10 @@ namespace MelvaTec.Modules
                             return true;
                         List<ShowRegion> badRegions = showCache.BadRegions;
                         return badRegions.Exists(
-                            delegate(ShowRegion region2)
+                            delegate(ShowRegion badRegion)
                             {
-                                return (region2.Network == null) && (region2.Network == region.Network) &&
-                                    (!region2.IsCheckable) && (ExpandedRegion.Equals(region2, region));
+                                return (badRegion.Network == null) && (badRegion.Network == region.Network) &&
+                                    (!badRegion.IsCheckable) && (ExpandedRegion.Equals(badRegion, region));
                             });
                     }));
 
