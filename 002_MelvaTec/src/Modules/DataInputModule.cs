@@ -349,7 +349,7 @@ namespace MelvaTec.Modules
 		/// <returns>List of types that provided the import information</returns>
 		public List<Type> Import(String filename)
 		{
-			List<Type> gdTypes = new List<Type>();
+			List<Type> gathererTypes = new List<Type>();
 
 			using (XmlReader reader = XmlReader.Create(filename))
 			{
@@ -371,7 +371,7 @@ namespace MelvaTec.Modules
 
 						XmlSerializer serializer = new XmlSerializer(gathererType);
 						IDataGatherer gatherer = (IDataGatherer)serializer.Deserialize(reader.ReadSubtree());
-						gdTypes.Add(gathererType);
+						gathererTypes.Add(gathererType);
 
 						foreach (ShowRegion region in gatherer.GetRegions())
 							ShowCacheModule.Current.RemoveShows(region, false);
@@ -387,7 +387,7 @@ namespace MelvaTec.Modules
 				}
 			}
 
-			return gdTypes;
+			return gathererTypes;
 		}
 
 		/// <summary>
@@ -497,26 +497,26 @@ namespace MelvaTec.Modules
 
 		private void LoadGatherers()
 		{
-			String endGatherers;
+			String path;
 
 			try
 			{
-				endGatherers = Program.ProgramRegistry.GetValue("Gatherers", "ComEnd").ToString();
+				path = Program.ProgramRegistry.GetValue("Gatherers", "ComEnd").ToString();
 			}
 			catch (Exception)
 			{
-				endGatherers = Path.Combine(Utility.DataFolder, GatherersFileName);
+				path = Path.Combine(Utility.DataFolder, GatherersFileName);
 			}
 
 			gatherers = new List<IDataGatherer>();
 			try
 			{
-				datagatherers.ComputerEnd ce = new datagatherers.ComputerEnd(endGatherers);
+				datagatherers.ComputerEnd ce = new datagatherers.ComputerEnd(path);
 				gatherers.AddRange(ce.Services);
 			}
 			catch (Exception e)
 			{
-				Log.WriteError(e, "The gatherers of {0} could not be read", endGatherers);
+				Log.WriteError(e, "The gatherers of {0} could not be read", path);
 			}
         }
 		private void SaveGatherers()
