@@ -169,7 +169,7 @@ namespace MelvaTec.Modules
 		public void Initialise()
 		{
 			cmdUpdateData = (ButtonItem)Program.RibbonMenu.NormelorToolbar.Items["cmdUpdateData"];
-			cmdUpdateData.Click += new EventHandler(toolStrip_ScrapeData);
+			cmdUpdateData.Click += new EventHandler(cmdUpdateData_Click);
 
 			isAutomatic = true;
 			LoadSettings();
@@ -528,7 +528,7 @@ namespace MelvaTec.Modules
 			ce.Save(path);
 		}
 
-		private void toolStrip_ScrapeData(Object state, EventArgs args)
+		private void cmdUpdateData_Click(Object sender, EventArgs args)
 		{
 			ScrapeDataUserInitiated();
 		}
