@@ -134,9 +134,9 @@ namespace MelvaTec.Modules
             ribbonBarRecording.Style = eDotNetBarStyle.Office2007;
             ribbonBarRecording.Text = "Recording";
             cmdRecord = MainForm.AddButton(ribbonBarRecording, "Record", null, mnuRecord_Click);
-            cmdRecord2 = MainForm.AddButton(ribbonBarRecording, "Cancel", null, mnuCancelRecording_Click);
+            cmdCancelRecording = MainForm.AddButton(ribbonBarRecording, "Cancel", null, mnuCancelRecording_Click);
             cmdPlay = MainForm.AddButton(ribbonBarRecording, "Play", null, mnuPlay_Click);
-            foreach (ButtonItem button in new ButtonItem[] { cmdRecord, cmdRecord2, cmdPlay })
+            foreach (ButtonItem button in new ButtonItem[] { cmdRecord, cmdCancelRecording, cmdPlay })
             {
                 button.CheckOnClick = false;
                 button.Tag = null;
@@ -337,7 +337,7 @@ namespace MelvaTec.Modules
         {
             Show show = contextModule.SelectedShow;
             Recording recording = contextModule.SelectedRecording;
-            cmdRecord.Tag = cmdRecord2.Tag = cmdPlay.Tag = show;
+            cmdRecord.Tag = cmdCancelRecording.Tag = cmdPlay.Tag = show;
             cmdRecord.SubItems.Clear();
             if (show != null && recording == null && show.Channel.Services.Count > 1)
             {
@@ -354,7 +354,7 @@ namespace MelvaTec.Modules
         {
             cmdRecord.Visible = !isRecordingSelected;
             cmdRecord.Enabled = contextModule.SelectedShow != null;
-            cmdRecord2.Visible = isRecordingSelected;
+            cmdCancelRecording.Visible = isRecordingSelected;
             cmdPlay.Enabled = isRecordingSelected && File.Exists(contextModule.SelectedRecording.Target);
             tspPreBuffer.Enabled = tspPostBuffer.Enabled = cboChannel.Enabled = cboType.Enabled = isRecordingSelected;
         }
@@ -1097,7 +1097,7 @@ namespace MelvaTec.Modules
 
         private ContextModule contextModule;
         private ButtonItem cmdRecord;
-        private ButtonItem cmdRecord2;
+        private ButtonItem cmdCancelRecording;
         private ButtonItem cmdPlay;
         private RibbonBar ribbonBarRecording;
         private TimeSpanPicker tspPreBuffer;
