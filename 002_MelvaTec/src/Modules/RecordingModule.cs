@@ -167,9 +167,9 @@ namespace MelvaTec.Modules
             container.LayoutOrientation = eOrientation.Vertical;
             // Each change queues the save (the pickers' editor, not the picker, has the focus).
             tspPreBuffer = new TimeSpanPicker();
-            tspPreBuffer.ValueChanged += tspPreBuffer_LostFocus;
+            tspPreBuffer.ValueChanged += tspPreBuffer_ValueChanged;
             tspPostBuffer = new TimeSpanPicker();
-            tspPostBuffer.ValueChanged += tspPostBuffer_LostFocus;
+            tspPostBuffer.ValueChanged += tspPostBuffer_ValueChanged;
             AddControlWithLabel(container, "Start early", tspPreBuffer);
             AddControlWithLabel(container, "End late", tspPostBuffer);
             ribbonBarProperties.Items.Add(container);
@@ -387,12 +387,12 @@ namespace MelvaTec.Modules
             initialisingRibbonBar = false;
         }
 
-        private void tspPreBuffer_LostFocus(object sender, EventArgs e)
+        private void tspPreBuffer_ValueChanged(object sender, EventArgs e)
         {
             QueueRibbonRecordingSave(sender, e);
         }
 
-        private void tspPostBuffer_LostFocus(object sender, EventArgs e)
+        private void tspPostBuffer_ValueChanged(object sender, EventArgs e)
         {
             QueueRibbonRecordingSave(sender, e);
         }
