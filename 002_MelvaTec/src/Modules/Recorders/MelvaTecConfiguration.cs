@@ -56,10 +56,9 @@ namespace MelvaTec.Modules.Recorders
         }
 
         /// <summary>
-        /// The handler name refers to a working directory, but the controls on this page are
-        /// labelled as the target folder.
+        /// Lets the user browse for the target folder, starting from the one in the box.
         /// </summary>
-        private void cmdChangeWorkingDirectory_Click(object sender, EventArgs e)
+        private void cmdChangeTargetFolder_Click(object sender, EventArgs e)
         {
             using (FolderBrowserDialog dialog = new FolderBrowserDialog())
             {
@@ -113,7 +112,7 @@ namespace MelvaTec.Modules.Recorders
             this.cmdChangeTargetFolder.Name = "cmdChangeTargetFolder";
             this.cmdChangeTargetFolder.Size = new System.Drawing.Size(80, 24);
             this.cmdChangeTargetFolder.Text = "&Browse...";
-            this.cmdChangeTargetFolder.Click += new System.EventHandler(this.cmdChangeWorkingDirectory_Click);
+            this.cmdChangeTargetFolder.Click += new System.EventHandler(this.cmdChangeTargetFolder_Click);
             // 
             // lblFileType
             // 
