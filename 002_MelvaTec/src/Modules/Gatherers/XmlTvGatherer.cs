@@ -223,10 +223,10 @@ namespace MelvaTec.Modules.Gatherers
             if (progressHandler != null)
                 progressHandler(this, new NormelorProgressChangedEventArgs(0, "Downloading " + source));
             Func<string, bool, bool> getFile = GetFile;
-            getFile.BeginInvoke(path, true, client_DownloadFileCompleted, new object[] { getFile, operation });
+            getFile.BeginInvoke(path, true, GetFile_Completed, new object[] { getFile, operation });
         }
 
-        private void client_DownloadFileCompleted(IAsyncResult ar)
+        private void GetFile_Completed(IAsyncResult ar)
         {
             object[] state = (object[])ar.AsyncState;
             bool fetched = ((Func<string, bool, bool>)state[0]).EndInvoke(ar);
