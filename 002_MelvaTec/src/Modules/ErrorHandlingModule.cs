@@ -151,7 +151,7 @@ namespace MelvaTec.Modules
             if (state != null)
                 ((IWorkItemResult)state).GetResult();
 
-            object errors = null;
+            object sending = null;
 
             if (timer != null)
             {
@@ -161,12 +161,12 @@ namespace MelvaTec.Modules
                 {
                         // SendErrors returns null unless the user agreed to send reports; the
                         // finally block then waits for the send.
-                        errors = SendErrors(null);
+                        sending = SendErrors(null);
                 }
                 finally
                 {
-                    if (errors != null)
-                        ((IWorkItemResult)errors).GetResult();
+                    if (sending != null)
+                        ((IWorkItemResult)sending).GetResult();
                 }
             }
         }
