@@ -89,7 +89,7 @@ namespace MelvaTec.Modules.Gatherers
 				}
 
                 Dictionary<KeyValuePair<DateTime, Channel>, Show> showLookup = new Dictionary<KeyValuePair<DateTime, Channel>, Show>();
-                bool partialCode;
+                bool continued;
 
                 DateTime baseDate = DateTime.Today;
 
@@ -100,7 +100,7 @@ namespace MelvaTec.Modules.Gatherers
                 // up among the "0" rows.
                 for (int j = lines.Length - 2; j >= 3; --j)
                 {
-                    partialCode = false;
+                    continued = false;
 
                     String[] times = ProcessLine(lines[j]);
                     String[][] splitLines = new String[times.Length - 1][];
@@ -124,7 +124,7 @@ namespace MelvaTec.Modules.Gatherers
                             times[i] = splitLines[i][0];
                             splitLines[i][i + 1] += "\n" + lines[j];
 
-                            partialCode = true;
+                            continued = true;
                         }
                         else
                             splitLines[i] = ProcessLine(lines[j]);
@@ -153,7 +153,7 @@ namespace MelvaTec.Modules.Gatherers
 						KeyValuePair<DateTime, Channel> key = new KeyValuePair<DateTime, Channel>(startTime, channel);
 
 						// A title from a continued cell is cut at " : ", where it has one
-						if (partialCode && title.Contains(" : "))
+						if (continued && title.Contains(" : "))
 							title = title.Substring(0, title.IndexOf(" : "));
                         
 						// Shows are keyed by start time and channel. The same title again on that channel
