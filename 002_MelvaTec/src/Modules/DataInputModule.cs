@@ -169,7 +169,7 @@ namespace MelvaTec.Modules
 		public void Initialise()
 		{
 			cmdUpdateData = (ButtonItem)Program.RibbonMenu.NormelorToolbar.Items["cmdUpdateData"];
-			cmdUpdateData.Click += new EventHandler(toolStrip_ScrapeData);
+			cmdUpdateData.Click += new EventHandler(cmdUpdateData_Click);
 
 			isAutomatic = true;
 			LoadSettings();
@@ -349,7 +349,7 @@ namespace MelvaTec.Modules
 		/// <returns>List of types that provided the import information</returns>
 		public List<Type> Import(String filename)
 		{
-			List<Type> gdTypes = new List<Type>();
+			List<Type> gathererTypes = new List<Type>();
 
 			using (XmlReader reader = XmlReader.Create(filename))
 			{
@@ -371,7 +371,7 @@ namespace MelvaTec.Modules
 
 						XmlSerializer serializer = new XmlSerializer(gathererType);
 						IDataGatherer gatherer = (IDataGatherer)serializer.Deserialize(reader.ReadSubtree());
-						gdTypes.Add(gathererType);
+						gathererTypes.Add(gathererType);
 
 						foreach (ShowRegion region in gatherer.GetRegions())
 							ShowCacheModule.Current.RemoveShows(region, false);
@@ -387,7 +387,7 @@ namespace MelvaTec.Modules
 				}
 			}
 
-			return gdTypes;
+			return gathererTypes;
 		}
 
 		/// <summary>
@@ -497,26 +497,26 @@ namespace MelvaTec.Modules
 
 		private void LoadGatherers()
 		{
-			String endGatherers;
+			String path;
 
 			try
 			{
-				endGatherers = Program.ProgramRegistry.GetValue("Gatherers", "ComEnd").ToString();
+				path = Program.ProgramRegistry.GetValue("Gatherers", "ComEnd").ToString();
 			}
 			catch (Exception)
 			{
-				endGatherers = Path.Combine(Utility.DataFolder, GatherersFileName);
+				path = Path.Combine(Utility.DataFolder, GatherersFileName);
 			}
 
 			gatherers = new List<IDataGatherer>();
 			try
 			{
-				datagatherers.ComputerEnd ce = new datagatherers.ComputerEnd(endGatherers);
+				datagatherers.ComputerEnd ce = new datagatherers.ComputerEnd(path);
 				gatherers.AddRange(ce.Services);
 			}
 			catch (Exception e)
 			{
-				Log.WriteError(e, "The gatherers of {0} could not be read", endGatherers);
+				Log.WriteError(e, "The gatherers of {0} could not be read", path);
 			}
         }
 		private void SaveGatherers()
@@ -528,7 +528,7 @@ namespace MelvaTec.Modules
 			ce.Save(path);
 		}
 
-		private void toolStrip_ScrapeData(Object state, EventArgs args)
+		private void cmdUpdateData_Click(Object sender, EventArgs args)
 		{
 			ScrapeDataUserInitiated();
 		}
@@ -696,35 +696,34 @@ namespace MelvaTec.Modules
 			foreach (IDataGatherer gatherer in always)
 			{
 				DateTime start = DateTime.Now;
-                ProgressInfo progressInfocp = progressInfo.Copy();
-				progressInfocp.StartImage = gatherer.Image;
+                ProgressInfo gathererProgress = progressInfo.Copy();
+				gathererProgress.StartImage = gatherer.Image;
 
 				ShowCacheModule showCache = ShowCacheModule.Current;
 
 				Stopwatch timer = Stopwatch.StartNew();
 
 				// Determine networks we want to access
-				List<NorveRa.Network> getFrom = new List<NorveRa.Network>(ViewingModule.Current.Networks);
-                List<ShowRegion> badRegionsl = showCache.BadRegions;
-                getFrom.RemoveAll(new Predicate<NorveRa.Network>(delegate(NorveRa.Network network)
+				List<NorveRa.Network> networks = new List<NorveRa.Network>(ViewingModule.Current.Networks);
+                networks.RemoveAll(new Predicate<NorveRa.Network>(delegate(NorveRa.Network network)
                 {
-                    return badRegionsl.Exists(delegate(ShowRegion region)
+                    return showCache.BadRegions.Exists(delegate(ShowRegion region)
                     {
                         return (region.Network == network) && (!region.IsCheckable);
                     });
                 }));
 
                 // Determine regions we don't want to return
-                List<ShowRegion> getFrom2 = gatherer.GetRegions();
+                List<ShowRegion> regions = gatherer.GetRegions();
                 List<ShowRegion> badRegions = showCache.BadRegions;
-				getFrom2.RemoveAll(new Predicate<ShowRegion>(delegate(ShowRegion region)
+				regions.RemoveAll(new Predicate<ShowRegion>(delegate(ShowRegion region)
                 {
                     if (region.Network != null)
-                        return (!getFrom.Contains(region.Network));
+                        return (!networks.Contains(region.Network));
 
-                    return badRegions.Exists(delegate(ShowRegion region2)
+                    return badRegions.Exists(delegate(ShowRegion badRegion)
                     {
-                        return (region2.Network == null) && (!region2.IsCheckable) && (ExpandedRegion.Equals(region2, region));
+                        return (badRegion.Network == null) && (!badRegion.IsCheckable) && (ExpandedRegion.Equals(badRegion, region));
                     });
                 }));
                                 
@@ -732,7 +731,7 @@ namespace MelvaTec.Modules
 				List<Show> shows;
 				try
 				{
-					shows = gatherer.GatherShows(getFrom2, userInitiated, progressInfocp);
+					shows = gatherer.GatherShows(regions, userInitiated, gathererProgress);
 				}
 				catch (Exception e)
 				{
@@ -761,17 +760,17 @@ namespace MelvaTec.Modules
                     Program.IndexLog.InfoFormat("{0} has been parsing for {1} seconds.", gatherer.Name, timer.ElapsedMilliseconds / 1000.0);
                 timer.Reset();
 
-                progressInfocp.FinishImage = gatherer.Image;
+                gathererProgress.FinishImage = gatherer.Image;
                 index = 0;
 
                 foreach (ExpandedRegion region in foundShows.Keys)
                 {
-                    progressInfocp.Value++;
+                    gathererProgress.Value++;
 
                     index += foundShows[region].Count;
                     while (index >= 10)
                     {
-                        progressInfocp.FinishImage = gatherer.Image;
+                        gathererProgress.FinishImage = gatherer.Image;
                         index -= 10;
                     }
 
@@ -786,14 +785,14 @@ namespace MelvaTec.Modules
 			foreach (IDataGatherer gatherer in onlyBest)
 			{
 				// Determine networks we want to access
-				List<NorveRa.Network> getFrom = new List<NorveRa.Network>(ViewingModule.Current.Networks);
+				List<NorveRa.Network> networks = new List<NorveRa.Network>(ViewingModule.Current.Networks);
 
                 // Determine regions we don't want to return
-                List<ShowRegion> getFrom2 = gatherer.GetRegions();
-                getFrom2.RemoveAll(new Predicate<ShowRegion>(delegate(ShowRegion region)
+                List<ShowRegion> regions = gatherer.GetRegions();
+                regions.RemoveAll(new Predicate<ShowRegion>(delegate(ShowRegion region)
                 {
                     if (region.Network != null)
-                        return (!getFrom.Contains(region.Network));
+                        return (!networks.Contains(region.Network));
                     return false;
                 }));
 
@@ -801,7 +800,7 @@ namespace MelvaTec.Modules
 				List<Show> shows;
 				try
 				{
-					shows = gatherer.GatherShows(getFrom2, userInitiated, progressInfo);
+					shows = gatherer.GatherShows(regions, userInitiated, progressInfo);
 				}
 				catch (Exception)
 				{ continue; }
@@ -826,22 +825,22 @@ namespace MelvaTec.Modules
 				{
 					// Firstly, we're only interested in shows with more then x minutes left
 					DateTime startTime = DateTime.Now + TimeSpan.FromMinutes(5);
-					DateTime startTime2 = DateTime.MaxValue;
+					DateTime endTime = DateTime.MaxValue;
 
-					foreach (ShowRegion region2 in others)
+					foreach (ShowRegion other in others)
 					{
-						if (region2.Channel == null)
+						if (other.Channel == null)
 							continue;
 						if (!oldShows)
 						{
-							if ((region2.PartialEnd > startTime) && (region2.PartialEnd < startTime2))
-								startTime2 = region2.PartialEnd;
-							if ((region2.FullEnd > startTime) && (region2.FullEnd < startTime2))
-								startTime2 = region2.FullEnd;
+							if ((other.PartialEnd > startTime) && (other.PartialEnd < endTime))
+								endTime = other.PartialEnd;
+							if ((other.FullEnd > startTime) && (other.FullEnd < endTime))
+								endTime = other.FullEnd;
 						}
 					}
 
-					yield return new ShowRegion(region.Network, region.Channel, region.StartTime, startTime2, region.IsLocalChannel, DateTime.MaxValue, DateTime.MaxValue);
+					yield return new ShowRegion(region.Network, region.Channel, region.StartTime, endTime, region.IsLocalChannel, DateTime.MaxValue, DateTime.MaxValue);
 				}
 			}
 		}
@@ -865,27 +864,27 @@ namespace MelvaTec.Modules
         private List<ShowRegion> ValidRegions(IDataGatherer gatherer, bool oldShows, int minutes)
         {
             ShowCacheModule showCache = ShowCacheModule.Current;
-            List<NorveRa.Network> getFrom = new List<NorveRa.Network>(ViewingModule.Current.Networks);
+            List<NorveRa.Network> networks = new List<NorveRa.Network>(ViewingModule.Current.Networks);
 
-            List<ShowRegion> getFrom2 = new List<ShowRegion>(gatherer.GetRegions());
+            List<ShowRegion> regions = new List<ShowRegion>(gatherer.GetRegions());
 
-            getFrom2.RemoveAll(new Predicate<ShowRegion>(
+            regions.RemoveAll(new Predicate<ShowRegion>(
                     delegate(ShowRegion region)
                     {
-                        if (!((region.Network == null) || getFrom.Contains(region.Network)))
+                        if (!((region.Network == null) || networks.Contains(region.Network)))
                             return true;
                         List<ShowRegion> badRegions = showCache.BadRegions;
                         return badRegions.Exists(
-                            delegate(ShowRegion region2)
+                            delegate(ShowRegion badRegion)
                             {
-                                return (region2.Network == null) && (region2.Network == region.Network) &&
-                                    (!region2.IsCheckable) && (ExpandedRegion.Equals(region2, region));
+                                return (badRegion.Network == null) && (badRegion.Network == region.Network) &&
+                                    (!badRegion.IsCheckable) && (ExpandedRegion.Equals(badRegion, region));
                             });
                     }));
 
             MelvaTec.Util.TvUtil.ChannelsChange datesChange = new MelvaTec.Util.TvUtil.ChannelsChange(DateTime.Now.AddDays(10), DateTime.MinValue, null);
 
-            List<ShowRegion> needed = ReallyValidRegions(getFrom2, oldShows).ToList();
+            List<ShowRegion> needed = ReallyValidRegions(regions, oldShows).ToList();
             needed.RemoveAll(
                 delegate(ShowRegion need)
                 {
@@ -912,15 +911,14 @@ namespace MelvaTec.Modules
 
             DateTime start = DateTime.Now;
             
-            ProgressInfo progressInfocp = progressInfo;
-            progressInfocp.StartImage = gatherer.Image;
+            progressInfo.StartImage = gatherer.Image;
 
             ShowCacheModule showCache = ShowCacheModule.Current;
 
             timer.Start();
 
             // Determine regions we don't want to return
-            List<ShowRegion> getFrom2 = ValidRegions(gatherer, false, MelvaTec.Util.TvUtil.TechDescriptionTime * 4);
+            List<ShowRegion> regions = ValidRegions(gatherer, false, MelvaTec.Util.TvUtil.TechDescriptionTime * 4);
 
             timer.Stop();
                 Program.IndexLog.InfoFormat("{0} has got regions for {1} seconds.", gatherer.Name, timer.ElapsedMilliseconds / 1000.0);
@@ -928,11 +926,11 @@ namespace MelvaTec.Modules
 
             // Scrape the data
             List<Show> shows;
-            if ((getFrom2 == null) || (getFrom2.Count == 0))
+            if ((regions == null) || (regions.Count == 0))
                 return 0;
             try
             {
-                shows = gatherer.GatherShows(getFrom2, userInitiated, progressInfocp);
+                shows = gatherer.GatherShows(regions, userInitiated, progressInfo);
             }
             catch (Exception e)
             {
@@ -963,17 +961,17 @@ namespace MelvaTec.Modules
                 Program.IndexLog.InfoFormat("{0} has been parsing for {1} seconds.", gatherer.Name, timer.ElapsedMilliseconds / 1000.0);
             timer.Reset();
 
-            progressInfocp.FinishImage = gatherer.Image;
+            progressInfo.FinishImage = gatherer.Image;
             index = 0;
 
             foreach (ExpandedRegion region in foundShows.Keys)
             {
-                progressInfocp.Value++;
+                progressInfo.Value++;
 
                 index += foundShows[region].Count;
                 while (index >= 10)
                 {
-                    progressInfocp.FinishImage = gatherer.Image;
+                    progressInfo.FinishImage = gatherer.Image;
                     index -= 10;
                 }
                 
